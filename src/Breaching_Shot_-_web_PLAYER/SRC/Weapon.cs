@@ -679,8 +679,8 @@ public class Weapon : MonoBehaviour {
 									BulletSpawner.GetComponent<SpriteRenderer>().enabled = true;
 									WeaponOwner.gameObject.GetComponent<VikingsController>().ApplyWeaponRecoilToViking(CurrentWeaponObject.GetComponent<WeaponProperties>().RecoilForce);
 									CooldownFlag = true;
-									SpriteRenderer indicatorSprite = CurrentWeaponObject.transform.GetChild(CurrentWeaponObject.transform.childCount - 1).GetChild(1).gameObject.GetComponent<SpriteRenderer>();
-									indicatorSprite.color = new Color(1.0f,0.0f,0.0f);
+									SpriteRenderer indicatorSprite2 = CurrentWeaponObject.transform.GetChild(CurrentWeaponObject.transform.childCount - 1).GetChild(1).gameObject.GetComponent<SpriteRenderer>();
+									indicatorSprite2.color = new Color(1.0f,0.0f,0.0f);
 									CurrentWeaponObject.GetComponent<WeaponProperties>().PlayShoot(true);
 									CurrentWeaponObject.GetComponent<WeaponProperties>().ShotgunReloadAnim();
 									CurrentWeaponObject.GetComponent<WeaponProperties>().vikingsController = WeaponOwner;

@@ -50,6 +50,11 @@ public class GameManager : MonoBehaviour {
         Insanity
     }
 
+    public static class MatchType
+    {
+        public const int Local = Globals.CampaignMatchTypeNumber;
+    }
+
     public float MinZoomRange;
     public float MaxZoomRange;
     public float CameraFollowSpeed;

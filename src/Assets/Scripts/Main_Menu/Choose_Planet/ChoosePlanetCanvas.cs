@@ -587,7 +587,7 @@ public class ChoosePlanetCanvas : MonoBehaviour {
 				PlanetsParenter.transform.GetChild(previousPlanetCounter).GetChild(0).gameObject.GetComponent<Animator>().SetTrigger("idle");
 			}else{
 				
-				if(!MatchSettingsManager.IsCampaign && SavesManager.GetInt(Globals.VersusPlanetIndicesToUnlock + previousPlanetCounter, 0) == 0){
+				if(!MatchSettingsManager.IsCampaign && SavesManager.GetInt(Globals.CurrentVersusUnlockedWorldString + previousPlanetCounter, 0) == 0){
 					PlanetsParenter.transform.GetChild(previousPlanetCounter).GetChild(0).GetChild(PlanetsParenter.transform.GetChild(previousPlanetCounter).GetChild(0).childCount - 2).GetChild(0).gameObject.SetActive(false);
 				}
 				
@@ -604,7 +604,7 @@ public class ChoosePlanetCanvas : MonoBehaviour {
 				PlanetsParenter.transform.GetChild(CurrentPlanetCounter).GetChild(0).GetChild(PlanetsParenter.transform.GetChild(CurrentPlanetCounter).GetChild(0).childCount - 2).GetChild(0).gameObject.SetActive(true);
 				PlanetsParenter.transform.GetChild(CurrentPlanetCounter).GetChild(0).GetChild(PlanetsParenter.transform.GetChild(CurrentPlanetCounter).GetChild(0).childCount - 2).GetChild(1).gameObject.SetActive(true);
 			}else if(!MatchSettingsManager.IsCampaign){
-				if(SavesManager.GetInt(Globals.VersusPlanetIndicesToUnlock + previousPlanetCounter, 0) == 0){
+				if(SavesManager.GetInt(Globals.CurrentVersusUnlockedWorldString + previousPlanetCounter, 0) == 0){
 					PlanetsParenter.transform.GetChild(CurrentPlanetCounter).GetChild(0).GetChild(PlanetsParenter.transform.GetChild(CurrentPlanetCounter).GetChild(0).childCount - 2).GetChild(0).gameObject.SetActive(true);
 					PlanetsParenter.transform.GetChild(CurrentPlanetCounter).GetChild(0).GetChild(PlanetsParenter.transform.GetChild(CurrentPlanetCounter).GetChild(0).childCount - 2).GetChild(0).GetComponents<CustomTextTranslator>()[0].enabled = false;
 					PlanetsParenter.transform.GetChild(CurrentPlanetCounter).GetChild(0).GetChild(PlanetsParenter.transform.GetChild(CurrentPlanetCounter).GetChild(0).childCount - 2).GetChild(0).GetComponents<CustomTextTranslator>()[1].enabled = true;
@@ -641,7 +641,7 @@ public class ChoosePlanetCanvas : MonoBehaviour {
 				PlanetsParenter.transform.GetChild(previousPlanetCounter).GetChild(0).gameObject.GetComponent<Animator>().SetTrigger("idle");
 			}else{
 
-				if(!MatchSettingsManager.IsCampaign && SavesManager.GetInt(Globals.VersusPlanetIndicesToUnlock + previousPlanetCounter, 0) == 0){
+				if(!MatchSettingsManager.IsCampaign && SavesManager.GetInt(Globals.CurrentVersusUnlockedWorldString + previousPlanetCounter, 0) == 0){
 					PlanetsParenter.transform.GetChild(previousPlanetCounter).GetChild(0).GetChild(PlanetsParenter.transform.GetChild(previousPlanetCounter).GetChild(0).childCount - 2).GetChild(0).gameObject.SetActive(false);
 				}
 
@@ -658,7 +658,7 @@ public class ChoosePlanetCanvas : MonoBehaviour {
 				PlanetsParenter.transform.GetChild(CurrentPlanetCounter).GetChild(0).GetChild(PlanetsParenter.transform.GetChild(CurrentPlanetCounter).GetChild(0).childCount - 2).GetChild(1).gameObject.SetActive(true);
 			}else{
 				if(!MatchSettingsManager.IsCampaign){
-					if(SavesManager.GetInt(Globals.VersusPlanetIndicesToUnlock + previousPlanetCounter, 0) == 0){
+					if(SavesManager.GetInt(Globals.CurrentVersusUnlockedWorldString + previousPlanetCounter, 0) == 0){
 						PlanetsParenter.transform.GetChild(CurrentPlanetCounter).GetChild(0).GetChild(PlanetsParenter.transform.GetChild(CurrentPlanetCounter).GetChild(0).childCount - 2).GetChild(0).gameObject.SetActive(true);
 						PlanetsParenter.transform.GetChild(CurrentPlanetCounter).GetChild(0).GetChild(PlanetsParenter.transform.GetChild(CurrentPlanetCounter).GetChild(0).childCount - 2).GetChild(0).GetComponents<CustomTextTranslator>()[0].enabled = false;
 						PlanetsParenter.transform.GetChild(CurrentPlanetCounter).GetChild(0).GetChild(PlanetsParenter.transform.GetChild(CurrentPlanetCounter).GetChild(0).childCount - 2).GetChild(0).GetComponents<CustomTextTranslator>()[1].enabled = true;
