@@ -219,13 +219,13 @@ public class SettingsMenu : MenuManager
 
             if (CurrentMenuItemSelectionIndex == MusicItemIndex)
             {
-                musicVolume = Mathf.MoveTowards(musicVolume, target, VolumeStep);
+                musicVolume = StepVolume(musicVolume, target);
                 MusicManager.instance.SetMusicVolume(musicVolume);
                 ShowVolume(MusicItemIndex, musicVolume);
             }
             else
             {
-                soundVolume = Mathf.MoveTowards(soundVolume, target, VolumeStep);
+                soundVolume = StepVolume(soundVolume, target);
                 MusicManager.instance.SetSoundsVolume(soundVolume);
                 CorrectSoundVolume(soundVolume);
                 ShowVolume(SoundItemIndex, soundVolume);
@@ -236,6 +236,12 @@ public class SettingsMenu : MenuManager
         {
             CanHorizontalChoose = true;
         }
+    }
+
+    //One step towards 0 or 1, kept to hundredths
+    private float StepVolume(float volume, float target)
+    {
+        return Mathf.Round(Mathf.MoveTowards(volume, target, VolumeStep) * 100) / 100;
     }
 
     private void ShowVolume(int itemIndex, float volume)
