@@ -48,6 +48,11 @@ namespace UnityEngine
 		/// <summary>Empties the world: no objects, no scenes, time 0, the seeded Random, PlayerPrefs read from the file (none: empty).</summary>
 		public static void Reset(string prefsPath)
 		{
+			foreach (GameObject go in objects)
+			{
+				go.destroyed = true;
+				foreach (Component c in go.components) c.destroyed = true;
+			}
 			objects.Clear(); scenes.Clear(); invokes.Clear(); coroutines.Clear(); destroys.Clear(); pendingAwake.Clear();
 			current = null; pendingLoad = null; fixedTime = 0; building = 0; Frame = 0;
 			QuitRequested = false;

@@ -1,0 +1,79 @@
+// The start: does the Unity player's part. It registers the scenes, runs frames of 1/60 s, feeds the input script to
+// the controllers, and prints the log, each scene load and, at the end, the screen and the PlayerPrefs.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+namespace Host
+{
+	public static class Program
+	{
+		public static int Main(string[] args)
+		{
+			string scene = "Intro", input = null, prefs = null;
+			int frames = 36000, joysticks = 0;
+			for (int i = 0; i + 1 < args.Length; i += 2)
+			{
+				switch (args[i])
+				{
+					case "--scene": scene = args[i + 1]; break;
+					case "--frames": frames = int.Parse(args[i + 1]); break;
+					case "--joysticks": joysticks = int.Parse(args[i + 1]); break;
+					case "--input": input = args[i + 1]; break;
+					case "--prefs": prefs = args[i + 1]; break;
+					default: Console.Error.WriteLine("usage: host [--scene NAME] [--frames N] [--joysticks N] [--input FILE] [--prefs FILE]"); return 2;
+				}
+			}
+			Engine.SceneLoaded += name => Console.WriteLine("scene: " + name);
+			Start(scene, joysticks, prefs);
+			Run(input == null ? new InputLine[0] : InputScript.Read(File.ReadAllLines(input)), frames);
+			Console.Write(Screen.Dump());
+			return 0;
+		}
+
+		/// <summary>A fresh world with every scene registered, the controllers declared, and the first scene loaded.</summary>
+		public static void Start(string scene, int joysticks, string prefsPath)
+		{
+			Engine.Reset(prefsPath);
+			Input.JoystickCount = joysticks;
+			Scenes.RegisterAll();
+			Engine.LoadScene(scene);
+		}
+
+		/// <summary>Runs frames until Application.Quit or the frame count, applying each input line at its frame.</summary>
+		public static void Run(IEnumerable<InputLine> script, int frames)
+		{
+			ILookup<int, InputLine> byFrame = script.ToLookup(l => l.Frame);
+			for (int frame = 1; frame <= frames && !Engine.QuitRequested; frame++)
+			{
+				foreach (InputLine line in byFrame[frame]) Rewired.ReInput.SetInput(line.Player, line.Action, line.Value);
+				Engine.Step();
+			}
+		}
+	}
+
+	public struct InputLine
+	{
+		public int Frame, Player;
+		public string Action;
+		public float Value;
+	}
+
+	/// <summary>The input script: one line a change, `frame;player;action;value`.</summary>
+	public static class InputScript
+	{
+		public static IEnumerable<InputLine> Read(IEnumerable<string> lines)
+		{
+			foreach (string raw in lines)
+			{
+				string line = raw.Trim();
+				if (line.Length == 0 || line.StartsWith("#")) continue;
+				string[] p = line.Split(';');
+				yield return new InputLine { Frame = int.Parse(p[0]), Player = int.Parse(p[1]), Action = p[2], Value = float.Parse(p[3], CultureInfo.InvariantCulture) };
+			}
+		}
+	}
+}
