@@ -8,19 +8,6 @@ using UnityEngine.UI;
 
 namespace Host
 {
-	/// <summary>Stands for an animation event that passes an int to its method: the Animator's event table calls a method
-	/// without arguments, so the table calls Raise, which sends Method with Argument to the scripts of this GameObject.</summary>
-	public class LobbyAnimationEventInt : MonoBehaviour
-	{
-		public string Method;
-		public int Argument;
-
-		void Raise()
-		{
-			gameObject.SendMessage(Method, Argument);
-		}
-	}
-
 	public static partial class Scenes
 	{
 		// clip lengths (seconds) of the menus' animations, as their animation events fall
@@ -174,7 +161,6 @@ namespace Host
 
 			// its name starts with the number of the viking head it stands for (head_N)
 			emptySlot = Ui((index + 1) + "_EmptySlot", frame.transform, typeof(EmptyImgChoose), typeof(Animator));
-			emptySlot.GetComponent<Animator>().state = "EmptySlotPulse";
 
 			Ui("Silhouette", emptySlot.transform, typeof(Image));
 
@@ -226,9 +212,6 @@ namespace Host
 		{
 			GameObject viking = Ui("head_" + (index + 1), null, typeof(Image), typeof(Animator), typeof(AudioSource));
 			viking.tag = LobbyVikings[index];
-			Animator animator = viking.GetComponent<Animator>();
-			animator.state = "Idle";
-			animator.StateOnTrigger("final_choose", "FinalChoose");
 			viking.GetComponent<AudioSource>().clip = Sound(LobbyVikings[index].ToLower() + "_voice", 0.8f);
 
 			Text name = Label("Name", viking.transform, 0, 150, LobbyVikings[index].ToUpper());
@@ -247,12 +230,9 @@ namespace Host
 			level.GetComponent<AudioSource>().clip = Sound("level_close", 1f);
 			level.GetComponent<OpenChooseCharacters>().SoundVolumeLimit = new Vector2(0f, 1f);
 			Animator animator = level.GetComponent<Animator>();
-			animator.state = "LevelOpened";
-			animator.StateOnTrigger("level_open_in", "LevelClosing");
 			animator.OnTrigger("level_open_in", 0.1f, "PlayCloseSound");
 			animator.OnTrigger("level_open_in", 1f, "StopMenuMusic");
 			animator.OnTrigger("level_open_in", LobbyLevelClose, "LevelClosed");
-			animator.StateOnTrigger("level_open_in", "LevelClosed", LobbyLevelClose);
 			return level;
 		}
 
@@ -267,10 +247,7 @@ namespace Host
 			GameObject menu = Ui("ChooseGameModeMenu", root.transform, typeof(Animator), typeof(ChooseGameModeMenuAnimCallback), typeof(AudioSource));
 			menu.GetComponent<ChooseGameModeMenuAnimCallback>().SoundVolumeLimit = new Vector2(0f, 1f);
 			Animator animator = menu.GetComponent<Animator>();
-			animator.state = "ChooseGameModeHidden";
-			animator.StateOnTrigger("choosegamemodein", "ChooseGameModeIn");
 			animator.OnTrigger("choosegamemodein", LobbyMenuAnim, "MenuAnimationDone");
-			animator.StateOnTrigger("choosegamemodeout", "ChooseGameModeOut");
 			animator.OnTrigger("choosegamemodeout", LobbyMenuAnim, "ChooseMenuAnimationOutDone");
 
 			Label("Title", menu.transform, 0, 420, "Game Mode");
@@ -314,8 +291,6 @@ namespace Host
 			Label("ChangeHint", localHints.transform, 0, -360, "Move: change");
 
 			GameObject selection = Ui("ItemsBcImage", menu.transform, typeof(Image), typeof(Animator));
-			selection.GetComponent<Animator>().state = "Selection";
-			selection.GetComponent<Animator>().StateOnTrigger("anim_selection", "Selection");
 			GameObject beginSelection = Ui("BeginBcImage", selection.transform, typeof(Image));
 			beginSelection.GetComponent<Image>().enabled = false;
 			selection.SetActive(false);
@@ -364,16 +339,10 @@ namespace Host
 
 			// child 0: the animated panel, the first Animator under the canvas (AnimIn/AnimOut trigger it); its clips end
 			// with ChooseTeamAnimationActionCallback(0) when in and (1) when out
-			GameObject panel = Ui("ChooseTeamPanel", root.transform, typeof(Animator), typeof(ChooseTeamAnimCallback), typeof(LobbyAnimationEventInt));
-			LobbyAnimationEventInt outEvent = panel.GetComponent<LobbyAnimationEventInt>();
-			outEvent.Method = "ChooseTeamAnimationActionCallback";
-			outEvent.Argument = 1;
+			GameObject panel = Ui("ChooseTeamPanel", root.transform, typeof(Animator), typeof(ChooseTeamAnimCallback));
 			Animator animator = panel.GetComponent<Animator>();
-			animator.state = "ChooseTeamHidden";
-			animator.StateOnTrigger("menu_in", "ChooseTeamIn");
-			animator.OnTrigger("menu_in", LobbyMenuAnim, "ChooseTeamAnimationActionCallback");
-			animator.StateOnTrigger("menu_out", "ChooseTeamOut");
-			animator.OnTrigger("menu_out", LobbyMenuAnim, "Raise");
+			animator.OnTrigger("menu_in", LobbyMenuAnim, "ChooseTeamAnimationActionCallback", 0);
+			animator.OnTrigger("menu_out", LobbyMenuAnim, "ChooseTeamAnimationActionCallback", 1);
 
 			Label("Title", panel.transform, 0, 420, "Choose your team");
 			GameObject alpha = Label("AlphaFrame", panel.transform, -445, 300, "Team Alpha").gameObject;
@@ -427,9 +396,6 @@ namespace Host
 		{
 			GameObject root = Canvas("BattleVariantsCanvas", false, typeof(Animator), typeof(BattleVariantsCanvas), typeof(AudioSource), typeof(AudioSource));
 			Animator animator = root.GetComponent<Animator>();
-			animator.state = "BattleVariantsHidden";
-			animator.StateOnTrigger("menu_in", "BattleVariantsIn");
-			animator.StateOnTrigger("menu_out", "BattleVariantsOut");
 			animator.OnTrigger("menu_out", LobbyMenuAnim, "MenuAnimationDone");
 
 			Label("Title", root.transform, 0, 420, "Battle Options");
@@ -483,9 +449,6 @@ namespace Host
 		{
 			GameObject root = Canvas("OnlineGameModeCanvas", false, typeof(Animator), typeof(OnlineGameModeMenu), typeof(AudioSource));
 			Animator animator = root.GetComponent<Animator>();
-			animator.state = "OnlineMenuHidden";
-			animator.StateOnTrigger("menu_in", "OnlineMenuIn");
-			animator.StateOnTrigger("menu_out", "OnlineMenuOut");
 			animator.OnTrigger("menu_out", LobbyMenuAnim, "OnlineMenuOutAnimCallBack");
 
 			Label("Title", root.transform, 0, 420, "Online");
@@ -506,10 +469,7 @@ namespace Host
 		{
 			GameObject root = Canvas("CreateMatchCanvas", false, typeof(Animator), typeof(CreateMatchCanvas), typeof(AudioSource));
 			Animator animator = root.GetComponent<Animator>();
-			animator.state = "CreateMatchHidden";
-			animator.StateOnTrigger("menu_in", "CreateMatchIn");
 			animator.OnTrigger("menu_in", LobbyMenuAnim, "CreateMatchMenuAnimInDone");
-			animator.StateOnTrigger("menu_out", "CreateMatchOut");
 			animator.OnTrigger("menu_out", LobbyMenuAnim, "CreateMatchMenuAnimOutDone");
 
 			// child 0: the panel; its children from 3 on are the hints hidden while the server runs
@@ -563,7 +523,6 @@ namespace Host
 			GameObject item = Ui(name, parent, typeof(Image), typeof(InputField), typeof(Animator), typeof(EditBoxHighLighter));
 			item.transform.localPosition = new Vector3(0, y, 0);
 			item.GetComponent<InputField>().text = text;
-			item.GetComponent<Animator>().state = "EditBoxIdle";
 			Label("Warning", item.transform, 300, -40, "Please fill in").gameObject.SetActive(false);
 			Label("Text", item.transform, 300, 0, text);
 			Text labelText = Label("Label", item.transform, -300, 0, label);
@@ -575,10 +534,7 @@ namespace Host
 		{
 			GameObject root = Canvas("JoinMatchCanvas", false, typeof(Animator), typeof(JoinMatchCanvas), typeof(AudioSource));
 			Animator animator = root.GetComponent<Animator>();
-			animator.state = "JoinMatchHidden";
-			animator.StateOnTrigger("menu_in", "JoinMatchIn");
 			animator.OnTrigger("menu_in", LobbyMenuAnim, "MenuInOutAnimDone");
-			animator.StateOnTrigger("menu_out", "JoinMatchOut");
 			animator.OnTrigger("menu_out", LobbyMenuAnim, "JoinGameCanvasGoToMenu");
 
 			GameObject panel = Ui("Panel", root.transform);

@@ -9,24 +9,6 @@ using UnityEngine.UI;
 
 namespace Host
 {
-	/// <summary>Stands for the animation events that pass an int (0 or 1) to Method: the Animator's event table calls a
-	/// method without arguments, so the table calls Raise0 or Raise1, which send Method with 0 or 1 to the scripts of this
-	/// GameObject.</summary>
-	public class MenusAnimationEventInt : MonoBehaviour
-	{
-		public string Method;
-
-		void Raise0()
-		{
-			gameObject.SendMessage(Method, 0);
-		}
-
-		void Raise1()
-		{
-			gameObject.SendMessage(Method, 1);
-		}
-	}
-
 	public static partial class Scenes
 	{
 		// clip lengths (seconds) of the menus' animations, where their end events fall
@@ -169,16 +151,12 @@ namespace Host
 		{
 			GameObject root = Canvas("MainMenuCanvas", true, typeof(MainMenuManager), typeof(AudioSource), typeof(AudioSource));
 
-			GameObject panel = Ui("MainMenuPanel", root.transform, typeof(Animator), typeof(MainMenuAnimCallback), typeof(MenusAnimationEventInt));
-			panel.GetComponent<MenusAnimationEventInt>().Method = "PlayMenuSound";
+			GameObject panel = Ui("MainMenuPanel", root.transform, typeof(Animator), typeof(MainMenuAnimCallback));
 			Animator animator = panel.GetComponent<Animator>();
-			animator.state = "Hidden";
-			animator.StateOnTrigger("menu_in", "MenuIn");
-			animator.OnTrigger("menu_in", 0f, "Raise0");
-			animator.StateOnTrigger("menu_in", "Shown", MenusAnim);
-			animator.StateOnTrigger("menu_out", "MenuOut");
-			animator.OnTrigger("menu_out", 0f, "Raise1");
-			animator.StateOnTrigger("menu_out", "Hidden", MenusAnim);
+			animator.OnTrigger("menu_in", 0f, "PlayMenuSound", 0);
+			animator.OnTrigger("menu_out", 0f, "PlayMenuSound", 1);
+			animator.StateOnTrigger("menu_out", "MainMenuOut");
+			animator.StateOnTrigger("menu_in", "MainMenuIn");
 
 			// texts filled every frame from the language file (MainMenu.Local ... MainMenu.Quit)
 			string[] names = { "Local", "Single", "Settings", "About", "Quit" };
@@ -209,16 +187,11 @@ namespace Host
 			GameObject crown = Ui("CrownObject", null, typeof(Image), typeof(Animator), typeof(ShowMenu));
 			crown.transform.localPosition = new Vector3(0, 380, 0);
 			Animator animator = crown.GetComponent<Animator>();
-			animator.state = "Hidden";
-			animator.StateOnTrigger("crown_start", "CrownStart");
 			animator.OnTrigger("crown_start", MenusCrownStart, "CrownStartCallback");
-			animator.StateOnTrigger("crown_start", "Shown", MenusCrownStart);
-			animator.StateOnTrigger("crown_in", "CrownIn");
 			animator.OnTrigger("crown_in", MenusAnim, "CrownInCallback");
-			animator.StateOnTrigger("crown_in", "Shown", MenusAnim);
-			animator.StateOnTrigger("crown_out", "CrownOut");
 			animator.OnTrigger("crown_out", MenusAnim, "CrownOutCallback");
-			animator.StateOnTrigger("crown_out", "Hidden", MenusAnim);
+			animator.StateOnTrigger("crown_out", "MenuCrown_Out");
+			animator.StateOnTrigger("crown_in", "MenuCrown_In");
 			crown.SetActive(false);
 			return crown;
 		}
@@ -231,13 +204,8 @@ namespace Host
 		{
 			GameObject root = Canvas("SettingsMenuCanvas", false, typeof(Animator), typeof(SettingsMenu), typeof(AudioSource), typeof(AudioSource));
 			Animator animator = root.GetComponent<Animator>();
-			animator.state = "Hidden";
-			animator.StateOnTrigger("settings_menu_in", "SettingsIn");
 			animator.OnTrigger("settings_menu_in", MenusAnim, "SettingsMenuInAnimDone");
-			animator.StateOnTrigger("settings_menu_in", "Shown", MenusAnim);
-			animator.StateOnTrigger("settings_menu_out", "SettingsOut");
 			animator.OnTrigger("settings_menu_out", MenusAnim, "SettingsMenuOutAnimDone");
-			animator.StateOnTrigger("settings_menu_out", "Hidden", MenusAnim);
 
 			GameObject panel = Ui("SettingsPanel", root.transform);
 			string[] names = { "MusicVolume", "SoundVolume" };
@@ -271,14 +239,9 @@ namespace Host
 
 			GameObject panel = Ui("AboutPanel", root.transform, typeof(Animator), typeof(AboutMenuAnimCallback));
 			Animator animator = panel.GetComponent<Animator>();
-			animator.state = "Hidden";
-			animator.StateOnTrigger("about_menu_in", "AboutIn");
 			animator.OnTrigger("about_menu_in", 0f, "PlayWhooshInSound");
-			animator.StateOnTrigger("about_menu_in", "Shown", MenusAnim);
-			animator.StateOnTrigger("about_menu_out", "AboutOut");
 			animator.OnTrigger("about_menu_out", 0f, "PlayWhooshOutSound");
 			animator.OnTrigger("about_menu_out", MenusAnim, "AboutMenuAnimationDone");
-			animator.StateOnTrigger("about_menu_out", "Hidden", MenusAnim);
 
 			// MenuItems: 0 Back, 1-5 the credits' headings; each shows its text in its child 0
 			GameObject[] items = new GameObject[6];
@@ -320,16 +283,10 @@ namespace Host
 		{
 			GameObject root = Canvas("ChooseDifficultyCanvas", false, typeof(ChooseDifficultyCanvas), typeof(AudioSource), typeof(AudioSource));
 
-			GameObject panel = Ui("DifficultyPanel", root.transform, typeof(Animator), typeof(AboutMenuAnimCallback), typeof(MenusAnimationEventInt));
-			panel.GetComponent<MenusAnimationEventInt>().Method = "ChooseDifficultyAnimationCallback";
+			GameObject panel = Ui("DifficultyPanel", root.transform, typeof(Animator), typeof(AboutMenuAnimCallback));
 			Animator animator = panel.GetComponent<Animator>();
-			animator.state = "Hidden";
-			animator.StateOnTrigger("menuIn", "MenuIn");
-			animator.OnTrigger("menuIn", MenusAnim, "Raise0");
-			animator.StateOnTrigger("menuIn", "Shown", MenusAnim);
-			animator.StateOnTrigger("menuOut", "MenuOut");
-			animator.OnTrigger("menuOut", MenusAnim, "Raise1");
-			animator.StateOnTrigger("menuOut", "Hidden", MenusAnim);
+			animator.OnTrigger("menuIn", MenusAnim, "ChooseDifficultyAnimationCallback", 0);
+			animator.OnTrigger("menuOut", MenusAnim, "ChooseDifficultyAnimationCallback", 1);
 
 			string[] keys = { "Difficulty.Easy", "Difficulty.Normal", "Difficulty.Hard", "Difficulty.Viking" };
 			GameObject[] items = new GameObject[keys.Length];
@@ -358,14 +315,9 @@ namespace Host
 		{
 			GameObject root = Canvas("ChoosePlanetCanvas", false, typeof(Animator), typeof(ChoosePlanetCanvas), typeof(AudioSource), typeof(AudioSource));
 			Animator animator = root.GetComponent<Animator>();
-			animator.state = "Hidden";
-			animator.StateOnTrigger("chooseplanetin", "ChoosePlanetIn");
 			animator.OnTrigger("chooseplanetin", MenusAnim, "MenuStartAnimationDone");
-			animator.StateOnTrigger("chooseplanetin", "Shown", MenusAnim);
-			animator.StateOnTrigger("chooseplanetout", "ChoosePlanetOut");
 			animator.OnTrigger("chooseplanetout", 0f, "PlayWhooshOutSound");
 			animator.OnTrigger("chooseplanetout", MenusAnim, "MenuEndAnimationHasDone");
-			animator.StateOnTrigger("chooseplanetout", "Hidden", MenusAnim);
 
 			GameObject panel = Ui("ChoosePlanetPanel", root.transform);
 
@@ -418,10 +370,6 @@ namespace Host
 			planet.transform.localPosition = new Vector3(index * 855, 0, 0);
 
 			GameObject body = Ui("PlanetBody", planet.transform, typeof(Animator));
-			Animator animator = body.GetComponent<Animator>();
-			animator.state = "Idle";
-			animator.StateOnTrigger("idle", "Idle");
-			animator.StateOnTrigger("active", "Active");
 
 			Ui("Planet", body.transform, typeof(Image));
 			GameObject glow = Ui("Glow", body.transform);
@@ -449,16 +397,10 @@ namespace Host
 
 			for (int w = 0; w < MenusWorlds; w++)
 			{
-				GameObject world = Ui("World_" + (w + 1), root.transform, typeof(Animator), typeof(ChooseLevelMenuAnimCallback), typeof(MenusAnimationEventInt));
-				world.GetComponent<MenusAnimationEventInt>().Method = "MenuanimCallback";
+				GameObject world = Ui("World_" + (w + 1), root.transform, typeof(Animator), typeof(ChooseLevelMenuAnimCallback));
 				Animator animator = world.GetComponent<Animator>();
-				animator.state = "Hidden";
-				animator.StateOnTrigger("menuIn", "MenuIn");
-				animator.OnTrigger("menuIn", MenusAnim, "Raise0");
-				animator.StateOnTrigger("menuIn", "Shown", MenusAnim);
-				animator.StateOnTrigger("menuOut", "MenuOut");
-				animator.OnTrigger("menuOut", MenusAnim, "Raise1");
-				animator.StateOnTrigger("menuOut", "Hidden", MenusAnim);
+				animator.OnTrigger("menuIn", MenusAnim, "MenuanimCallback", 0);
+				animator.OnTrigger("menuOut", MenusAnim, "MenuanimCallback", 1);
 
 				Ui("Title", world.transform, typeof(Image)).transform.localPosition = new Vector3(0, 470, 0);
 
@@ -505,12 +447,9 @@ namespace Host
 			curtain.GetComponent<AudioSource>().clip = Sound("level_close", 1f);
 			curtain.GetComponent<OpenChooseCharacters>().SoundVolumeLimit = new Vector2(0f, 1f);
 			Animator animator = curtain.GetComponent<Animator>();
-			animator.state = "LevelOpened";
-			animator.StateOnTrigger("level_open_in", "LevelClosing");
 			animator.OnTrigger("level_open_in", 0.1f, "PlayCloseSound");
 			animator.OnTrigger("level_open_in", 1f, "StopMenuMusic");
 			animator.OnTrigger("level_open_in", MenusLevelClose, "LevelClosed");
-			animator.StateOnTrigger("level_open_in", "LevelClosed", MenusLevelClose);
 		}
 
 		// ---------------------------------------------------------------- warnings
@@ -521,10 +460,6 @@ namespace Host
 		{
 			GameObject root = Canvas("WarningsCanvas", true);
 			GameObject box = Ui("ServerMsgBox", root.transform, typeof(Image), typeof(Animator), typeof(ServerMsgBox));
-			Animator animator = box.GetComponent<Animator>();
-			animator.state = "Hidden";
-			animator.StateOnTrigger("msg_on", "Shown");
-			animator.StateOnTrigger("msg_off", "Hidden");
 			MenusTranslated("Text", box.transform, 0, 0, "Online.Disconnected");
 			return root;
 		}
@@ -568,10 +503,6 @@ namespace Host
 			comet.GetComponent<CometController>().RandomXRange = new Vector2(-15, 15);
 			GameObject trail = Obj("CometTrail", comet.transform, typeof(SpriteRenderer), typeof(Animator));
 			trail.GetComponent<SpriteRenderer>().sprite = Art("menu_comet");
-			Animator animator = trail.GetComponent<Animator>();
-			animator.state = "Idle";
-			animator.StateOnTrigger("runcomet", "Run");
-			animator.StateOnTrigger("runcomet", "Idle", 1.5f);
 		}
 	}
 }

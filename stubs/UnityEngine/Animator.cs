@@ -9,7 +9,7 @@ namespace UnityEngine
 {
 	public class Animator : Behaviour
 	{
-		class Entry { public string parameter; public bool trigger, value; public float delay; public string method, state; }
+		class Entry { public string parameter; public bool trigger, value; public float delay; public string method, state; public object argument; }
 		class Pending { public Entry entry; public float left; public int frame; }
 
 		static readonly List<Animator> running = new List<Animator>();
@@ -35,10 +35,11 @@ namespace UnityEngine
 			set { defaultState = value; currentState = value; }
 		}
 
-		/// <summary>Hosting: when this trigger is set, after afterSeconds of game time the animation event calls method on this GameObject.</summary>
-		public void OnTrigger(string trigger, float afterSeconds, string method)
+		/// <summary>Hosting: when this trigger is set, after afterSeconds of game time the animation event calls method
+		/// (with the event's argument, if it has one) on this GameObject.</summary>
+		public void OnTrigger(string trigger, float afterSeconds, string method, object argument = null)
 		{
-			table.Add(new Entry { parameter = trigger, trigger = true, delay = afterSeconds, method = method });
+			table.Add(new Entry { parameter = trigger, trigger = true, delay = afterSeconds, method = method, argument = argument });
 		}
 
 		/// <summary>Hosting: when this trigger is set, after afterSeconds (default at once) of game time the current state becomes state.</summary>
@@ -95,7 +96,7 @@ namespace UnityEngine
 					if (a.destroyed) break;
 					if (!a.pending.Remove(p)) continue;
 					if (p.entry.state != null) a.currentState = p.entry.state;
-					if (p.entry.method != null) a.gameObject.SendMessage(p.entry.method);
+					if (p.entry.method != null) a.gameObject.SendMessage(p.entry.method, p.entry.argument);
 				}
 			}
 		}
