@@ -30,7 +30,7 @@ namespace Host
 		/// <summary>The project's 2D gravity (Globals.GravityConst; Weapon.RotateWeapon compares against it).</summary>
 		public static readonly Vector2 ProjectGravity = new Vector2(0f, -Globals.GravityConst);
 
-		int playerLayer, groundLayer, grenadeLayer, itemsLayer, ripLayer, bulletLayer;
+		int playerLayer, grenadeLayer, itemsLayer, ripLayer, bulletLayer;
 
 		// shared templates
 		GameObject shell, footsteps, landDust, splat, bulletBlast, bulletBlastPlayer, rip, ghost, superPower, grenade, rocket;
@@ -43,7 +43,6 @@ namespace Host
 		{
 			foreach (string layer in ProjectLayers) LayerMask.NameToLayer(layer);
 			playerLayer = LayerMask.NameToLayer("Player");
-			groundLayer = LayerMask.NameToLayer("Ground");
 			grenadeLayer = LayerMask.NameToLayer("grenade");
 			itemsLayer = LayerMask.NameToLayer("itemsLayer");
 			ripLayer = Globals.RipParentLayerIndex;

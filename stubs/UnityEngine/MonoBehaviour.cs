@@ -55,7 +55,7 @@ namespace UnityEngine
 		public static float deltaTime { get; internal set; }
 		public static float time { get; internal set; }
 		public static float timeScale = 1f;
-		public static float fixedDeltaTime = 0.02f;
+		internal static float fixedDeltaTime = 0.02f;
 	}
 
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }

@@ -63,14 +63,9 @@ namespace UnityEngine
 			int index = source.components.IndexOf((Component)(Object)original);
 			return (T)(Object)copy.components[index];
 		}
-		public static T Instantiate<T>(T original) where T : Object
-		{
-			Transform t = original is Component ? ((Component)(Object)original).transform : ((GameObject)(Object)original).transform;
-			return Instantiate(original, t.position, t.rotation);
-		}
 	}
 
-	public sealed class GameObject : Object, IEnumerable
+	public sealed class GameObject : Object
 	{
 		internal readonly List<Component> components = new List<Component>();
 		[NonSerialized] internal bool activeSelfValue = true, isAsset, keepOnLoad;
@@ -113,9 +108,6 @@ namespace UnityEngine
 			return c;
 		}
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
-		/// <summary>Hosting: children are enumerable so that a scene can be written as a collection initializer.</summary>
-		public void Add(GameObject child) { child.transform.SetParent(transform, false); }
-		IEnumerator IEnumerable.GetEnumerator() { return transform.GetEnumerator(); }
 
 		public Component GetComponent(Type type) { return components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed); }
 		public T GetComponent<T>() { return components.OfType<T>().FirstOrDefault(c => !((Component)(object)c).destroyed); }
@@ -203,11 +195,10 @@ namespace UnityEngine
 		public Vector3 localPosition { get { return localPositionValue; } set { localPositionValue = value; } }
 		public Quaternion localRotation { get { return localRotationValue; } set { localRotationValue = value; } }
 		public Vector3 localScale { get { return localScaleValue; } set { localScaleValue = value; } }
-		public Vector3 localEulerAngles { get { return localRotationValue.eulerAngles; } set { localRotationValue = Quaternion.Euler(value); } }
 
 		internal Vector3 lossyScale { get { return parentValue == null ? localScaleValue : Vector3.Scale(parentValue.lossyScale, localScaleValue); } }
-		public Vector3 TransformPoint(Vector3 p) { for (Transform t = this; t != null; t = t.parentValue) p = t.localPositionValue + t.localRotationValue * Vector3.Scale(t.localScaleValue, p); return p; }
-		public Vector3 InverseTransformPoint(Vector3 p)
+		internal Vector3 TransformPoint(Vector3 p) { for (Transform t = this; t != null; t = t.parentValue) p = t.localPositionValue + t.localRotationValue * Vector3.Scale(t.localScaleValue, p); return p; }
+		internal Vector3 InverseTransformPoint(Vector3 p)
 		{
 			if (parentValue != null) p = parentValue.InverseTransformPoint(p);
 			Vector3 q = Quaternion.Inverse(localRotationValue) * (p - localPositionValue);
@@ -225,7 +216,6 @@ namespace UnityEngine
 			get { return parentValue == null ? localRotationValue : parentValue.rotation * localRotationValue; }
 			set { localRotationValue = parentValue == null ? value : Quaternion.Inverse(parentValue.rotation) * value; }
 		}
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 right { get { return rotation * Vector3.right; } }
 		public Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(rotation) * direction; }
 
@@ -258,7 +248,6 @@ namespace UnityEngine
 			}
 			return t;
 		}
-		public Transform Find(string name) { return FindChild(name); }
 		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 	}
 
