@@ -17,14 +17,13 @@ namespace Game.Tests
 
 		static Play() { Engine.SceneLoaded += name => Loaded.Add(name); }
 
+		// one file a test run, so that runs at the same time don't read each other's saves
+		static readonly string path = Path.Combine(Path.GetTempPath(), "vikings-test-prefs-" + System.Environment.ProcessId + ".txt");
+
 		/// <summary>A fresh world starting at the scene; the saved prefs (if any) are written first, as a file the host reads.</summary>
 		public static void Start(string scene, int joysticks = 0, Dictionary<string, object> saved = null)
 		{
-			FreshStatics();
-			Log = new List<string>();
-			Loaded.Clear();
-			Engine.Log = Log.Add;
-			string path = Path.Combine(Path.GetTempPath(), "vikings-test-prefs.txt");
+			Fresh();
 			File.Delete(path);
 			if (saved != null)
 			{
@@ -38,6 +37,21 @@ namespace Game.Tests
 				PlayerPrefs.Save();
 			}
 			Host.Program.Start(scene, joysticks, path);
+		}
+
+		/// <summary>The game started again, as a new process: a fresh world at the scene, reading the prefs the last run saved.</summary>
+		public static void Restart(string scene, int joysticks = 0)
+		{
+			Fresh();
+			Host.Program.Start(scene, joysticks, path);
+		}
+
+		static void Fresh()
+		{
+			FreshStatics();
+			Log = new List<string>();
+			Loaded.Clear();
+			Engine.Log = Log.Add;
 		}
 
 		/// <summary>The game's static state as a new process has it: the values taken before any game code ran.</summary>
