@@ -254,7 +254,7 @@ namespace Host
 		static void GameTutorialPanel(Transform parent)
 		{
 			GameObject panel = Ui("TutorialPanel", parent, typeof(Image), typeof(Animator), typeof(FirstTutorial));
-			Label("Continue", panel.transform, 0, -420, "Press Jump to continue");
+			Label("Continue", panel.transform, 0, -420, "Press Jump (keyboard: Fire) to continue");
 			Animator animator = panel.GetComponent<Animator>();
 			animator.state = "Hidden";
 			animator.StateOnTrigger("showtutorial", "TutorialIn");
@@ -393,8 +393,8 @@ namespace Host
 					levels.Add(GameArena(prefabs, world, 2, GameLayout.Pit, l =>
 					{
 						GameFallZone(l);
-						GameRockFall(l, -2f, 10f, 3f);
-						GameRockFall(l, 2f, 10f, 4.5f);
+						GameRockFall(l, -3f, 10f, 3f);
+						GameRockFall(l, 3f, 10f, 4.5f);
 					}));
 					break;
 				case 3:
@@ -485,7 +485,17 @@ namespace Host
 			float lowY = layout == GameLayout.Floor ? -4f : -3f;
 			GameGround(l, "PlatformLeft", -11f, lowY, 8f, 1f);
 			GameGround(l, "PlatformRight", 11f, lowY, 8f, 1f);
-			GameGround(l, "PlatformMiddle", 0f, 2f, 10f, 1f);
+			if (layout == GameLayout.Floor)
+			{
+				GameGround(l, "PlatformMiddle", 0f, 2f, 10f, 1f);
+			}
+			else
+			{
+				// the column above the pit stays open (falling rocks, vikings dropping through)
+				GameGround(l, "PlatformMiddleLeft", -7f, 2f, 6f, 1f);
+				GameGround(l, "PlatformMiddleRight", 7f, 2f, 6f, 1f);
+				GameGround(l, "PlatformTop", 0f, 7f, 4f, 1f);
+			}
 			GameGround(l, "PlatformTopLeft", -14f, 6.5f, 6f, 1f);
 			GameGround(l, "PlatformTopRight", 14f, 6.5f, 6f, 1f);
 
@@ -496,7 +506,7 @@ namespace Host
 				Obj("SpawnPoint_" + (i + 1), spawns.transform).transform.localPosition = points[i];
 			}
 
-			GameSceneFlag(l, 0f, 3.5f);
+			GameSceneFlag(l, 0f, layout == GameLayout.Floor ? 3.5f : 8.5f);
 
 			GameObject bonuses = Obj("BonusSpawns", l);
 			Item.ItemType[] weapons = { Item.ItemType.Rifle, Item.ItemType.Shotgun, Item.ItemType.RocketLauncher, Item.ItemType.Sniper, Item.ItemType.MiniGun, Item.ItemType.FlameThrower };
@@ -505,8 +515,9 @@ namespace Host
 			GameBonusSpawn(prefabs, bonuses.transform, "WeaponSpawnLow", -11f, lowY + 1f, BonusSpawn.BonusType.WeaponStaticBonus, Item.ItemType.Pistol);
 			GameBonusSpawn(prefabs, bonuses.transform, "GrenadeSpawn", 11f, lowY + 1f, BonusSpawn.BonusType.WeaponStaticBonus, Item.ItemType.ThrowGrenade);
 			Item.ItemType[] items = { Item.ItemType.Life, Item.ItemType.Armor, Item.ItemType.Jetpack, Item.ItemType.Freeze };
-			GameBonusSpawn(prefabs, bonuses.transform, "ItemSpawnLeft", -3.5f, 3f, BonusSpawn.BonusType.ItemStaticBonus, items[(world + number) % items.Length]);
-			GameBonusSpawn(prefabs, bonuses.transform, "ItemSpawnRight", 3.5f, 3f, BonusSpawn.BonusType.ItemStaticBonus, items[(world + number + 1) % items.Length]);
+			float itemX = layout == GameLayout.Floor ? 3.5f : 7f;
+			GameBonusSpawn(prefabs, bonuses.transform, "ItemSpawnLeft", -itemX, 3f, BonusSpawn.BonusType.ItemStaticBonus, items[(world + number) % items.Length]);
+			GameBonusSpawn(prefabs, bonuses.transform, "ItemSpawnRight", itemX, 3f, BonusSpawn.BonusType.ItemStaticBonus, items[(world + number + 1) % items.Length]);
 
 			if (layout == GameLayout.Wrap) GameBigPortals(l);
 			features(l);

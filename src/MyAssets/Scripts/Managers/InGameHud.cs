@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -16,6 +17,8 @@ public class InGameHud : MonoBehaviour
     public GameObject CampaignWinCrown;
     // Seconds left on the timer when the level end process (the level end shake) starts
     public float LevelEndProcessTime = 5f;
+    // Seconds the first black screen takes to fade out (GameManager switches it off once the fade is over)
+    public float BlackScreenFadeTime = 1f;
 
     private GameManager gameManager;
     private Vector3[] panelSlotPositions;
@@ -218,6 +221,18 @@ public class InGameHud : MonoBehaviour
 
     public void RemoveBlackScreen()
     {
-        GameObject.Find("FirstBlackScreen").GetComponent<Image>().enabled = false;
+        StartCoroutine(FadeBlackScreen(GameObject.Find("FirstBlackScreen").GetComponent<Image>()));
+    }
+
+    private IEnumerator FadeBlackScreen(Image blackScreen)
+    {
+        Color shown = blackScreen.color;
+        for (float t = 0; t < BlackScreenFadeTime; t += Time.deltaTime)
+        {
+            blackScreen.color = new Color(shown.r, shown.g, shown.b, shown.a * (1 - t / BlackScreenFadeTime));
+            yield return null;
+        }
+        // switched off by GameManager.GameReady by now; it shows at full strength again behind the game over screen
+        blackScreen.color = shown;
     }
 }

@@ -16,7 +16,7 @@ public class LevelManager : MonoBehaviour
 
     // The levels of this game scene, in order (in the campaign, the level number of MatchSettingsManager is the index)
     public LevelSettings[] Levels;
-    // The world (planet) of this game scene: 0 for GameScene_1 ...
+    // The world (planet) of this game scene: 1 for GameScene_1 ... (MusicManager.MusicClips[WorldNumber] is its music)
     public int WorldNumber;
 
     [HideInInspector]
