@@ -1,0 +1,371 @@
+// The GameScene's arena levels (as LevelManager loads them) and the level features of each world.
+using System;
+using System.Collections.Generic;
+using DigitalRuby.RainMaker;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Host
+{
+	public static partial class Scenes
+	{
+		/// <summary>The arena levels of a world (versus plays them in turn), each a prefab with its ground, spawn points,
+		/// "Flag", bonus spawns and the world's level features.</summary>
+		static LevelManager.LevelSettings[] GameLevels(GamePrefabs prefabs, int world)
+		{
+			List<GameObject> levels = new List<GameObject>();
+			switch (world)
+			{
+				case 1:
+					levels.Add(GameArena(prefabs, world, 1, GameLayout.Floor, l =>
+					{
+						GamePortals(l, -18.5f, -8.5f, 18.5f, -8.5f);
+						GameDiamond(l, -14f, 9f);
+					}));
+					levels.Add(GameArena(prefabs, world, 2, GameLayout.Pit, l => GameBattut(l, 0f, -11f, 8f)));
+					break;
+				case 2:
+					levels.Add(GameArena(prefabs, world, 1, GameLayout.Floor, l =>
+					{
+						GameDarkBat(l, -14f, 5f);
+						GameDarkBat(l, 14f, 5f);
+						GameEye(l, -6f, 9f);
+						GameEye(l, 6f, 9f);
+					}));
+					levels.Add(GameArena(prefabs, world, 2, GameLayout.Pit, l =>
+					{
+						GameFallZone(l);
+						GameRockFall(l, -3f, 10f, 3f);
+						GameRockFall(l, 3f, 10f, 4.5f);
+					}));
+					break;
+				case 3:
+					levels.Add(GameArena(prefabs, world, 1, GameLayout.Pit, l =>
+					{
+						GameLava(l);
+						GameFallZone(l);
+					}));
+					levels.Add(GameArena(prefabs, world, 2, GameLayout.Floor, l =>
+					{
+						GameFade(l, "LavaGlow", 0f, -11f, 0.5f);
+						GameDiamond(l, 14f, 9f);
+					}));
+					break;
+				case 4:
+					levels.Add(GameArena(prefabs, world, 1, GameLayout.Floor, l =>
+					{
+						PhysicsMaterial2D ice = new PhysicsMaterial2D();
+						ice.name = "Ice";
+						ice.friction = 0f;
+						l.FindChild("Floor").GetComponent<BoxCollider2D>().sharedMaterial = ice;
+						GameDiamond(l, -14f, 9f);
+						GameDiamond(l, 14f, 9f);
+						GameDiamond(l, 0f, 4f);
+					}));
+					levels.Add(GameArena(prefabs, world, 2, GameLayout.Wrap, l => GameDiamond(l, 0f, 5f)));
+					break;
+				case 5:
+					levels.Add(GameArena(prefabs, world, 1, GameLayout.Floor, l =>
+					{
+						GameRunWorld(l, RunWorld.WorldActions.RotateWorld);
+						l.FindChild("Background").gameObject.AddComponent<WorldCameraFix>();
+					}));
+					levels.Add(GameArena(prefabs, world, 2, GameLayout.Pit, l =>
+					{
+						GameFallZone(l);
+						l.FindChild("Background").gameObject.AddComponent<WorldCameraFix>();
+					}));
+					break;
+				default:
+					levels.Add(GameArena(prefabs, world, 1, GameLayout.Wrap, l => GameRunWorld(l, RunWorld.WorldActions.MakeDark)));
+					levels.Add(GameArena(prefabs, world, 2, GameLayout.Floor, l =>
+					{
+						GamePortals(l, -18.5f, -8.5f, 18.5f, 7.5f);
+						GameDarkBat(l, 0f, 8f);
+					}));
+					break;
+			}
+
+			LevelManager.LevelSettings[] settings = new LevelManager.LevelSettings[levels.Count];
+			for (int i = 0; i < levels.Count; i++)
+			{
+				settings[i] = new LevelManager.LevelSettings { LevelObject = levels[i] };
+			}
+			return settings;
+		}
+
+		enum GameLayout { Floor, Pit, Wrap }
+
+		/// <summary>An arena (the camera sees x -21..21, y -12..12): Background (child 0), ground (tagged Ground, layer
+		/// Ground) with platforms, CharacterSpawnPoints (four points apart), the Flag, the BonusSpawns, then the features.
+		/// Floor: a full floor between two walls; Pit: the floor has a pit in its middle; Wrap: no walls, a pit, and the
+		/// big portals around the screen wrap the vikings, bullets, items and flag to the other side.</summary>
+		static GameObject GameArena(GamePrefabs prefabs, int world, int number, GameLayout layout, Action<Transform> features)
+		{
+			GameObject root = Obj("Level_" + world + "_" + number, null);
+			Transform l = root.transform;
+			GameObject background = Obj("Background", l, typeof(SpriteRenderer));
+			background.transform.localPosition = new Vector3(0, 0, 10);
+			background.GetComponent<SpriteRenderer>().sprite = Art("world_" + world + "_background");
+
+			float halfWidth = layout == GameLayout.Wrap ? 26f : 20f;
+			if (layout == GameLayout.Floor)
+			{
+				GameGround(l, "Floor", 0f, -10.5f, 40f, 1f);
+			}
+			else
+			{
+				float side = halfWidth - 4f;
+				GameGround(l, "Floor", -(4f + side / 2f), -10.5f, side, 1f);
+				GameGround(l, "FloorRight", 4f + side / 2f, -10.5f, side, 1f);
+			}
+			if (layout != GameLayout.Wrap)
+			{
+				GameGround(l, "LeftWall", -20.5f, 0f, 1f, 26f);
+				GameGround(l, "RightWall", 20.5f, 0f, 1f, 26f);
+			}
+			float lowY = layout == GameLayout.Floor ? -4f : -3f;
+			GameGround(l, "PlatformLeft", -11f, lowY, 8f, 1f);
+			GameGround(l, "PlatformRight", 11f, lowY, 8f, 1f);
+			if (layout == GameLayout.Floor)
+			{
+				GameGround(l, "PlatformMiddle", 0f, 2f, 10f, 1f);
+			}
+			else
+			{
+				// the column above the pit stays open (falling rocks, vikings dropping through)
+				GameGround(l, "PlatformMiddleLeft", -7f, 2f, 6f, 1f);
+				GameGround(l, "PlatformMiddleRight", 7f, 2f, 6f, 1f);
+				GameGround(l, "PlatformTop", 0f, 7f, 4f, 1f);
+			}
+			GameGround(l, "PlatformTopLeft", -14f, 6.5f, 6f, 1f);
+			GameGround(l, "PlatformTopRight", 14f, 6.5f, 6f, 1f);
+
+			GameObject spawns = Obj("CharacterSpawnPoints", l);
+			Vector2[] points = { new Vector2(-16f, -8.5f), new Vector2(16f, -8.5f), new Vector2(-11f, lowY + 1.5f), new Vector2(11f, lowY + 1.5f) };
+			for (int i = 0; i < points.Length; i++)
+			{
+				Obj("SpawnPoint_" + (i + 1), spawns.transform).transform.localPosition = points[i];
+			}
+
+			GameSceneFlag(l, 0f, layout == GameLayout.Floor ? 3.5f : 8.5f);
+
+			GameObject bonuses = Obj("BonusSpawns", l);
+			Item.ItemType[] weapons = { Item.ItemType.Rifle, Item.ItemType.Shotgun, Item.ItemType.RocketLauncher, Item.ItemType.Sniper, Item.ItemType.MiniGun, Item.ItemType.FlameThrower };
+			GameBonusSpawn(prefabs, bonuses.transform, "WeaponSpawnLeft", -14f, 7.5f, BonusSpawn.BonusType.WeaponStaticBonus, weapons[(world + number) % weapons.Length]);
+			GameBonusSpawn(prefabs, bonuses.transform, "WeaponSpawnRight", 14f, 7.5f, BonusSpawn.BonusType.WeaponStaticBonus, weapons[(world + number + 2) % weapons.Length]);
+			GameBonusSpawn(prefabs, bonuses.transform, "WeaponSpawnLow", -11f, lowY + 1f, BonusSpawn.BonusType.WeaponStaticBonus, Item.ItemType.Pistol);
+			GameBonusSpawn(prefabs, bonuses.transform, "GrenadeSpawn", 11f, lowY + 1f, BonusSpawn.BonusType.WeaponStaticBonus, Item.ItemType.ThrowGrenade);
+			Item.ItemType[] items = { Item.ItemType.Life, Item.ItemType.Armor, Item.ItemType.Jetpack, Item.ItemType.Freeze };
+			float itemX = layout == GameLayout.Floor ? 3.5f : 7f;
+			GameBonusSpawn(prefabs, bonuses.transform, "ItemSpawnLeft", -itemX, 3f, BonusSpawn.BonusType.ItemStaticBonus, items[(world + number) % items.Length]);
+			GameBonusSpawn(prefabs, bonuses.transform, "ItemSpawnRight", itemX, 3f, BonusSpawn.BonusType.ItemStaticBonus, items[(world + number + 1) % items.Length]);
+
+			if (layout == GameLayout.Wrap) GameBigPortals(l);
+			features(l);
+			return Engine.Prefab(root);
+		}
+
+		static GameObject GameGround(Transform parent, string name, float x, float y, float width, float height)
+		{
+			GameObject ground = Obj(name, parent, typeof(SpriteRenderer), typeof(BoxCollider2D));
+			ground.tag = "Ground";
+			ground.layer = LayerMask.NameToLayer("Ground");
+			ground.transform.localPosition = new Vector3(x, y, 0);
+			ground.GetComponent<SpriteRenderer>().sprite = Art("ground");
+			ground.GetComponent<BoxCollider2D>().size = new Vector2(width, height);
+			return ground;
+		}
+
+		static GameObject GameTrigger(Transform parent, string name, string tag, float x, float y, float width, float height)
+		{
+			GameObject trigger = Obj(name, parent, typeof(BoxCollider2D));
+			trigger.tag = tag;
+			trigger.transform.localPosition = new Vector3(x, y, 0);
+			BoxCollider2D box = trigger.GetComponent<BoxCollider2D>();
+			box.size = new Vector2(width, height);
+			box.isTrigger = true;
+			return trigger;
+		}
+
+		/// <summary>The level's flag (found by name "Flag", tagged flag): a vikings' CTF flag that falls and is picked up
+		/// by touch; outside CTF the GameManager hides it.</summary>
+		static void GameSceneFlag(Transform parent, float x, float y)
+		{
+			GameObject flag = Obj("Flag", parent, typeof(SpriteRenderer), typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(NetworkView), typeof(Flag));
+			flag.tag = "flag";
+			flag.transform.localPosition = new Vector3(x, y, 0);
+			flag.GetComponent<SpriteRenderer>().sprite = Art("flag");
+			flag.GetComponent<BoxCollider2D>().size = new Vector2(0.8f, 1.6f);
+		}
+
+		/// <summary>A bonus spawn: a weapon (WeaponItems in Item.ItemType order) or a bonus item (BonusItems: life,
+		/// freeze, armor, jetpack) spawns on it, again some time after it is picked up.</summary>
+		static void GameBonusSpawn(GamePrefabs prefabs, Transform parent, string name, float x, float y, BonusSpawn.BonusType type, Item.ItemType item)
+		{
+			GameObject go = Obj(name, parent, typeof(BonusSpawn));
+			go.transform.localPosition = new Vector3(x, y, 0);
+			BonusSpawn spawn = go.GetComponent<BonusSpawn>();
+			spawn.CurrentBonusType = type;
+			spawn.StaticBonusType = item;
+			spawn.WeaponBonusObjects = prefabs.WeaponItems;
+			spawn.ItemBonusObjects = prefabs.BonusItems;
+			spawn.FirstSpawnTime = 0f;
+			spawn.NextSpawnTime = type == BonusSpawn.BonusType.WeaponStaticBonus ? 5f : 10f;
+		}
+
+		// ---------------------------------------------------------------- level features
+
+		/// <summary>A portal pair: each a trigger whose child 0 is its turning light; a viking or bullet entering one comes
+		/// out beside the other.</summary>
+		static void GamePortals(Transform parent, float x1, float y1, float x2, float y2)
+		{
+			GameObject a = GamePortal(parent, "Portal_1", x1, y1);
+			GameObject b = GamePortal(parent, "Portal_2", x2, y2);
+			a.GetComponent<Portal>().SecondPortal = b;
+			b.GetComponent<Portal>().SecondPortal = a;
+		}
+
+		static GameObject GamePortal(Transform parent, string name, float x, float y)
+		{
+			GameObject portal = Obj(name, parent, typeof(SpriteRenderer), typeof(BoxCollider2D), typeof(Portal));
+			portal.transform.localPosition = new Vector3(x, y, 0);
+			portal.GetComponent<SpriteRenderer>().sprite = Art("portal");
+			BoxCollider2D box = portal.GetComponent<BoxCollider2D>();
+			box.size = new Vector2(1f, 3f);
+			box.isTrigger = true;
+			portal.GetComponent<Portal>().LightRotateSpeed = 90f;
+			Obj("Light", portal.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>().sprite = Art("portal_light");
+			return portal;
+		}
+
+		/// <summary>The big portals around the screen (children 0 top, 1 bottom, 2 left, 3 right, named BigPortal_1..4,
+		/// tagged bigportal): whatever crosses one comes out at the opposite one (the vikings, flag, items and bullets
+		/// do it themselves by the portal's name; BigPortal is an out portal here).</summary>
+		static void GameBigPortals(Transform parent)
+		{
+			GameObject frame = Obj("BigPortals", parent);
+			GameObject[] portals =
+			{
+				GameTrigger(frame.transform, "BigPortal_1", "bigportal", 0f, 14f, 56f, 4f),
+				GameTrigger(frame.transform, "BigPortal_2", "bigportal", 0f, -14f, 56f, 4f),
+				GameTrigger(frame.transform, "BigPortal_3", "bigportal", -24f, 0f, 4f, 32f),
+				GameTrigger(frame.transform, "BigPortal_4", "bigportal", 24f, 0f, 4f, 32f),
+			};
+			int[] opposite = { 1, 0, 3, 2 };
+			for (int i = 0; i < 4; i++)
+			{
+				BigPortal big = portals[i].AddComponent<BigPortal>();
+				big.OutPortal = true;
+				big.SecondBigPortal = portals[opposite[i]];
+			}
+		}
+
+		/// <summary>The trampoline (tagged batut, bouncy): a viking landing on it bounces.</summary>
+		static void GameBattut(Transform parent, float x, float y, float width)
+		{
+			GameObject battut = Obj("Battut", parent, typeof(SpriteRenderer), typeof(BoxCollider2D), typeof(Animator), typeof(BounceBattut));
+			battut.tag = "batut";
+			battut.transform.localPosition = new Vector3(x, y, 0);
+			battut.GetComponent<SpriteRenderer>().sprite = Art("battut");
+			PhysicsMaterial2D bouncy = new PhysicsMaterial2D();
+			bouncy.name = "Battut";
+			bouncy.bounciness = 0.9f;
+			BoxCollider2D box = battut.GetComponent<BoxCollider2D>();
+			box.size = new Vector2(width, 1f);
+			box.sharedMaterial = bouncy;
+			Animator animator = battut.GetComponent<Animator>();
+			animator.state = "Idle";
+			animator.StateOnTrigger("jump_batut", "Jump");
+			animator.StateOnTrigger("jump_batut", "Idle", GameBattutJump);
+		}
+
+		/// <summary>Below the pit: a viking falling in dies (tagged fallspike).</summary>
+		static void GameFallZone(Transform parent)
+		{
+			GameTrigger(parent, "FallZone", "fallspike", 0f, -15f, 60f, 2f);
+		}
+
+		/// <summary>A falling rock: child 0 (tagged fallingrock) falls after FallTimer, hurts the viking it hits, and
+		/// comes back up once it has left the screen.</summary>
+		static void GameRockFall(Transform parent, float x, float y, float timer)
+		{
+			GameObject fall = Obj("RockFall", parent, typeof(RockFall));
+			fall.transform.localPosition = new Vector3(x, y, 0);
+			fall.GetComponent<RockFall>().FallTimer = timer;
+			GameObject rock = Obj("Rock", fall.transform, typeof(SpriteRenderer), typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(Rock));
+			rock.tag = "fallingrock";
+			rock.GetComponent<SpriteRenderer>().sprite = Art("rock");
+			rock.GetComponent<Rigidbody2D>().isKinematic = true;
+			rock.GetComponent<BoxCollider2D>().size = new Vector2(1.2f, 1.2f);
+		}
+
+		/// <summary>A bat hanging in the dark: child 0 its eyes, shut and opened now and then.</summary>
+		static void GameDarkBat(Transform parent, float x, float y)
+		{
+			GameObject bat = Obj("DarkBat", parent, typeof(SpriteRenderer), typeof(DarkBat));
+			bat.transform.localPosition = new Vector3(x, y, 1);
+			bat.GetComponent<SpriteRenderer>().sprite = Art("dark_bat");
+			Obj("Eyes", bat.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>().sprite = Art("dark_bat_eyes");
+		}
+
+		static void GameEye(Transform parent, float x, float y)
+		{
+			GameObject eye = Obj("Eye", parent, typeof(SpriteRenderer), typeof(Animator), typeof(EyeAnimation));
+			eye.transform.localPosition = new Vector3(x, y, 2);
+			eye.GetComponent<SpriteRenderer>().sprite = Art("eye");
+			eye.GetComponent<Animator>().state = "Idle";
+			EyeAnimation animation = eye.GetComponent<EyeAnimation>();
+			animation.EyeCloseRandomerRange = new Vector2(2f, 5f);
+			animation.EyeOpenRandomerRange = new Vector2(0.2f, 0.5f);
+		}
+
+		/// <summary>The lava pit (a trigger tagged fire, layer fire: it burns) with a fish jumping out of it now and then
+		/// and a glow fading in and out.</summary>
+		static void GameLava(Transform parent)
+		{
+			GameObject lava = GameTrigger(parent, "Lava", "fire", 0f, -11.5f, 8f, 2f);
+			lava.layer = LayerMask.NameToLayer("fire");
+			lava.AddComponent<SpriteRenderer>().sprite = Art("lava");
+			GameFade(parent, "LavaGlow", 0f, -10.5f, 0.5f);
+
+			GameObject fish = Obj("LavaFish", parent, typeof(LavaFish));
+			fish.transform.localPosition = new Vector3(0, -11f, 0);
+			LavaFish lavaFish = fish.GetComponent<LavaFish>();
+			lavaFish.StartPositionXRange = new Vector2(-3f, 3f);
+			lavaFish.FishAnimateTime = 4f;
+			GameObject body = Obj("Fish", fish.transform, typeof(SpriteRenderer), typeof(Animator));
+			body.GetComponent<SpriteRenderer>().sprite = Art("lava_fish");
+			Animator animator = body.GetComponent<Animator>();
+			animator.state = "Hidden";
+			animator.StateOnTrigger("jump", "Jump");
+			animator.StateOnTrigger("jump", "Hidden", 1.5f);
+		}
+
+		static void GameFade(Transform parent, string name, float x, float y, float minimum)
+		{
+			GameObject fade = Obj(name, parent, typeof(SpriteRenderer), typeof(DynamicFadeObject));
+			fade.transform.localPosition = new Vector3(x, y, 1);
+			fade.GetComponent<SpriteRenderer>().sprite = Art(name.ToLower());
+			DynamicFadeObject dynamic = fade.GetComponent<DynamicFadeObject>();
+			dynamic.CurrentRendererType = DynamicFadeObject.RendererType.SprRenderer;
+			dynamic.MinFadeLimit = minimum;
+		}
+
+		static void GameDiamond(Transform parent, float x, float y)
+		{
+			GameObject diamond = Obj("ShinningDiamond", parent, typeof(SpriteRenderer), typeof(ShinningDiamond));
+			diamond.transform.localPosition = new Vector3(x, y, 1);
+			diamond.GetComponent<SpriteRenderer>().sprite = Art("diamond");
+		}
+
+		/// <summary>The level's world action, a second after it starts (RotateWorld turns on the level's Animator).</summary>
+		static void GameRunWorld(Transform level, RunWorld.WorldActions action)
+		{
+			Animator animator = level.gameObject.AddComponent<Animator>();
+			animator.state = "WorldRotating";
+			animator.enabled = false;
+			level.gameObject.AddComponent<RunWorld>().CurrentWorldAction = action;
+		}
+	}
+}
