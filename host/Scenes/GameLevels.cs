@@ -86,11 +86,12 @@ namespace Host
 					break;
 			}
 
-			LevelManager.LevelSettings[] settings = new LevelManager.LevelSettings[levels.Count];
+			LevelManager.LevelSettings[] settings = new LevelManager.LevelSettings[levels.Count + 1];
 			for (int i = 0; i < levels.Count; i++)
 			{
 				settings[i] = new LevelManager.LevelSettings { LevelObject = levels[i] };
 			}
+			settings[levels.Count] = BossLevel(prefabs, world);
 			return settings;
 		}
 

@@ -61,11 +61,13 @@ namespace Host
 			GameObject enemies = Obj("EnemyManager", managers.transform, typeof(EnemyManager));
 			EnemyManager enemyManager = enemies.GetComponent<EnemyManager>();
 			enemyManager.EnemiesParent = Obj("EnemiesParent", enemies.transform).transform;
-			// the campaign waves of each level (later issue): one holder a level, so that LevelWaves[level] is there
+			// the campaign waves of each level: one holder a level, so that LevelWaves[level] is there
 			enemyManager.LevelWaves = new Transform[levelManager.Levels.Length];
 			for (int i = 0; i < levelManager.Levels.Length; i++)
 			{
 				enemyManager.LevelWaves[i] = Obj("Level_" + (i + 1) + "_Waves", enemies.transform).transform;
+				if (levelManager.Levels[i].IsBossLevel) BossWaves(prefabs, world, enemyManager.LevelWaves[i]);
+				else CampaignWaves(prefabs, world, i, enemyManager.LevelWaves[i]);
 			}
 
 			GameHud();
