@@ -9,7 +9,7 @@ using UnityEngine;
 
 namespace Host
 {
-	public static class Program
+	public static partial class Program
 	{
 		public static int Main(string[] args)
 		{
@@ -49,9 +49,26 @@ namespace Host
 			ILookup<int, InputLine> byFrame = script.ToLookup(l => l.Frame);
 			for (int frame = 1; frame <= frames && !Engine.QuitRequested; frame++)
 			{
-				foreach (InputLine line in byFrame[frame]) Rewired.ReInput.SetInput(line.Player, line.Action, line.Value);
+				foreach (InputLine line in byFrame[frame])
+				{
+					if (line.Player < 0) Open(line.Action);
+					else Rewired.ReInput.SetInput(line.Player, line.Action, line.Value);
+				}
 				Engine.Step();
 			}
+		}
+	}
+
+	public static partial class Program
+	{
+		/// <summary>`frame;open;CANVAS`: what MainMenuManager's missing online item would do (no game script opens the online
+		/// menu): the main menu canvas off, that canvas on and its menu sent MenuIn(true).</summary>
+		static void Open(string canvas)
+		{
+			GameObject.Find("MainMenuCanvas").GetComponent<Canvas>().enabled = false;
+			GameObject menu = GameObject.Find(canvas);
+			menu.GetComponent<Canvas>().enabled = true;
+			menu.SendMessage("MenuIn", true);
 		}
 	}
 
@@ -72,6 +89,7 @@ namespace Host
 				string line = raw.Trim();
 				if (line.Length == 0 || line.StartsWith("#")) continue;
 				string[] p = line.Split(';');
+				if (p[1] == "open") { yield return new InputLine { Frame = int.Parse(p[0]), Player = -1, Action = p[2] }; continue; }
 				yield return new InputLine { Frame = int.Parse(p[0]), Player = int.Parse(p[1]), Action = p[2], Value = float.Parse(p[3], CultureInfo.InvariantCulture) };
 			}
 		}

@@ -556,7 +556,7 @@ public class CreateMatchCanvas : MenuManager
 			serializedString = gameMode + "+" + GameTitleForJoin + "+" + killsCount;
 			GameName = Globals.WinkingsOnLineMatchType;
 			PlayersCount = PlayerCountIntValues[ItemsHorizontalCounter];
-			NetworkManager.instance.StartServer(RoomName, GameName, PlayersCount, string.Empty, PortNumber, serializedString);
+			NetworkManager.instance.StartServer(RoomName, GameName, PlayersCount, ServerPassword, PortNumber, serializedString);
 			CreateMatchStatusText.text = "Creating Server";
 			ServerIsStarted = true;
 

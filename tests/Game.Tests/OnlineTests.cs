@@ -1,0 +1,205 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class OnlineTests
+	{
+		static Canvas Canvas(string name) { return Play.Find(name).GetComponent<Canvas>(); }
+		static GameObject Copy(GameObject template) { return Object.Instantiate(template, Vector3.zero, Quaternion.identity); }
+		static string Status() { return Play.Find("StatusText").GetComponent<Text>().text; }
+
+		/// <summary>The host-list cell's texts (name, match type, players, map), as the join menu shows them.</summary>
+		static string[] HostCell()
+		{
+			Transform cell = Play.Find("JoinMatchCanvas").GetComponent<JoinMatchCanvas>().ScrollViewParent.transform.GetChild(0);
+			return new[] { 1, 2, 3, 5 }.Select(i => cell.GetChild(i).GetComponent<Text>().text).ToArray();
+		}
+
+		/// <summary>No game script opens the online menu from the main menu (MainMenuManager never uses its
+		/// OnlineGameModeMenuCanvas), so the test does what that missing caller would: main menu off, online menu in.</summary>
+		static void OpenOnlineMenu()
+		{
+			Play.Start("MainMenu");
+			Play.Seconds(1.5f);
+			Canvas("MainMenuCanvas").enabled = false;
+			Canvas("OnlineGameModeCanvas").enabled = true;
+			Play.Find("OnlineGameModeCanvas").GetComponent<OnlineGameModeMenu>().MenuIn(true);
+			Play.Seconds(0.5f);
+		}
+
+		/// <summary>Online menu -> create match: the server's name and password typed in, the players count moved that many
+		/// steps, then down to Create and Start.</summary>
+		static void CreateMatch(string name, string password = "", int morePlayers = 0)
+		{
+			OpenOnlineMenu();
+			Play.Press(0, "Fire");
+			Play.Seconds(1f);
+			Play.Find("ServerName").GetComponent<InputField>().text = name;
+			Play.Press(0, "Move Vertical", -1);
+			for (int i = 0; i < morePlayers; i++) Play.Press(0, "Move Horizontal", -1);
+			Play.Find("Password").GetComponent<InputField>().text = password;
+			Play.Press(0, "Move Vertical", -1);
+			Play.Press(0, "Move Vertical", -1);
+			Play.Press(0, "Start");
+			Play.Seconds(0.5f);
+		}
+
+		/// <summary>The join menu of the one process (the other peer's, as the stand-in has only this process): in, then the
+		/// host list refreshed.</summary>
+		static void OpenJoinMenu()
+		{
+			Canvas("JoinMatchCanvas").enabled = true;
+			Play.Find("JoinMatchCanvas").GetComponent<JoinMatchCanvas>().MenuIn(true);
+			Play.Seconds(1f);
+			Play.Press(0, "WeaponDrop");
+			Play.Seconds(1f);
+		}
+
+		static void TypePassword(string password)
+		{
+			Play.Find("PasswordInput").GetComponent<InputField>().text = password;
+			Play.Press(0, "Start");
+			Play.Seconds(0.5f);
+		}
+
+		[Fact]
+		public void CreatedMatchIsJoinedAndItsLevelLoadsOnline()
+		{
+			CreateMatch("Valhalla");
+			Assert.Equal("Waiting... (1 / 2 )", Status());
+
+			OpenJoinMenu();
+			Assert.Equal(new[] { "Server Name:  Valhalla", "Match Type:  Deathmatch", "Players:  1 / 2", "Map:  NUSA" }, HostCell());
+			Play.Press(0, "Start");
+			Play.Seconds(1.5f);
+			Assert.True(Canvas("ChoosePlayerMenu").enabled);
+
+			// this player joins and picks the first viking; the other peer's choice arrives as its RPCs
+			ChooseCharactersMenu lobby = Play.Find("ChoosePlayerMenu").GetComponent<ChooseCharactersMenu>();
+			Play.Press(0, "Start");
+			Play.Seconds(1f);
+			Play.Press(0, "Start");
+			NetworkView view = lobby.GetComponent<NetworkView>();
+			view.RPC("CharacterChooseRPC", RPCMode.All, 0, 0, "Other", view.viewID);
+			Play.Seconds(1f);
+			view.RPC("CharacterChooseRPC", RPCMode.All, 0, 0, "Other", view.viewID);
+			view.RPC("AssignPlayerIdsRPC", RPCMode.All, 2, Network.connections[0]);
+			Play.Seconds(0.5f);
+			Assert.True(lobby.StartWhenReady.activeSelf);
+
+			Play.Press(0, "Start");
+			Play.Seconds(4f);
+			Assert.Equal(new[] { "MainMenu", "GameScene_1" }, Play.Loaded);
+			Assert.Equal(0, OnlineGlobalPlayersManager.instance.CurrentCharacterPlayerId);
+			Assert.Empty(Play.Errors);
+		}
+
+		[Fact]
+		public void MatchWaitsForThePlayersCountChosen()
+		{
+			CreateMatch("Asgard", "", 1);
+			OpenJoinMenu();
+			Assert.Equal("Players:  1 / 3", HostCell()[2]);
+			Play.Press(0, "Start");
+			Play.Seconds(1f);
+			Assert.Equal("Waiting... (2 / 3 )", Status());
+			Assert.False(Canvas("ChoosePlayerMenu").enabled);
+		}
+
+		[Fact]
+		public void WrongPasswordOrGoneServerShowsTheMessageAndTheMenuStaysUsable()
+		{
+			CreateMatch("Midgard", "odin");
+			OpenJoinMenu();
+			GameObject protectedMark = Play.Find("JoinMatchCanvas").GetComponent<JoinMatchCanvas>().ScrollViewParent.transform.GetChild(0).GetChild(6).gameObject;
+			Assert.True(protectedMark.activeSelf);
+			Play.Press(0, "Start");
+			Assert.NotNull(Play.Find("PasswordPanel"));
+
+			TypePassword("thor");
+			Assert.NotNull(Play.Find("WrongPassword"));
+			Assert.Equal("Waiting... (1 / 2 )", Status());
+			TypePassword("odin");
+			Assert.True(Canvas("ChoosePlayerMenu").enabled);
+
+			// a server gone since the list came: the join fails with the message; Back and refresh still work
+			CreateMatch("Midgard", "odin");
+			OpenJoinMenu();
+			Play.Find("CreateMatchCanvas").GetComponent<CreateMatchCanvas>().DisconnectServer();
+			Play.Press(0, "Start");
+			TypePassword("odin");
+			Assert.NotNull(Play.Find("WrongPassword"));
+			Play.Press(0, "Back");
+			Assert.Null(Play.Find("PasswordPanel"));
+			Play.Press(0, "WeaponDrop");
+			Play.Seconds(3.5f);
+			Assert.NotNull(Play.Find("NoMatchFound"));
+		}
+
+		[Fact]
+		public void LostConnectionBringsBackTheMainMenuWithTheServerMessage()
+		{
+			CreateMatch("Jotunheim");
+			OpenJoinMenu();
+			Play.Press(0, "Start");
+			Play.Seconds(1f);
+			Network.Disconnect();
+			Play.Seconds(0.5f);
+			Assert.Equal(new[] { "MainMenu", "MainMenu" }, Play.Loaded);
+			ServerMsgBox box = Play.Find("WarningsCanvas").transform.GetChild(0).GetComponent<ServerMsgBox>();
+			Assert.True(box.IsInvoking("ShowMsg"));
+			Assert.False(OnlineGlobalPlayersManager.instance.DisconnectedFromServerFlag);
+		}
+
+		[Fact]
+		public void EachSerializerWritesStateThatAnotherObjectReads()
+		{
+			Play.Start("MainMenu");
+			MatchSettingsManager.OnlinePlaying = true;
+			GameObject box = Play.Find("ChooseTeamCanvas").GetComponent<ChooseTeam>().PlayerBoxes[0];
+			GameObject boxFrom = Copy(box), boxTo = Copy(box);
+			boxFrom.transform.localPosition = new Vector3(-300, 50, 0);
+			NetworkView.Synchronize(boxFrom.GetComponent<NetworkView>(), boxTo.GetComponent<NetworkView>());
+			Assert.Equal(new Vector3(-300, 50, 0), boxTo.transform.localPosition);
+
+			Play.Start("GameScene_1", 1, new System.Collections.Generic.Dictionary<string, object> { { "Gunar", 0 }, { "Einar", 1 } });
+			Play.Seconds(1f);
+			MatchSettingsManager.OnlinePlaying = true;
+			GameManager game = Object.FindObjectOfType<GameManager>();
+
+			// viking: life, wins, kills and place
+			VikingsController[] vikings = Object.FindObjectsOfType<VikingsController>();
+			VikingsController from = vikings[0], to = vikings[1];
+			from.Life = 40f; from.WinCount = 2; from.KillCount = 3; from.transform.position = new Vector3(5, 1, 0);
+			NetworkView.Synchronize(from.GetComponent<NetworkView>(), to.GetComponent<NetworkView>());
+			Assert.Equal(new object[] { 40f, 2, 3, from.PlayerIndex }, new object[] { to.Life, to.WinCount, to.KillCount, to.PlayerIndex });
+
+			// flag: place and scale
+			GameObject flagFrom = Copy(game.FlagPrefab), flagTo = Copy(game.FlagPrefab);
+			flagFrom.transform.position = new Vector3(-3, 4, 0);
+			flagFrom.transform.localScale = new Vector3(-1, 1, 1);
+			NetworkView.Synchronize(flagFrom.GetComponent<NetworkView>(), flagTo.GetComponent<NetworkView>());
+			Assert.Equal(new[] { new Vector3(-3, 4, 0), new Vector3(-1, 1, 1) }, new[] { flagTo.transform.position, flagTo.transform.localScale });
+
+			// bonus item (one not from a spawn): place and the view id it carries
+			GameObject itemFrom = Copy(Object.FindObjectOfType<Item>().gameObject), itemTo = Copy(itemFrom);
+			itemFrom.GetComponent<Item>().bonusSpawnParent = null;
+			itemFrom.GetComponent<BonusItemNetworkSerializer>().viewId = from.GetComponent<NetworkView>().viewID;
+			itemFrom.transform.position = new Vector3(7, -2, 0);
+			NetworkView.Synchronize(itemFrom.GetComponent<NetworkView>(), itemTo.GetComponent<NetworkView>());
+			Assert.Equal(from.GetComponent<NetworkView>().viewID, itemTo.GetComponent<BonusItemNetworkSerializer>().viewId);
+			Assert.Equal(new Vector3(7, -2, 0), itemTo.transform.position);
+
+			// ghost: scale
+			GameObject ghost = from.GhostPrefabObject;
+			GameObject ghostFrom = Copy(ghost), ghostTo = Copy(ghost);
+			ghostFrom.transform.localScale = new Vector3(-1, 1, 1);
+			NetworkView.Synchronize(ghostFrom.GetComponent<NetworkView>(), ghostTo.GetComponent<NetworkView>());
+			Assert.Equal(new Vector3(-1, 1, 1), ghostTo.transform.localScale);
+			Assert.Empty(Play.Errors);
+		}
+	}
+}
