@@ -9,7 +9,7 @@ using UnityEngine;
 
 namespace Host
 {
-	public static partial class Program
+	public static class Program
 	{
 		public static int Main(string[] args)
 		{
@@ -57,10 +57,7 @@ namespace Host
 				Engine.Step();
 			}
 		}
-	}
 
-	public static partial class Program
-	{
 		/// <summary>`frame;open;CANVAS`: what MainMenuManager's missing online item would do (no game script opens the online
 		/// menu): the main menu canvas off, that canvas on and its menu sent MenuIn(true).</summary>
 		static void Open(string canvas)

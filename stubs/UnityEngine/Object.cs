@@ -51,7 +51,10 @@ namespace UnityEngine
 				if (type.IsAssignableFrom(typeof(GameObject))) found.Add(go);
 				found.AddRange(go.components.Where(c => type.IsInstanceOfType(c) && !c.destroyed));
 			}
-			return found.ToArray();
+			// an array of the type asked for, as Unity's, so that `as T[]` works on it
+			Object[] typed = (Object[])Array.CreateInstance(type, found.Count);
+			found.CopyTo(typed);
+			return typed;
 		}
 		public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
 
