@@ -14,6 +14,7 @@ namespace Host
 		static LevelManager.LevelSettings[] GameLevels(GamePrefabs prefabs, int world)
 		{
 			List<GameObject> levels = new List<GameObject>();
+			// the first level of each world is the one a versus match opens with
 			switch (world)
 			{
 				case 1:
@@ -22,37 +23,42 @@ namespace Host
 						GamePortals(l, -18.5f, -8.5f, 18.5f, -8.5f);
 						GameDiamond(l, -14f, 9f);
 					}));
-					levels.Add(GameArena(prefabs, world, 2, GameLayout.Pit, l => GameBattut(l, 0f, -11f, 8f)));
-					break;
-				case 2:
-					levels.Add(GameArena(prefabs, world, 1, GameLayout.Floor, l =>
+					levels.Add(GameArena(prefabs, world, 2, GameLayout.Floor, l =>
 					{
 						GameDarkBat(l, -14f, 5f);
 						GameDarkBat(l, 14f, 5f);
 						GameEye(l, -6f, 9f);
 						GameEye(l, 6f, 9f);
 					}));
-					levels.Add(GameArena(prefabs, world, 2, GameLayout.Pit, l =>
+					break;
+				case 2:
+					levels.Add(GameArena(prefabs, world, 1, GameLayout.Pit, l =>
 					{
 						GameFallZone(l);
 						GameRockFall(l, -3f, 10f, 3f);
 						GameRockFall(l, 3f, 10f, 4.5f);
+						// above the left corner of the floor: a rock that no viking stops lies where it fell, and hurts
+						// whoever runs into it
+						GameRockFall(l, -19f, 10f, 12f);
+					}));
+					levels.Add(GameArena(prefabs, world, 2, GameLayout.Floor, l =>
+					{
+						GameFade(l, "CaveGlow", 0f, 9f, 0.5f);
+						GameDiamond(l, -14f, 9f);
+						GameDiamond(l, 14f, 9f);
 					}));
 					break;
 				case 3:
-					levels.Add(GameArena(prefabs, world, 1, GameLayout.Pit, l =>
+					levels.Add(GameArena(prefabs, world, 1, GameLayout.Pit, l => GameBattut(l, 0f, -11f, 8f)));
+					levels.Add(GameArena(prefabs, world, 2, GameLayout.Pit, l =>
 					{
 						GameLava(l);
 						GameFallZone(l);
 					}));
-					levels.Add(GameArena(prefabs, world, 2, GameLayout.Floor, l =>
-					{
-						GameFade(l, "LavaGlow", 0f, -11f, 0.5f);
-						GameDiamond(l, 14f, 9f);
-					}));
 					break;
 				case 4:
-					levels.Add(GameArena(prefabs, world, 1, GameLayout.Floor, l =>
+					levels.Add(GameArena(prefabs, world, 1, GameLayout.Wrap, l => GameDiamond(l, 0f, 5f)));
+					levels.Add(GameArena(prefabs, world, 2, GameLayout.Floor, l =>
 					{
 						PhysicsMaterial2D ice = new PhysicsMaterial2D();
 						ice.name = "Ice";
@@ -62,12 +68,11 @@ namespace Host
 						GameDiamond(l, 14f, 9f);
 						GameDiamond(l, 0f, 4f);
 					}));
-					levels.Add(GameArena(prefabs, world, 2, GameLayout.Wrap, l => GameDiamond(l, 0f, 5f)));
 					break;
 				case 5:
 					levels.Add(GameArena(prefabs, world, 1, GameLayout.Floor, l =>
 					{
-						GameRunWorld(l, RunWorld.WorldActions.RotateWorld);
+						GameRunWorld(l.FindChild("Background"), RunWorld.WorldActions.RotateWorld);
 						l.FindChild("Background").gameObject.AddComponent<WorldCameraFix>();
 					}));
 					levels.Add(GameArena(prefabs, world, 2, GameLayout.Pit, l =>
@@ -77,10 +82,14 @@ namespace Host
 					}));
 					break;
 				default:
-					levels.Add(GameArena(prefabs, world, 1, GameLayout.Wrap, l => GameRunWorld(l, RunWorld.WorldActions.MakeDark)));
-					levels.Add(GameArena(prefabs, world, 2, GameLayout.Floor, l =>
+					levels.Add(GameArena(prefabs, world, 1, GameLayout.Box, l =>
 					{
+						GameRunWorld(l, RunWorld.WorldActions.ChangeGravity);
 						GamePortals(l, -18.5f, -8.5f, 18.5f, 7.5f);
+					}));
+					levels.Add(GameArena(prefabs, world, 2, GameLayout.Wrap, l =>
+					{
+						GameRunWorld(l, RunWorld.WorldActions.MakeDark);
 						GameDarkBat(l, 0f, 8f);
 					}));
 					break;
@@ -95,12 +104,13 @@ namespace Host
 			return settings;
 		}
 
-		enum GameLayout { Floor, Pit, Wrap }
+		enum GameLayout { Floor, Pit, Wrap, Box }
 
 		/// <summary>An arena (the camera sees x -21..21, y -12..12): Background (child 0), ground (tagged Ground, layer
 		/// Ground) with platforms, CharacterSpawnPoints (four points apart), the Flag, the BonusSpawns, then the features.
-		/// Floor: a full floor between two walls; Pit: the floor has a pit in its middle; Wrap: no walls, a pit, and the
-		/// big portals around the screen wrap the vikings, bullets, items and flag to the other side.</summary>
+		/// Floor: a full floor between two walls; Box: a Floor with a ceiling (for the world whose gravity turns over);
+		/// Pit: the floor has a pit in its middle; Wrap: no walls, a pit, and the big portals around the screen wrap the
+		/// vikings, rockets, items and flag to the other side.</summary>
 		static GameObject GameArena(GamePrefabs prefabs, int world, int number, GameLayout layout, Action<Transform> features)
 		{
 			GameObject root = Obj("Level_" + world + "_" + number, null);
@@ -110,7 +120,8 @@ namespace Host
 			background.GetComponent<SpriteRenderer>().sprite = Art("world_" + world + "_background");
 
 			float halfWidth = layout == GameLayout.Wrap ? 26f : 20f;
-			if (layout == GameLayout.Floor)
+			bool full = layout == GameLayout.Floor || layout == GameLayout.Box;
+			if (full)
 			{
 				GameGround(l, "Floor", 0f, -10.5f, 40f, 1f);
 			}
@@ -125,10 +136,14 @@ namespace Host
 				GameGround(l, "LeftWall", -20.5f, 0f, 1f, 26f);
 				GameGround(l, "RightWall", 20.5f, 0f, 1f, 26f);
 			}
-			float lowY = layout == GameLayout.Floor ? -4f : -3f;
+			if (layout == GameLayout.Box)
+			{
+				GameGround(l, "Ceiling", 0f, 10.5f, 40f, 1f);
+			}
+			float lowY = full ? -4f : -3f;
 			GameGround(l, "PlatformLeft", -11f, lowY, 8f, 1f);
 			GameGround(l, "PlatformRight", 11f, lowY, 8f, 1f);
-			if (layout == GameLayout.Floor)
+			if (full)
 			{
 				GameGround(l, "PlatformMiddle", 0f, 2f, 10f, 1f);
 			}
@@ -149,7 +164,7 @@ namespace Host
 				Obj("SpawnPoint_" + (i + 1), spawns.transform).transform.localPosition = points[i];
 			}
 
-			GameSceneFlag(l, 0f, layout == GameLayout.Floor ? 3.5f : 8.5f);
+			GameSceneFlag(l, 0f, full ? 3.5f : 8.5f);
 
 			GameObject bonuses = Obj("BonusSpawns", l);
 			Item.ItemType[] weapons = { Item.ItemType.Rifle, Item.ItemType.Shotgun, Item.ItemType.RocketLauncher, Item.ItemType.Sniper, Item.ItemType.MiniGun, Item.ItemType.FlameThrower };
@@ -158,7 +173,7 @@ namespace Host
 			GameBonusSpawn(prefabs, bonuses.transform, "WeaponSpawnLow", -11f, lowY + 1f, BonusSpawn.BonusType.WeaponStaticBonus, Item.ItemType.Pistol);
 			GameBonusSpawn(prefabs, bonuses.transform, "GrenadeSpawn", 11f, lowY + 1f, BonusSpawn.BonusType.WeaponStaticBonus, Item.ItemType.ThrowGrenade);
 			Item.ItemType[] items = { Item.ItemType.Life, Item.ItemType.Armor, Item.ItemType.Jetpack, Item.ItemType.Freeze };
-			float itemX = layout == GameLayout.Floor ? 3.5f : 7f;
+			float itemX = full ? 3.5f : 7f;
 			GameBonusSpawn(prefabs, bonuses.transform, "ItemSpawnLeft", -itemX, 3f, BonusSpawn.BonusType.ItemStaticBonus, items[(world + number) % items.Length]);
 			GameBonusSpawn(prefabs, bonuses.transform, "ItemSpawnRight", itemX, 3f, BonusSpawn.BonusType.ItemStaticBonus, items[(world + number + 1) % items.Length]);
 
@@ -175,6 +190,11 @@ namespace Host
 			ground.transform.localPosition = new Vector3(x, y, 0);
 			ground.GetComponent<SpriteRenderer>().sprite = Art("ground");
 			ground.GetComponent<BoxCollider2D>().size = new Vector2(width, height);
+			// the thrown grenades are 3D bodies: they land on (and are armed by) a 3D collider on layer "fire", one as
+			// wide as the ground, so that a grenade rolling along it meets no seam
+			GameObject grenadeGround = Obj("GrenadeGround", ground.transform, typeof(Collider));
+			grenadeGround.layer = LayerMask.NameToLayer("fire");
+			grenadeGround.GetComponent<Collider>().size = new Vector3(width, height, 1f);
 			return ground;
 		}
 
@@ -287,8 +307,8 @@ namespace Host
 			GameTrigger(parent, "FallZone", "fallspike", 0f, -15f, 60f, 2f);
 		}
 
-		/// <summary>A falling rock: child 0 (tagged fallingrock) falls after FallTimer, hurts the viking it hits, and
-		/// comes back up once it has left the screen.</summary>
+		/// <summary>A falling rock: child 0 (tagged fallingrock) falls FallTimer after the level starts, hurts the viking it
+		/// hits (and is gone with its RockFall), and comes back up FallTimer after it has left the screen (through a pit).</summary>
 		static void GameRockFall(Transform parent, float x, float y, float timer)
 		{
 			GameObject fall = Obj("RockFall", parent, typeof(RockFall));
@@ -360,13 +380,28 @@ namespace Host
 			diamond.GetComponent<SpriteRenderer>().sprite = Art("diamond");
 		}
 
-		/// <summary>The level's world action, a second after it starts (RotateWorld turns on the level's Animator).</summary>
-		static void GameRunWorld(Transform level, RunWorld.WorldActions action)
+		/// <summary>The level's world action, a second after it starts, on the given object: RotateWorld turns on its
+		/// Animator (whose clip turns it: GameWorldRotationClip), ChangeGravity turns the gravity over, MakeDark has nothing
+		/// to switch in RunWorld (the level is dark by its art).</summary>
+		static void GameRunWorld(Transform world, RunWorld.WorldActions action)
 		{
-			Animator animator = level.gameObject.AddComponent<Animator>();
+			Animator animator = world.gameObject.AddComponent<Animator>();
 			animator.state = "WorldRotating";
 			animator.enabled = false;
-			level.gameObject.AddComponent<RunWorld>().CurrentWorldAction = action;
+			if (action == RunWorld.WorldActions.RotateWorld) world.gameObject.AddComponent<GameWorldRotationClip>();
+			world.gameObject.AddComponent<RunWorld>().CurrentWorldAction = action;
+		}
+	}
+
+	/// <summary>Stands for the world-rotation clip of RunWorld's Animator (clips can't be had): while that Animator is
+	/// enabled, its GameObject turns about z at DegreesPerSecond.</summary>
+	public class GameWorldRotationClip : MonoBehaviour
+	{
+		public float DegreesPerSecond = 6f;
+
+		void Update()
+		{
+			if (GetComponent<Animator>().enabled) transform.Rotate(Vector3.forward, DegreesPerSecond * Time.deltaTime);
 		}
 	}
 }
