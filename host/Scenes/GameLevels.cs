@@ -57,7 +57,12 @@ namespace Host
 					}));
 					break;
 				case 4:
-					levels.Add(GameArena(prefabs, world, 1, GameLayout.Wrap, l => GameDiamond(l, 0f, 5f)));
+					levels.Add(GameArena(prefabs, world, 1, GameLayout.Wrap, l =>
+					{
+						GameDiamond(l, 0f, 5f);
+						// a rocket launcher where the first viking starts: its rockets cross the big portals too
+						GameBonusSpawn(prefabs, l.FindChild("BonusSpawns"), "RocketSpawn", -16f, -9f, BonusSpawn.BonusType.WeaponStaticBonus, Item.ItemType.RocketLauncher);
+					}));
 					levels.Add(GameArena(prefabs, world, 2, GameLayout.Floor, l =>
 					{
 						PhysicsMaterial2D ice = new PhysicsMaterial2D();
@@ -261,7 +266,7 @@ namespace Host
 		}
 
 		/// <summary>The big portals around the screen (children 0 top, 1 bottom, 2 left, 3 right, named BigPortal_1..4,
-		/// tagged bigportal): whatever crosses one comes out at the opposite one (the vikings, flag, items and bullets
+		/// tagged bigportal): whatever crosses one comes out at the opposite one (the vikings, flag, items and rockets
 		/// do it themselves by the portal's name; BigPortal is an out portal here).</summary>
 		static void GameBigPortals(Transform parent)
 		{

@@ -93,6 +93,30 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ARocketFiredOffTheLeftEdgeComesInFromTheRightAndHitsTheVikingThere()
+		{
+			Match(4);
+			VikingsController einar = Viking("Einar");
+			// Gunar starts on a rocket launcher: he takes it, turns left and fires
+			Play.Press(0, "WeaponDrop");
+			Play.Press(0, "Move Horizontal", -1);
+			Rewired.ReInput.SetInput(0, "Fire", 1);
+			Play.Frames(2);
+			Rewired.ReInput.SetInput(0, "Fire", 0);
+			GrenadeLauncher rocket = Object.FindObjectOfType<GrenadeLauncher>();
+			List<float> path = new List<float>();
+			for (int i = 0; i < 60 && rocket != null; i++)
+			{
+				path.Add(rocket.transform.position.x);
+				Play.Frames(1);
+			}
+
+			Assert.True(path.Min() < -20f);
+			Assert.True(path.Last() > 15f);
+			Assert.True(einar.Life < 100f);
+		}
+
+		[Fact]
 		public void TheFlagFallingIntoThePitComesOutAtTheTop()
 		{
 			Match(4, 2);
