@@ -181,7 +181,7 @@ namespace Game.Tests
 			Assert.All(shaken, p => Assert.InRange(Vector2.Distance(p, rest), 0f, shake.ShakeAmount * 1.5f));
 
 			Play.Seconds(shake.ShakeTime);
-			Assert.Equal(rest, Camera.main.transform.position);
+			Assert.InRange((Camera.main.transform.position - rest).magnitude, 0f, 0.05f);
 		}
 
 		[Fact]

@@ -2153,6 +2153,7 @@ public class GameManager : MonoBehaviour {
         {
             UpdateCharacters();
         }
+        MoveCameraPerspective();
     }
 
     private void NewPlayerJoinInput()
