@@ -211,7 +211,7 @@ namespace Host
 			kit.Grenade = BossGrenade<EnemyGrenade>(kit, "BossGrenade", 1f, false);
 			kit.SunBullet = BossGrenade<SunBossBullet>(kit, "SunBossBullet", 0.3f, true);
 			kit.SunBullet.GetComponent<SunBossBullet>().ActivateSpeed = 1f;
-			kit.DragonBullet = BossShot<DragonBullet>(kit, "DragonFireBall", 1f, 50f);
+			kit.DragonBullet = BossShot<DragonBullet>(kit, "DragonFireBall", 1f, 30f);
 
 			// the windmill's rocket: thrown up, it turns, then flies at the nearest viking (tag enemy: the viking it
 			// touches takes its damage and it blows); when it goes, the windmill throws the next one
@@ -560,7 +560,7 @@ namespace Host
 				animator.state = "Wave";
 				animator.enabled = false;
 				DragonChild child = part.AddComponent<DragonChild>();
-				child.DragonHitChildDamage = 20f;
+				child.DragonHitChildDamage = 1f;
 				child.hitSoundsArray = BossClips("dragon_child_hit", 2, 0.2f);
 				child.explosionClipsArray = BossClips("dragon_child_explosion", 2, 0.8f);
 				child.ExplosinParticleSystemPrefab = kit.Explosion;
@@ -578,7 +578,7 @@ namespace Host
 			dragon.Life = 1500f;
 			dragon.LifeIncreaseConstsArray = new[] { 1200f, 1500f, 1900f, 2400f };
 			dragon.MoveSpeed = 9f;
-			dragon.ShootInterval = 1.5f;
+			dragon.ShootInterval = 2f;
 			dragon.ShootForce = 800f;
 			return Engine.Prefab(dragon.gameObject);
 		}

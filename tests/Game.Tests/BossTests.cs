@@ -1,0 +1,175 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class BossTests
+	{
+		static GameManager Game() { return UnityEngine.Object.FindObjectOfType<GameManager>(); }
+		static VikingsController Viking()
+		{
+			return Game().AllCharactersInGame.Select(v => v.GetComponent<VikingsController>()).FirstOrDefault(v => !v.IsDead);
+		}
+
+		/// <summary>The boss level (the third) of the world as the single-player menus leave it: campaign, the difficulty,
+		/// the first vikings (one alone plays on the keyboard; two: Gunar on a gamepad, Einar on the keyboard); the tutorial dismissed and the countdown waited for.</summary>
+		static void BossLevel(int world, GameManager.GameDifficulty difficulty, int vikings = 1)
+		{
+			Play.Start("GameScene_" + world, vikings - 1);
+			MatchSettingsManager.IsCampaign = true;
+			MatchSettingsManager.Matchtype = Globals.CampaignMatchTypeNumber;
+			MatchSettingsManager.GameDifficulty = difficulty;
+			MatchSettingsManager.CurrentWorldNumber = world - 1;
+			MatchSettingsManager.CurrentCampaignLevelNumber = 2;
+			SharedMenuManager.Instance.IsInGame = true;
+			GlobalPlayersManager.Instance.Reset();
+			string[] keys = { Globals.GunarKey, Globals.EinarKey };
+			for (int i = 0; i < vikings; i++)
+			{
+				GlobalPlayer joined = new GlobalPlayer();
+				joined.player = Rewired.ReInput.players.GetPlayer(i);
+				joined.playerId = i;
+				GlobalPlayersManager.Instance.PlayerIds.Add(joined);
+				PlayerPrefs.SetInt(keys[i], i);
+			}
+			PlayerPrefs.SetInt(Globals.TotalInGamePlayersCountString, vikings);
+			BattleOptionsManager.instance.ResetBattleOptionsManager();
+			Play.Seconds(1.5f);
+			Play.Press(0, vikings > 1 ? "Jump" : "Fire");
+			WaitFor(() => Game().GameIsStarted, 10f);
+		}
+
+		static void WaitFor(Func<bool> condition, float seconds)
+		{
+			for (float t = 0; t < seconds && !condition(); t += 0.25f) Play.Seconds(0.25f);
+			Assert.True(condition());
+		}
+
+		/// <summary>The boss, once its wave has brought it in.</summary>
+		static T Boss<T>() where T : Enemy
+		{
+			WaitFor(() => UnityEngine.Object.FindObjectOfType<T>() != null, 10f);
+			return UnityEngine.Object.FindObjectOfType<T>();
+		}
+
+		/// <summary>The viking goes up to the boss (on its left, or its right when side is 1, facing it) and swings the
+		/// sword, up to `times` times or until the boss is dying.</summary>
+		static void Hit(Enemy boss, int times, int side = -1)
+		{
+			VikingsController viking = Viking();
+			for (int i = 0; i < times && boss && !boss.Dying && !boss.isDead; i++)
+			{
+				viking.transform.position = boss.transform.position + new Vector3(1.5f * side, 0, 0);
+				viking.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
+				Play.Press(viking.PlayerIndex, "Move Horizontal", -side);
+				viking.transform.position = boss.transform.position + new Vector3(1.5f * side, 0, 0);
+				Play.Press(viking.PlayerIndex, "Fire");
+			}
+		}
+
+		[Fact]
+		public void J18_TheWindmillFallsAfterItsLifeAndItsDeathEndsWorld2ThroughTheGapSceneIntoWorld3Unlocked()
+		{
+			BossLevel(2, GameManager.GameDifficulty.Easy);
+			Windmillboss windmill = (Windmillboss)Boss<Windmillboss>();
+			Hit(windmill, 30);
+			Assert.True(windmill.Dying);
+			Assert.False(windmill.isDead);
+			Assert.Equal(new[] { "GameScene_2" }, Play.Loaded);
+
+			WaitFor(() => Play.Loaded.Count == 3, 15f);
+			Assert.Equal(new[] { "GameScene_2", "GapScene", "GameScene_3" }, Play.Loaded);
+			Assert.Equal(1, SavesManager.GetInt("campaign_world_unlocked_easy_2", 0));
+			Assert.Equal(2, MatchSettingsManager.CurrentWorldNumber);
+			Assert.Equal(0, MatchSettingsManager.CurrentCampaignLevelNumber);
+			Assert.Empty(Play.Errors);
+		}
+
+		[Fact]
+		public void J18_TheDragonDiesAfterItsLifeAndItsDeathEndsTheLastWorldAtTheMainMenu()
+		{
+			BossLevel(6, GameManager.GameDifficulty.Easy, 2);
+			DragonBoss dragon = (DragonBoss)Boss<DragonBoss>();
+			// the viking swings at the head from the front, and only while it is on screen (only then do hits count)
+			for (int i = 0; i < 400 && !dragon.Dying; i++)
+			{
+				if (Mathf.Abs(dragon.transform.position.x) < 16f) Hit(dragon, 1, dragon.transform.right.x > 0 ? 1 : -1);
+				else Play.Frames(6);
+			}
+			Assert.True(dragon.Dying);
+
+			WaitFor(() => Play.Loaded.Count == 3, 20f);
+			Assert.Equal(new[] { "GameScene_6", "GapScene", "MainMenu" }, Play.Loaded);
+			Assert.Empty(Play.Errors);
+		}
+
+		[Fact]
+		public void TheGapSceneAfterWorld4SavesTheNextWorldForTheDifficultyAndTheFifthVersusPlanet()
+		{
+			Play.Start("GameScene_4");
+			MatchSettingsManager.IsCampaign = true;
+			MatchSettingsManager.GameDifficulty = GameManager.GameDifficulty.Insanity;
+			MatchSettingsManager.CurrentWorldNumber = 3;
+			Play.Frames(2);
+			SceneManager.LoadScene("GapScene");
+			Play.Seconds(3f);
+
+			Assert.Equal(new[] { "GameScene_4", "GapScene", "GameScene_5" }, Play.Loaded);
+			Assert.Equal(1, SavesManager.GetInt("campaign_world_unlocked_viking_4", 0));
+			Assert.Equal(0, SavesManager.GetInt("campaign_world_unlocked_easy_4", 0));
+			Assert.Equal(1, SavesManager.GetInt(Globals.CurrentVersusUnlockedWorldString + "4", 0));
+			Assert.Equal(0, SavesManager.GetInt(Globals.CurrentVersusUnlockedWorldString + "3", 0));
+		}
+
+		[Fact]
+		public void TheSunThrowsItsRingAsStickingBulletsThenTheRingComesBackAfterItsDamagableInterval()
+		{
+			BossLevel(1, GameManager.GameDifficulty.Medium);
+			SunBoss sun = (SunBoss)Boss<SunBoss>();
+			SpriteRenderer ring = sun.transform.GetChild(0).GetChild(0).GetComponent<SpriteRenderer>();
+			Assert.True(ring.enabled);
+			Assert.Null(UnityEngine.Object.FindObjectOfType<SunBossBullet>());
+
+			WaitFor(() => !ring.enabled, 6f);
+			Assert.Equal(6, UnityEngine.Object.FindObjectsOfType<SunBossBullet>().Length);
+			Play.Seconds(sun.DamagableStateInterval - 0.5f);
+			Assert.False(ring.enabled);
+			Play.Seconds(1f);
+			Assert.True(ring.enabled);
+		}
+
+		[Fact]
+		public void TheJumperComesAfterTheTerminalAndItsShieldTakesEveryHitUntilAGrenadeBlastDropsItForThreeSeconds()
+		{
+			BossLevel(3, GameManager.GameDifficulty.Medium);
+			TerminalBoss terminal = (TerminalBoss)Boss<TerminalBoss>();
+			float speed = terminal.MoveSpeed, half = terminal.Life / 2f;
+			while (terminal.Life >= half)
+			{
+				Assert.Equal(speed, terminal.MoveSpeed);
+				Hit(terminal, 1);
+			}
+			Assert.True(terminal.MoveSpeed >= speed * 2);
+			Hit(terminal, 10);
+			Assert.True(terminal.isDead);
+			Assert.Null(UnityEngine.Object.FindObjectOfType<JumperBoss>());
+
+			JumperBoss jumper = (JumperBoss)Boss<JumperBoss>();
+			Play.Seconds(1f);
+			float life = jumper.Life;
+			Hit(jumper, 2);
+			Assert.Equal(life, jumper.Life);
+			Assert.True(jumper.ShieldObject.activeSelf);
+
+			jumper.GrenadeDamageAction();
+			Assert.False(jumper.ShieldObject.activeSelf);
+			Hit(jumper, 2);
+			Assert.Equal(life - 100f, jumper.Life);
+			Play.Seconds(3f);
+			Assert.True(jumper.ShieldObject.activeSelf);
+		}
+	}
+}
