@@ -301,7 +301,9 @@ namespace Host
 			{
 				At(Obj("FlameParticle", points, typeof(ParticleSystem)), 0.6f, 0f);
 				GameObject stream = At(Obj("FlameStream", points, typeof(ParticleSystem), typeof(FlameThrowerParticleCollider)), 0.6f, 0f);
+				// the stream's particles burn what they reach (FlameThrowerParticleCollider.OnParticleCollision)
 				ParticleSystem ps = stream.GetComponent<ParticleSystem>();
+				ps.collisionMessages = true;
 				ps.loop = true;
 				ps.startLifetime = 0.5f;
 				ps.startSize = 1f;

@@ -114,7 +114,7 @@ namespace UnityEngine
 		public static Vector2 gravity = defaultGravity;
 		static readonly HashSet<Pair> ignoredPairs = new HashSet<Pair>();
 		static readonly HashSet<int> ignoredLayers = new HashSet<int>();
-		const int IgnoreRaycastLayer = 2;
+		internal const int IgnoreRaycastLayer = 2;
 
 		internal static void Reset() { gravity = defaultGravity; ignoredPairs.Clear(); ignoredLayers.Clear(); }
 

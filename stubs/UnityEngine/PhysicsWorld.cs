@@ -1,6 +1,9 @@
 // Stand-in for the Unity engine's physics simulation (Box2D and PhysX behind Physics2D and Physics), not Unity API:
 // at each fixed step bodies take gravity and forces, move by their velocity and stop (or bounce) a skin away from
-// solid colliders; then overlapping pairs raise OnTrigger*/OnCollision* Enter, Stay and Exit on both sides.
+// solid colliders; then overlapping pairs raise OnTrigger*/OnCollision* Enter, Stay and Exit on both sides, and each
+// playing particle system that sends collision messages sends OnParticleCollision(other GameObject) to its own scripts
+// for each 3D collider its particles' reach meets (a segment along its transform.right, startSpeed * startLifetime long,
+// tested like Linecast: enabled colliders of active objects, triggers too, not on the Ignore Raycast layer).
 // Axis-aligned: boxes (and circles, by their bounds when blocking) in x and y, no rotation, no friction.
 using System;
 using System.Collections.Generic;
@@ -81,7 +84,7 @@ namespace UnityEngine
 		[ModuleInitializer]
 		internal static void Hook()
 		{
-			Engine.FixedStep += dt => { Physics2D.ForgetDestroyed(); Flat.Step(dt); Solid.Step(dt); };
+			Engine.FixedStep += dt => { Physics2D.ForgetDestroyed(); Flat.Step(dt); Solid.Step(dt); Solid.Particles(); };
 			Engine.Resetting += () => { Physics2D.Reset(); Flat.contacts.Clear(); Solid.contacts.Clear(); };
 		}
 #pragma warning restore CA2255
@@ -118,6 +121,28 @@ namespace UnityEngine
 			}
 			foreach (Item item in items) item.box = item.shape.Box;
 			Touches(items);
+		}
+
+		/// <summary>Each playing particle system with collision messages tells its own scripts about the colliders its reach meets.</summary>
+		void Particles()
+		{
+			List<ParticleSystem> systems = Engine.SceneObjects().Where(go => go.activeInHierarchy)
+				.SelectMany(go => go.components.OfType<ParticleSystem>()).Where(ps => !ps.destroyed && ps.collisionMessages && ps.isPlaying).ToList();
+			if (systems.Count == 0) return;
+			List<Item> items = Gather();
+			foreach (ParticleSystem ps in systems)
+			{
+				float reach = ps.startSpeed * ps.startLifetime;
+				if (reach <= 0f) continue;
+				Vector2 start = ps.transform.position, end = start + (Vector2)(ps.transform.right * reach);
+				foreach (Item item in items)
+				{
+					if (item.shape.Layer == Physics2D.IgnoreRaycastLayer || Enter(item, start, end) < 0f) continue;
+					GameObject other = ((Component)item.shape).gameObject;
+					foreach (MonoBehaviour mb in ps.GetComponents<MonoBehaviour>())
+						if (!mb.destroyed) Engine.Send(mb, "OnParticleCollision", other);
+				}
+			}
 		}
 
 		/// <summary>Moves a body by its velocity, x then y; a dynamic body's solid colliders stop a skin short of other solid colliders.</summary>

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (rendering and particles): Renderer, SpriteRenderer, TrailRenderer, Sprite, Material,
 // TextMesh, ParticleSystem. Nothing is drawn: each keeps the state the scripts set (enabled, colour, sprite, text,
-// playing), and art that can't be had is a blank named placeholder.
+// playing), and art that can't be had is a blank named placeholder. A particle system that sends collision messages
+// is reached by the physics step (PhysicsWorld.cs), which sends OnParticleCollision.
 using System;
 using System.Collections.Generic;
 
@@ -62,6 +63,9 @@ namespace UnityEngine
 	/// <summary>Emits nothing: keeps its settings and whether it plays or is paused (a Component, as in Unity).</summary>
 	public class ParticleSystem : Component
 	{
+		/// <summary>Hosting: the Collision module's "send collision messages"; while playing, its particles' reach
+		/// (startSpeed * startLifetime along transform.right) sends OnParticleCollision for each collider it meets.</summary>
+		public bool collisionMessages;
 		public bool loop = true;
 		public Color startColor = Color.white;
 		public float startLifetime = 5f;

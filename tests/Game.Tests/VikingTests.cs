@@ -1,0 +1,394 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>J11 viking controls, J12 damage, death and respawn, J13 items and bonuses, in a versus GameScene.</summary>
+	public class VikingTests
+	{
+		const float Floor = -9.1f;
+
+		static VikingsController Viking(int player) { return Object.FindObjectsOfType<VikingsController>().First(v => v.PlayerIndex == player); }
+
+		/// <summary>A versus match of Gunar (player 0, left) and Einar (player 1, right), played from the fight on; options
+		/// sets the battle options as the variants menu would, before the vikings come in.</summary>
+		static void Match(int matchType = 3, System.Action<BattleOptionsManager> options = null)
+		{
+			Play.Start("GameScene_1", 2);
+			Host.Scenes.PrepareVersus(matchType, 2);
+			if (options != null) options(BattleOptionsManager.instance);
+			for (int i = 0; i < 40 && (Object.FindObjectsOfType<VikingsController>().Length < 2 || !Viking(1).PlayerReady); i++)
+			{
+				Play.Press(0, "Jump");
+				Play.Seconds(0.4f);
+			}
+			Assert.True(Viking(1).PlayerReady);
+			foreach (GameObject item in GameObject.FindGameObjectsWithTag("Item")) Object.Destroy(item);
+			// each turns to the other (a viking that has not moved yet faces no side)
+			Rewired.ReInput.SetInput(0, "Move Horizontal", 1f);
+			Rewired.ReInput.SetInput(1, "Move Horizontal", -1f);
+			Play.Frames(1);
+			Rewired.ReInput.SetInput(0, "Move Horizontal", 0f);
+			Rewired.ReInput.SetInput(1, "Move Horizontal", 0f);
+			Play.Frames(2);
+		}
+
+		/// <summary>Einar standing at x on the floor (to the right of Gunar, at -16).</summary>
+		static VikingsController Target(float x)
+		{
+			VikingsController einar = Viking(1);
+			einar.transform.position = new Vector3(x, Floor, 0f);
+			Play.Frames(2);
+			return einar;
+		}
+
+		/// <summary>An item of the type put where the viking stands, picked up with WeaponDrop.</summary>
+		static void Give(VikingsController v, Item.ItemType type)
+		{
+			BonusSpawn spawn = Object.FindObjectOfType<BonusSpawn>();
+			GameObject prefab = (int)type < 8 ? spawn.WeaponBonusObjects[(int)type] : spawn.ItemBonusObjects[0];
+			GameObject item = (GameObject)Object.Instantiate(prefab, v.transform.position, Quaternion.identity);
+			item.GetComponent<Item>().itemType = type;
+			Play.Frames(2);
+			Play.Press(v.PlayerIndex, "WeaponDrop");
+		}
+
+		/// <summary>The level floor's 3D collider on layer "fire" that grenades land on.</summary>
+		static void GrenadeFloor()
+		{
+			GameObject floor = Object.FindObjectsOfType<BoxCollider2D>().First(b => b.name == "Floor").gameObject;
+			GameObject solid = new GameObject("FloorFire", typeof(Collider));
+			solid.layer = LayerMask.NameToLayer("fire");
+			solid.transform.SetParent(floor.transform, false);
+			solid.GetComponent<Collider>().size = new Vector3(40f, 1f, 1f);
+		}
+
+		static int Shots(string name) { return Object.FindObjectsOfType<Transform>().Count(t => t.name.StartsWith(name) && t.gameObject.activeInHierarchy); }
+
+		// ---------------------------------------------------------------- J11 viking controls
+
+		[Fact]
+		public void VikingRunsJumpsAndLands()
+		{
+			Match();
+			VikingsController gunar = Viking(0);
+			Rewired.ReInput.SetInput(0, "Move Horizontal", 1f);
+			Play.Seconds(0.5f);
+			Rewired.ReInput.SetInput(0, "Move Horizontal", 0f);
+			Play.Frames(2);
+			Assert.InRange(gunar.transform.position.x, -13f, -11f);
+			Assert.Equal(0f, gunar.GetComponent<Rigidbody2D>().velocity.x);
+
+			Rewired.ReInput.SetInput(0, "Move Horizontal", -1f);
+			Play.Frames(6);
+			Rewired.ReInput.SetInput(0, "Move Horizontal", 0f);
+			Assert.Equal(-1, gunar.horizontalFacing);
+
+			Rewired.ReInput.SetInput(0, "Jump", 1f);
+			Play.Seconds(0.3f);
+			Assert.False(gunar._grounded);
+			Assert.True(gunar.transform.position.y > Floor + 2f);
+			Rewired.ReInput.SetInput(0, "Jump", 0f);
+			Play.Seconds(1.5f);
+			Assert.True(gunar._grounded);
+			Assert.InRange(gunar.transform.position.y, Floor - 0.05f, Floor + 0.05f);
+			Assert.Empty(Play.Errors);
+		}
+
+		[Fact]
+		public void JetpackCarriesTheVikingUpWhileJumpIsHeld()
+		{
+			Match();
+			VikingsController gunar = Viking(0);
+			Give(gunar, Item.ItemType.Jetpack);
+			Assert.True(gunar.GotJetPack);
+			Rewired.ReInput.SetInput(0, "Jump", 1f);
+			Play.Seconds(1.2f);
+			Assert.Equal(gunar.JetpackBoostForce, gunar.GetComponent<Rigidbody2D>().velocity.y, 3);
+			Assert.True(gunar.JetpackObject.transform.GetChild(0).GetComponent<ParticleSystem>().isPlaying);
+			Assert.True(gunar.transform.position.y > Floor + 8f);
+			Rewired.ReInput.SetInput(0, "Jump", 0f);
+			Play.Seconds(2f);
+			Assert.True(gunar._grounded);
+			Assert.Empty(Play.Errors);
+		}
+
+		[Theory]
+		[InlineData(Item.ItemType.Pistol)]
+		[InlineData(Item.ItemType.Rifle)]
+		[InlineData(Item.ItemType.Sniper)]
+		[InlineData(Item.ItemType.MiniGun)]
+		[InlineData(Item.ItemType.Shotgun)]
+		[InlineData(Item.ItemType.RocketLauncher)]
+		[InlineData(Item.ItemType.ThrowGrenade)]
+		[InlineData(Item.ItemType.FlameThrower)]
+		public void EachWeaponHurtsTheVikingItIsFiredAt(Item.ItemType weapon)
+		{
+			Match();
+			GrenadeFloor();
+			VikingsController gunar = Viking(0), einar = Target(weapon == Item.ItemType.ThrowGrenade ? -9f : -12.5f);
+			Give(gunar, weapon);
+			Assert.True(gunar.WeGotWeapon);
+			Rewired.ReInput.SetInput(0, "Fire", 1f);
+			Play.Frames(weapon == Item.ItemType.ThrowGrenade ? 3 : 20);
+			Rewired.ReInput.SetInput(0, "Fire", 0f);
+			Play.Seconds(2.5f);
+			Assert.True(einar.Life < 100f, weapon + ": " + einar.Life);
+			Assert.Equal(100f, gunar.Life);
+			Assert.Empty(Play.Errors);
+		}
+
+		[Fact]
+		public void PistolFiredFacingLeftGoesLeft()
+		{
+			Match();
+			VikingsController gunar = Viking(0);
+			gunar.transform.position = new Vector3(-5f, Floor, 0f);
+			Give(gunar, Item.ItemType.Pistol);
+			Rewired.ReInput.SetInput(0, "Move Horizontal", -1f);
+			Play.Frames(2);
+			Rewired.ReInput.SetInput(0, "Move Horizontal", 0f);
+			Play.Frames(2);
+			Rewired.ReInput.SetInput(0, "Fire", 1f);
+			Play.Frames(1);
+			Rewired.ReInput.SetInput(0, "Fire", 0f);
+			Play.Frames(10);
+			Transform bullet = Object.FindObjectsOfType<Transform>().First(t => t.name.StartsWith("PistolBullet"));
+			Assert.True(bullet.position.x < gunar.transform.position.x - 2f);
+		}
+
+		[Fact]
+		public void CooldownHoldsTheSniperButNotThePistol()
+		{
+			Match();
+			VikingsController gunar = Viking(0);
+			Give(gunar, Item.ItemType.Sniper);
+			Play.Press(0, "Fire");
+			Play.Press(0, "Fire");
+			Assert.Equal(1, Shots("SniperBullet"));
+			Play.Seconds(1.5f);
+			Play.Press(0, "Fire");
+			Assert.Equal(1, Shots("SniperBullet"));
+			Play.Seconds(0.5f);
+
+			Give(gunar, Item.ItemType.Pistol);
+			Play.Press(0, "Fire");
+			Play.Press(0, "Fire");
+			Assert.Equal(2, Shots("PistolBullet"));
+		}
+
+		[Fact]
+		public void ThreeGrenadesThenTheHandIsEmpty()
+		{
+			Match();
+			GrenadeFloor();
+			VikingsController gunar = Viking(0);
+			Give(gunar, Item.ItemType.ThrowGrenade);
+			for (int i = 0; i < 3; i++)
+			{
+				Assert.True(gunar.WeGotWeapon);
+				Play.Press(0, "Fire");
+				Play.Seconds(0.3f);
+			}
+			Assert.False(gunar.WeGotWeapon);
+			Assert.Equal(3, Shots("Grenade(Clone)"));
+			Assert.Equal(100f, gunar.Life);
+		}
+
+		[Fact]
+		public void SwordHitsTheVikingInReach()
+		{
+			Match();
+			VikingsController einar = Target(-14.6f);
+			Play.Press(0, "Fire");
+			Play.Seconds(0.5f);
+			Assert.Equal(50f, einar.Life);
+			Assert.Empty(Play.Errors);
+		}
+
+		[Fact]
+		public void DroppedWeaponIsThrownAndCanBePickedUpAgain()
+		{
+			Match();
+			VikingsController gunar = Viking(0);
+			Give(gunar, Item.ItemType.Shotgun);
+			Play.Press(0, "WeaponDrop");
+			Assert.False(gunar.WeGotWeapon);
+			Item thrown = Object.FindObjectsOfType<Item>().Single();
+			Assert.True(thrown.ThrownItem);
+			Assert.Equal(Item.ItemType.Shotgun, thrown.itemType);
+			Play.Seconds(2f);
+			Assert.InRange(thrown.transform.position.y, -10f, -9f);
+
+			gunar.transform.position = new Vector3(thrown.transform.position.x, Floor, 0f);
+			Play.Frames(2);
+			Play.Press(0, "WeaponDrop");
+			Assert.True(gunar.WeGotWeapon);
+			Assert.Equal(Item.ItemType.Shotgun, gunar.CurrentWeaponItem);
+			Assert.Empty(Play.Errors);
+		}
+
+		[Fact]
+		public void SuperPowerHurtsTheVikingsAround()
+		{
+			Match();
+			VikingsController gunar = Viking(0), einar = Target(-13f);
+			Give(gunar, Item.ItemType.SuperPower);
+			Assert.True(gunar.GotSuperPower);
+			Play.Press(0, "Fire");
+			Play.Seconds(1f);
+			Assert.True(einar.IsDead);
+			Assert.Equal(100f, gunar.Life);
+			Assert.False(gunar.GotSuperPower);
+		}
+
+		// ---------------------------------------------------------------- J12 damage, death, respawn
+
+		[Fact]
+		public void KillIsCountedOnTheHudAndTheRipFalls()
+		{
+			Match();
+			VikingsController gunar = Viking(0), einar = Target(-14.6f);
+			Play.Press(0, "Fire");
+			Play.Seconds(0.6f);
+			Play.Press(0, "Fire");
+			Play.Seconds(0.2f);
+			Assert.True(einar.IsDead);
+			Assert.Equal("1", gunar.KillCountTextObject.GetComponent<Text>().text);
+			Assert.Equal("0", einar.KillCountTextObject.GetComponent<Text>().text);
+			GameObject rip = einar.RipObject;
+			Assert.True(rip.transform.position.y > Floor + 1f);
+			Play.Seconds(1.5f);
+			Assert.True(rip.GetComponent<Rigidbody2D>().isKinematic);
+			Assert.InRange(rip.transform.position.y, -10f, -8.5f);
+			Assert.Empty(Play.Errors);
+		}
+
+		[Fact]
+		public void DeadVikingRespawnsInvincibleForAWhile()
+		{
+			Match(2);
+			VikingsController einar = Target(-14.6f);
+			Play.Press(0, "Fire");
+			Play.Seconds(0.6f);
+			Play.Press(0, "Fire");
+			Play.Seconds(0.2f);
+			Assert.True(einar.IsDead);
+			Play.Seconds(einar.GetComponent<VikingRespawn>().RespawnTime);
+			Assert.False(einar.IsDead);
+			Assert.True(einar.Invincible);
+			Assert.Equal(100f, einar.Life);
+
+			einar.transform.position = new Vector3(-14.6f, Floor, 0f);
+			Play.Frames(2);
+			Play.Press(0, "Fire");
+			Play.Seconds(0.6f);
+			Assert.Equal(100f, einar.Life);
+			Play.Seconds(einar.GetComponent<VikingRespawn>().InvincibilityTimer);
+			Assert.False(einar.Invincible);
+			Play.Press(0, "Fire");
+			Play.Seconds(0.6f);
+			Assert.Equal(50f, einar.Life);
+			Assert.Empty(Play.Errors);
+		}
+
+		[Fact]
+		public void ArmourTakesTheHitBeforeLife()
+		{
+			Match();
+			VikingsController einar = Target(-14.6f);
+			Give(einar, Item.ItemType.Armor);
+			Assert.True(einar.Armored);
+			Play.Press(0, "Fire");
+			Play.Seconds(0.6f);
+			Assert.Equal(100f, einar.Life);
+			Assert.Equal(50f, einar.FlackJacket);
+			Play.Press(0, "Fire");
+			Play.Seconds(0.6f);
+			Play.Press(0, "Fire");
+			Play.Seconds(0.6f);
+			Assert.False(einar.Armored);
+			Assert.Equal(50f, einar.Life);
+		}
+
+		[Theory]
+		[InlineData(50f, true, 0f, 0f)]
+		[InlineData(100f, false, 50f, 0f)]
+		[InlineData(200f, false, 100f, 50f)]
+		public void LifeOptionSetsWhatASwordHitLeaves(float life, bool dead, float lifeLeft, float armourLeft)
+		{
+			Match(3, o => o.CharactersLife = life);
+			VikingsController einar = Target(-14.6f);
+			Play.Press(0, "Fire");
+			Play.Seconds(0.6f);
+			Assert.Equal(dead, einar.IsDead);
+			Assert.Equal(lifeLeft, einar.Life);
+			if (!dead) Assert.Equal(armourLeft, einar.Armored ? einar.FlackJacket : 0f);
+		}
+
+		// ---------------------------------------------------------------- J13 items and bonuses
+
+		[Fact]
+		public void SpawnedWeaponIsPickedUpAndSpawnsAgain()
+		{
+			Play.Start("GameScene_1", 2);
+			Host.Scenes.PrepareVersus(3, 2);
+			for (int i = 0; i < 40 && (Object.FindObjectsOfType<VikingsController>().Length < 2 || !Viking(1).PlayerReady); i++)
+			{
+				Play.Press(0, "Jump");
+				Play.Seconds(0.4f);
+			}
+			BonusSpawn low = Play.Find("WeaponSpawnLow").GetComponent<BonusSpawn>();
+			Item pistol = low.GetComponentInChildren<Item>();
+			Assert.Equal(Item.ItemType.Pistol, pistol.itemType);
+			VikingsController gunar = Viking(0);
+			gunar.transform.position = new Vector3(low.transform.position.x, low.transform.position.y + 0.5f, 0f);
+			Play.Frames(5);
+			Play.Press(0, "WeaponDrop");
+			Assert.True(gunar.WeGotWeapon);
+			Assert.Equal(Item.ItemType.Pistol, gunar.CurrentWeaponItem);
+			Assert.Null(low.GetComponentInChildren<Item>());
+			Play.Seconds(low.NextSpawnTime + 0.5f);
+			Assert.Equal(Item.ItemType.Pistol, low.GetComponentInChildren<Item>().itemType);
+		}
+
+		[Fact]
+		public void BonusesSpawnAsTheOptionsAllow()
+		{
+			Play.Start("GameScene_1", 2);
+			Host.Scenes.PrepareVersus(3, 2);
+			BattleOptionsManager.instance.BonusItemsAvailable = false;
+			BattleOptionsManager.instance.WeaponInGameType = (int)Item.ItemType.Sniper;
+			Play.Seconds(12f);
+			Item[] items = Object.FindObjectsOfType<Item>();
+			Assert.NotEmpty(items);
+			Assert.All(items, i => Assert.Equal(Item.ItemType.Sniper, i.itemType));
+
+			Play.Start("GameScene_1", 2);
+			Host.Scenes.PrepareVersus(3, 2);
+			BattleOptionsManager.instance.WeaponInGameType = -2;
+			Play.Seconds(12f);
+			items = Object.FindObjectsOfType<Item>();
+			Assert.NotEmpty(items);
+			Assert.All(items, i => Assert.False(i.IsWeapon));
+		}
+
+		[Fact]
+		public void ItemsGiveTheirEffect()
+		{
+			Match();
+			VikingsController gunar = Viking(0), einar = Target(-14.6f);
+			Play.Press(0, "Fire");
+			Play.Seconds(0.6f);
+			Give(einar, Item.ItemType.Life);
+			Assert.Equal(100f, einar.Life);
+			Give(einar, Item.ItemType.Freeze);
+			Assert.True(gunar.GetComponent<Rigidbody2D>().isKinematic);
+			Play.Seconds(1.5f);
+			Assert.False(gunar.GetComponent<Rigidbody2D>().isKinematic);
+			Assert.Empty(Play.Errors);
+		}
+	}
+}
