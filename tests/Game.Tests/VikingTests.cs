@@ -12,9 +12,9 @@ namespace Game.Tests
 
 		static VikingsController Viking(int player) { return Object.FindObjectsOfType<VikingsController>().First(v => v.PlayerIndex == player); }
 
-		/// <summary>A versus match of Gunar (player 0, left) and Einar (player 1, right), played from the fight on; options
-		/// sets the battle options as the variants menu would, before the vikings come in.</summary>
-		static void Match(int matchType = 3, System.Action<BattleOptionsManager> options = null)
+		/// <summary>A versus match (HeadHunter unless told) of Gunar (player 0, left) and Einar (player 1, right), from the
+		/// fight on (the tutorial passed with Jump); options sets the battle options as the variants menu would.</summary>
+		static void Fight(int matchType = 3, System.Action<BattleOptionsManager> options = null)
 		{
 			Play.Start("GameScene_1", 2);
 			Host.Scenes.PrepareVersus(matchType, 2);
@@ -25,6 +25,12 @@ namespace Game.Tests
 				Play.Seconds(0.4f);
 			}
 			Assert.True(Viking(1).PlayerReady);
+		}
+
+		/// <summary>The fight with the level's items taken away, the vikings turned to each other.</summary>
+		static void Match(int matchType = 3, System.Action<BattleOptionsManager> options = null)
+		{
+			Fight(matchType, options);
 			foreach (GameObject item in GameObject.FindGameObjectsWithTag("Item")) Object.Destroy(item);
 			// each turns to the other (a viking that has not moved yet faces no side)
 			Rewired.ReInput.SetInput(0, "Move Horizontal", 1f);
@@ -141,22 +147,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void PistolFiredFacingLeftGoesLeft()
+		public void FlameThrowerTurnedLeftBurnsTheVikingOnTheLeft()
 		{
 			Match();
-			VikingsController gunar = Viking(0);
-			gunar.transform.position = new Vector3(-5f, Floor, 0f);
-			Give(gunar, Item.ItemType.Pistol);
-			Rewired.ReInput.SetInput(0, "Move Horizontal", -1f);
-			Play.Frames(2);
-			Rewired.ReInput.SetInput(0, "Move Horizontal", 0f);
-			Play.Frames(2);
+			VikingsController gunar = Viking(0), einar = Target(-12f);
+			gunar.transform.position = new Vector3(-8f, Floor, 0f);
+			Give(gunar, Item.ItemType.FlameThrower);
+			Play.Press(0, "Move Horizontal", -1f);
 			Rewired.ReInput.SetInput(0, "Fire", 1f);
-			Play.Frames(1);
+			Play.Seconds(0.5f);
 			Rewired.ReInput.SetInput(0, "Fire", 0f);
-			Play.Frames(10);
-			Transform bullet = Object.FindObjectsOfType<Transform>().First(t => t.name.StartsWith("PistolBullet"));
-			Assert.True(bullet.position.x < gunar.transform.position.x - 2f);
+			Play.Frames(2);
+			Assert.True(einar.InFlames);
+			Assert.True(einar.Life < 100f);
 		}
 
 		[Fact]
@@ -333,13 +336,7 @@ namespace Game.Tests
 		[Fact]
 		public void SpawnedWeaponIsPickedUpAndSpawnsAgain()
 		{
-			Play.Start("GameScene_1", 2);
-			Host.Scenes.PrepareVersus(3, 2);
-			for (int i = 0; i < 40 && (Object.FindObjectsOfType<VikingsController>().Length < 2 || !Viking(1).PlayerReady); i++)
-			{
-				Play.Press(0, "Jump");
-				Play.Seconds(0.4f);
-			}
+			Fight();
 			BonusSpawn low = Play.Find("WeaponSpawnLow").GetComponent<BonusSpawn>();
 			Item pistol = low.GetComponentInChildren<Item>();
 			Assert.Equal(Item.ItemType.Pistol, pistol.itemType);
@@ -357,19 +354,12 @@ namespace Game.Tests
 		[Fact]
 		public void BonusesSpawnAsTheOptionsAllow()
 		{
-			Play.Start("GameScene_1", 2);
-			Host.Scenes.PrepareVersus(3, 2);
-			BattleOptionsManager.instance.BonusItemsAvailable = false;
-			BattleOptionsManager.instance.WeaponInGameType = (int)Item.ItemType.Sniper;
-			Play.Seconds(12f);
+			Fight(3, o => { o.BonusItemsAvailable = false; o.WeaponInGameType = (int)Item.ItemType.Sniper; });
 			Item[] items = Object.FindObjectsOfType<Item>();
 			Assert.NotEmpty(items);
 			Assert.All(items, i => Assert.Equal(Item.ItemType.Sniper, i.itemType));
 
-			Play.Start("GameScene_1", 2);
-			Host.Scenes.PrepareVersus(3, 2);
-			BattleOptionsManager.instance.WeaponInGameType = -2;
-			Play.Seconds(12f);
+			Fight(3, o => o.WeaponInGameType = -2);
 			items = Object.FindObjectsOfType<Item>();
 			Assert.NotEmpty(items);
 			Assert.All(items, i => Assert.False(i.IsWeapon));
