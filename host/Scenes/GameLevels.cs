@@ -145,9 +145,10 @@ namespace Host
 			{
 				GameGround(l, "Ceiling", 0f, 10.5f, 40f, 1f);
 			}
-			float lowY = full ? -4f : -3f;
-			GameGround(l, "PlatformLeft", -11f, lowY, 8f, 1f);
-			GameGround(l, "PlatformRight", 11f, lowY, 8f, 1f);
+			// the low platforms: a jump from the floor reaches them
+			float lowX = 8f, lowY = full ? -5.5f : -5f;
+			GameGround(l, "PlatformLeft", -lowX, lowY, 6f, 1f);
+			GameGround(l, "PlatformRight", lowX, lowY, 6f, 1f);
 			if (full)
 			{
 				GameGround(l, "PlatformMiddle", 0f, 2f, 10f, 1f);
@@ -163,7 +164,7 @@ namespace Host
 			GameGround(l, "PlatformTopRight", 14f, 6.5f, 6f, 1f);
 
 			GameObject spawns = Obj("CharacterSpawnPoints", l);
-			Vector2[] points = { new Vector2(-16f, -8.5f), new Vector2(16f, -8.5f), new Vector2(-11f, lowY + 1.5f), new Vector2(11f, lowY + 1.5f) };
+			Vector2[] points = { new Vector2(-16f, -8.5f), new Vector2(16f, -8.5f), new Vector2(-lowX, lowY + 1.5f), new Vector2(lowX, lowY + 1.5f) };
 			for (int i = 0; i < points.Length; i++)
 			{
 				Obj("SpawnPoint_" + (i + 1), spawns.transform).transform.localPosition = points[i];
@@ -175,8 +176,8 @@ namespace Host
 			Item.ItemType[] weapons = { Item.ItemType.Rifle, Item.ItemType.Shotgun, Item.ItemType.RocketLauncher, Item.ItemType.Sniper, Item.ItemType.MiniGun, Item.ItemType.FlameThrower };
 			GameBonusSpawn(prefabs, bonuses.transform, "WeaponSpawnLeft", -14f, 7.5f, BonusSpawn.BonusType.WeaponStaticBonus, weapons[(world + number) % weapons.Length]);
 			GameBonusSpawn(prefabs, bonuses.transform, "WeaponSpawnRight", 14f, 7.5f, BonusSpawn.BonusType.WeaponStaticBonus, weapons[(world + number + 2) % weapons.Length]);
-			GameBonusSpawn(prefabs, bonuses.transform, "WeaponSpawnLow", -11f, lowY + 1f, BonusSpawn.BonusType.WeaponStaticBonus, Item.ItemType.Pistol);
-			GameBonusSpawn(prefabs, bonuses.transform, "GrenadeSpawn", 11f, lowY + 1f, BonusSpawn.BonusType.WeaponStaticBonus, Item.ItemType.ThrowGrenade);
+			GameBonusSpawn(prefabs, bonuses.transform, "WeaponSpawnLow", -lowX, lowY + 1f, BonusSpawn.BonusType.WeaponStaticBonus, Item.ItemType.Pistol);
+			GameBonusSpawn(prefabs, bonuses.transform, "GrenadeSpawn", lowX, lowY + 1f, BonusSpawn.BonusType.WeaponStaticBonus, Item.ItemType.ThrowGrenade);
 			Item.ItemType[] items = { Item.ItemType.Life, Item.ItemType.Armor, Item.ItemType.Jetpack, Item.ItemType.Freeze };
 			float itemX = full ? 3.5f : 7f;
 			GameBonusSpawn(prefabs, bonuses.transform, "ItemSpawnLeft", -itemX, 3f, BonusSpawn.BonusType.ItemStaticBonus, items[(world + number) % items.Length]);

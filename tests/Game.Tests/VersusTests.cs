@@ -180,7 +180,7 @@ namespace Game.Tests
 		{
 			StartMatch(0, 4);
 			float[] xs = Game().AllCharactersInGame.Select(v => v.transform.position.x).OrderBy(x => x).ToArray();
-			Assert.Equal(new[] { -16f, -11f, 11f, 16f }, xs);
+			Assert.Equal(new[] { -16f, -8f, 8f, 16f }, xs);
 		}
 
 		[Fact]
