@@ -1,8 +1,6 @@
 // The MainMenu scene's lobby part: the choose-characters canvas (player boxes, heads), the game-mode canvas, the battle
 // variants canvas, the team canvas and the online canvases (online game mode, create match, join match), each with the
 // children in the index order its script walks, its serialized fields, and the animation-event tables its menus wait on.
-using System;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -11,7 +9,7 @@ namespace Host
 	public static partial class Scenes
 	{
 		// clip lengths (seconds) of the menus' animations, as their animation events fall
-		const float LobbyMenuAnim = 0.5f, LobbyBoxZoomIn = 0.5f, LobbyLevelClose = 1.5f;
+		const float LobbyMenuAnim = 0.5f, LobbyBoxZoomIn = 0.5f;
 
 		static readonly string[] LobbyVikings = { "Gunar", "Einar", "Alessa", "Olaf" };
 		static readonly Color[] LobbyVikingColors =
@@ -41,8 +39,8 @@ namespace Host
 			ChooseCharactersMenu characters = s.ChooseCharacters.GetComponent<ChooseCharactersMenu>();
 			characters.ChooseGameModeCanvas = chooseGameMode;
 			characters.TdmCanvas = chooseTeam;
-			LobbySet(characters, "JoinMatchCanvas", joinMatch);
-			LobbySet(characters, "CreateMatchCanvas", createMatch);
+			SetField(characters, "JoinMatchCanvas", joinMatch);
+			SetField(characters, "CreateMatchCanvas", createMatch);
 
 			ChooseGameMode gameMode = s.ChooseGameMode.GetComponent<ChooseGameMode>();
 			gameMode.ChooseCharactersCanvas = chooseCharacters;
@@ -50,24 +48,24 @@ namespace Host
 			gameMode.TeamDeathMatchCanvas = s.ChooseTeam;
 
 			ChooseTeam team = s.ChooseTeam.GetComponent<ChooseTeam>();
-			LobbySet(team, "ChoosePlayerCanvasObj", chooseCharacters);
+			SetField(team, "ChoosePlayerCanvasObj", chooseCharacters);
 			team.ChooseGameModeCanvas = s.ChooseGameMode;
 
 			s.BattleVariants.GetComponent<BattleVariantsCanvas>().CreateMatchMenuCanvas = createMatch;
 
 			OnlineGameModeMenu online = s.OnlineGameMode.GetComponent<OnlineGameModeMenu>();
-			LobbySet(online, "CreateMatchCanvas", createMatch);
-			LobbySet(online, "JoinMatchCanvas", joinMatch);
+			SetField(online, "CreateMatchCanvas", createMatch);
+			SetField(online, "JoinMatchCanvas", joinMatch);
 
 			CreateMatchCanvas create = s.CreateMatch.GetComponent<CreateMatchCanvas>();
-			LobbySet(create, "OnlineGameModeMenuCanvas", onlineGameMode);
-			LobbySet(create, "BattleOptionsMenuCanvas", battleVariants);
-			LobbySet(create, "ChooseGameModeCanvas", chooseGameMode);
-			LobbySet(create, "ChoosePlayersCanvas", chooseCharacters);
+			SetField(create, "OnlineGameModeMenuCanvas", onlineGameMode);
+			SetField(create, "BattleOptionsMenuCanvas", battleVariants);
+			SetField(create, "ChooseGameModeCanvas", chooseGameMode);
+			SetField(create, "ChoosePlayersCanvas", chooseCharacters);
 
 			JoinMatchCanvas join = s.JoinMatch.GetComponent<JoinMatchCanvas>();
-			LobbySet(join, "CreateOnlineMatchMenuCanvas", onlineGameMode);
-			LobbySet(join, "ChoosePlayersMenuCanvas", chooseCharacters);
+			SetField(join, "CreateOnlineMatchMenuCanvas", onlineGameMode);
+			SetField(join, "ChoosePlayersMenuCanvas", chooseCharacters);
 		}
 
 		static void LinkLobby(MenuScene s)
@@ -87,8 +85,8 @@ namespace Host
 			s.BattleVariants.GetComponent<BattleVariantsCanvas>().ChoosePlanetCanvas = choosePlanet;
 
 			OnlineGameModeMenu online = s.OnlineGameMode.GetComponent<OnlineGameModeMenu>();
-			LobbySet(online, "MainMenuCanvas", mainMenu);
-			LobbySet(online, "CrownObject", s.Crown);
+			SetField(online, "MainMenuCanvas", mainMenu);
+			SetField(online, "CrownObject", s.Crown);
 
 			// The managers these menus reach (BattleVariantsCanvas finds BattleOptionsManager in the scene; the online
 			// menus call NetworkManager.instance): kept across loads by their own Awake, so made only when none is there yet.
@@ -120,7 +118,7 @@ namespace Host
 			startWhenReady.SetActive(false);
 
 			// last child: the level-closing curtain (PrepareForStartGame closes it before an online match loads)
-			LobbyLevelOpen(root.transform);
+			LevelCurtain(root.transform);
 
 			ChooseCharactersMenu menu = root.GetComponent<ChooseCharactersMenu>();
 			menu.ChoosePlayerBoxes = boxes;
@@ -168,8 +166,8 @@ namespace Host
 			startButton.transform.localPosition = new Vector3(0, -120, 0);
 			GameObject keyboardKey = Ui("KeyboardKey", startButton.transform, typeof(Image));
 			KeyboardLayoutTrigger trigger = startButton.GetComponent<KeyboardLayoutTrigger>();
-			LobbySet(trigger, "KeyboardLayoutImg", keyboardKey.GetComponent<Image>());
-			LobbySet(trigger, "PsButtonImage", Art("ps_options_button"));
+			SetField(trigger, "KeyboardLayoutImg", keyboardKey.GetComponent<Image>());
+			SetField(trigger, "PsButtonImage", Art("ps_options_button"));
 
 			GameObject pressStart = Ui("PressStart", emptySlot.transform);
 			Text press = Label("PressText", pressStart.transform, 0, -180, "Press Start");
@@ -220,20 +218,6 @@ namespace Host
 			ready.color = LobbyVikingColors[index];
 			ready.gameObject.SetActive(false);
 			return Engine.Prefab(viking);
-		}
-
-		/// <summary>The level-opening curtain (OpenChooseCharacters): closing it plays its sound, stops the menu music and
-		/// ends closed.</summary>
-		static GameObject LobbyLevelOpen(Transform parent)
-		{
-			GameObject level = Ui("LevelClose", parent, typeof(Image), typeof(Animator), typeof(AudioSource), typeof(OpenChooseCharacters));
-			level.GetComponent<AudioSource>().clip = Sound("level_close", 1f);
-			level.GetComponent<OpenChooseCharacters>().SoundVolumeLimit = new Vector2(0f, 1f);
-			Animator animator = level.GetComponent<Animator>();
-			animator.OnTrigger("level_open_in", 0.1f, "PlayCloseSound");
-			animator.OnTrigger("level_open_in", 1f, "StopMenuMusic");
-			animator.OnTrigger("level_open_in", LobbyLevelClose, "LevelClosed");
-			return level;
 		}
 
 		// ---------------------------------------------------------------- game mode
@@ -352,7 +336,7 @@ namespace Host
 			pressStart.SetActive(false);
 
 			// last child: the level-closing curtain (the online start closes it)
-			LobbyLevelOpen(root.transform);
+			LevelCurtain(root.transform);
 
 			GameObject[] playerBoxes = new GameObject[4];
 			for (int i = 0; i < 4; i++)
@@ -504,15 +488,15 @@ namespace Host
 			create.MenuStandartChooseSound = Sound("menu_choose", 0.2f);
 			create.MenuClickPlaySound = Sound("menu_click", 0.2f);
 			create.SoundVolumeLimit = new Vector2(0f, 1f);
-			LobbySet(create, "MenuCanvas", panel);
-			LobbySet(create, "BeginButton", beginButton);
-			LobbySet(create, "BattleOptionsButton", battleOptionsButton);
-			LobbySet(create, "ServerNameInputField", serverName);
-			LobbySet(create, "GameTypeInputField", serverName);
-			LobbySet(create, "PortNumberInputField", port);
-			LobbySet(create, "ServerPasswordInputField", password);
-			LobbySet(create, "PlayerCountIntValues", new[] { 2, 3, 4 });
-			LobbySet(create, "CreateMatchStatusText", status);
+			SetField(create, "MenuCanvas", panel);
+			SetField(create, "BeginButton", beginButton);
+			SetField(create, "BattleOptionsButton", battleOptionsButton);
+			SetField(create, "ServerNameInputField", serverName);
+			SetField(create, "GameTypeInputField", serverName);
+			SetField(create, "PortNumberInputField", port);
+			SetField(create, "ServerPasswordInputField", password);
+			SetField(create, "PlayerCountIntValues", new[] { 2, 3, 4 });
+			SetField(create, "CreateMatchStatusText", status);
 			return root;
 		}
 
@@ -577,16 +561,16 @@ namespace Host
 			join.SoundVolumeLimit = new Vector2(0f, 1f);
 			join.MenuStandartChooseSound = Sound("menu_choose", 0.2f);
 			join.MenuClickPlaySound = Sound("menu_click", 0.2f);
-			LobbySet(join, "MenuCanvas", panel);
-			LobbySet(join, "JoinButton", joinButton);
-			LobbySet(join, "DisconnectServerButton", disconnect.GetComponent<Button>());
-			LobbySet(join, "JoinGameWarningLabel", warning);
-			LobbySet(join, "RefreshPageLoadingIndicator", loading);
-			LobbySet(join, "NoMatchFoundWarnObject", noMatch);
-			LobbySet(join, "ServerBrowserScrollBar", scrollbar.GetComponent<Scrollbar>());
-			LobbySet(join, "MenuTitleTextObject", title);
-			LobbySet(join, "PasswordProtectPanel", passwordPanel);
-			LobbySet(join, "PasswordPopupWarrningLabel", passwordWarning);
+			SetField(join, "MenuCanvas", panel);
+			SetField(join, "JoinButton", joinButton);
+			SetField(join, "DisconnectServerButton", disconnect.GetComponent<Button>());
+			SetField(join, "JoinGameWarningLabel", warning);
+			SetField(join, "RefreshPageLoadingIndicator", loading);
+			SetField(join, "NoMatchFoundWarnObject", noMatch);
+			SetField(join, "ServerBrowserScrollBar", scrollbar.GetComponent<Scrollbar>());
+			SetField(join, "MenuTitleTextObject", title);
+			SetField(join, "PasswordProtectPanel", passwordPanel);
+			SetField(join, "PasswordPopupWarrningLabel", passwordWarning);
 			return root;
 		}
 
@@ -605,18 +589,6 @@ namespace Host
 			Label("Ping", cell.transform, 550, 0, "Ping").gameObject.SetActive(false);
 			Ui("Selected", cell.transform, typeof(Image)).SetActive(false);
 			return Engine.Prefab(cell);
-		}
-
-		// ---------------------------------------------------------------- kit
-
-		/// <summary>Sets a serialized field by name, private ([SerializeField]) ones too, as the inspector does.</summary>
-		static void LobbySet(object target, string field, object value)
-		{
-			FieldInfo info = null;
-			for (Type t = target.GetType(); info == null && t != null; t = t.BaseType)
-				info = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (info == null) throw new MissingFieldException(target.GetType().Name, field);
-			info.SetValue(target, value);
 		}
 	}
 }

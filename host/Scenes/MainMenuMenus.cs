@@ -2,8 +2,6 @@
 // canvases, the warnings canvas, the scene's managers (music, achievements, input) and the decorations that move in the
 // menu. Each object has the children in the index order its script walks, its serialized fields, and the animation
 // events (the Animator's table) that its menu waits on, so that no navigation step stalls.
-using System;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -12,7 +10,7 @@ namespace Host
 	public static partial class Scenes
 	{
 		// clip lengths (seconds) of the menus' animations, where their end events fall
-		const float MenusAnim = 0.5f, MenusCrownStart = 1f, MenusLevelClose = 1.5f;
+		const float MenusAnim = 0.5f, MenusCrownStart = 1f;
 		// the campaign levels of each world, as the GameScene setups make them (LevelManager.Levels)
 		const int MenusLevelsPerWorld = 2;
 		const int MenusWorlds = 6;
@@ -77,7 +75,7 @@ namespace Host
 
 			MainMenuManager mainMenu = s.MainMenu.GetComponent<MainMenuManager>();
 			mainMenu.ChooseCharacterCanvas = chooseCharacters;
-			MenusSet(mainMenu, "OnlineGameModeMenuCanvas", s.OnlineGameMode.GetComponent<Canvas>());
+			SetField(mainMenu, "OnlineGameModeMenuCanvas", s.OnlineGameMode.GetComponent<Canvas>());
 
 			s.ChooseDifficulty.GetComponent<ChooseDifficultyCanvas>().ChooseCharacterMenuCanvas = chooseCharacters;
 
@@ -88,12 +86,6 @@ namespace Host
 			planet.ChoosePlayersCanvas = chooseCharacters;
 
 			s.ChooseLevel.GetComponent<ChooseLevelCanvas>().ChooseCharacterCanvas = chooseCharacters;
-		}
-
-		/// <summary>Sets a private serialized field (as the inspector does).</summary>
-		static void MenusSet(object target, string field, object value)
-		{
-			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
 		}
 
 		/// <summary>A text whose key the CustomTextTranslator fills from the language file.</summary>
@@ -345,7 +337,7 @@ namespace Host
 				zoomIn[i] = new Vector2(0, 40);
 			}
 
-			MenusLevelOpen(root.transform);
+			LevelCurtain(root.transform);
 
 			ChoosePlanetCanvas planet = root.GetComponent<ChoosePlanetCanvas>();
 			planet.PlanetObjects = planets;
@@ -427,7 +419,7 @@ namespace Host
 				world.SetActive(false);
 			}
 
-			MenusLevelOpen(root.transform);
+			LevelCurtain(root.transform);
 
 			ChooseLevelCanvas chooseLevel = root.GetComponent<ChooseLevelCanvas>();
 			chooseLevel.WhooshInAudio = Sound("whoosh_in", 0.5f);
@@ -437,19 +429,6 @@ namespace Host
 			chooseLevel.ChooseAudio = Sound("level_choose", 0.5f);
 			chooseLevel.SoundVolumeLimit = new Vector2(0f, 1f);
 			return root;
-		}
-
-		/// <summary>The curtain that closes over the menu before a level loads (OpenChooseCharacters.CloseLevel):
-		/// its animation plays the closing sound, stops the menu music and ends with LevelClosed.</summary>
-		static void MenusLevelOpen(Transform parent)
-		{
-			GameObject curtain = Ui("LevelOpen", parent, typeof(Image), typeof(Animator), typeof(AudioSource), typeof(OpenChooseCharacters));
-			curtain.GetComponent<AudioSource>().clip = Sound("level_close", 1f);
-			curtain.GetComponent<OpenChooseCharacters>().SoundVolumeLimit = new Vector2(0f, 1f);
-			Animator animator = curtain.GetComponent<Animator>();
-			animator.OnTrigger("level_open_in", 0.1f, "PlayCloseSound");
-			animator.OnTrigger("level_open_in", 1f, "StopMenuMusic");
-			animator.OnTrigger("level_open_in", MenusLevelClose, "LevelClosed");
 		}
 
 		// ---------------------------------------------------------------- warnings
