@@ -1,0 +1,291 @@
+using System.Collections.Generic;
+using System.Linq;
+using Steamworks;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class CampaignTests
+	{
+		static GameManager Game { get { return Object.FindObjectOfType<GameManager>(); } }
+		static EnemyManager Enemies { get { return Object.FindObjectOfType<EnemyManager>(); } }
+
+		static VikingsController Viking(int i)
+		{
+			return Game.AllCharactersInGame[i].GetComponent<VikingsController>();
+		}
+
+		static List<Enemy> AliveEnemies()
+		{
+			return Enemies.EnemiesParent.Cast<Transform>().Select(t => t.GetComponent<Enemy>()).Where(e => e && !e.isDead).ToList();
+		}
+
+		/// <summary>The waves of the campaign level now played.</summary>
+		static EnemyWave[] Waves()
+		{
+			return Play.Find("Level_" + (MatchSettingsManager.CurrentCampaignLevelNumber + 1) + "_Waves").GetComponentsInChildren<EnemyWave>();
+		}
+
+		/// <summary>A campaign level of world 1 as the single-player menus start it, with the tutorial dismissed and the
+		/// fight counted down: the first wave is on.</summary>
+		static void StartLevel(int level, GameManager.GameDifficulty difficulty, int vikings)
+		{
+			Play.Start("GameScene_1");
+			Host.Scenes.PrepareCampaign(1, level, difficulty, vikings);
+			Play.Frames(30);
+			Play.Press(0, "Fire");
+			Play.Seconds(1f);
+			Play.Press(0, "Fire");
+			Play.Seconds(4f);
+			Assert.True(Game.GameIsStarted);
+		}
+
+		/// <summary>The vikings' shots, as an explosion's damage, on every enemy alive.</summary>
+		static void BlastEnemies()
+		{
+			foreach (Enemy enemy in AliveEnemies()) enemy.BulletDamage(200f);
+		}
+
+		static void KillViking(int i)
+		{
+			Viking(i).BulletDamage(200f);
+		}
+
+		// ---------------------------------------------------------------- J16 campaign level
+
+		[Fact]
+		public void J16_WhenEveryWaveIsBeatenTheLevelIsWonWithTheCrownAndTheNextLevelIsUnlockedAndLoaded()
+		{
+			StartLevel(0, GameManager.GameDifficulty.Hard, 1);
+			EnemyWave[] waves = Waves();
+			Assert.Equal(3, waves.Length);
+			int launched = 0;
+			for (int s = 0; s < 120 && !Game.GameHasWon; s++)
+			{
+				Play.Seconds(0.5f);
+				launched += AliveEnemies().Count;
+				BlastEnemies();
+			}
+			Assert.True(Game.GameHasWon);
+			Assert.True(launched >= waves.Sum(w => w.m_launchCount) - waves.Length);
+			Assert.Equal(1, SavesManager.GetInt(Globals.CampaignLevelUnlockKeys[(int)GameManager.GameDifficulty.Hard] + "0_1", 0));
+			Assert.Equal(0, SavesManager.GetInt(Globals.CampaignLevelUnlockKeys[(int)GameManager.GameDifficulty.Medium] + "0_1", 0));
+
+			Play.Seconds(1.5f);
+			Assert.True(Play.Find("CampaignWinCrown").activeSelf);
+			Play.Seconds(6f);
+			Assert.Equal(1, MatchSettingsManager.CurrentCampaignLevelNumber);
+			Assert.NotNull(Play.Find("Level_1_2(Clone)"));
+			Assert.Null(Play.Find("Level_1_1(Clone)"));
+			Assert.False(Game.GameHasWon);
+			Assert.Empty(Play.Errors);
+		}
+
+		[Fact]
+		public void J16_ADeadVikingBecomesAGhostWhoseReviveBarBringsItBackAfterThePlayerCountsTime()
+		{
+			StartLevel(0, GameManager.GameDifficulty.Medium, 3);
+			KillViking(1);
+			Play.Frames(2);
+			GhostController ghost = Object.FindObjectOfType<GhostController>();
+			Assert.NotNull(ghost);
+			Assert.True(Viking(1).IsDead);
+			Assert.False(Game.GameOver);
+
+			// three players: 12 s (ReviveTimeArray), not the 10 s of one or two
+			for (int s = 0; s < 22; s++)
+			{
+				Play.Seconds(0.5f);
+				BlastEnemies();
+			}
+			Assert.True(Viking(1).IsDead);
+			for (int s = 0; s < 4; s++)
+			{
+				Play.Seconds(0.5f);
+				BlastEnemies();
+			}
+			Assert.False(Viking(1).IsDead);
+			Assert.Null(Object.FindObjectOfType<GhostController>());
+			Assert.Empty(Play.Errors);
+		}
+
+		[Fact]
+		public void J16_WhenEveryVikingIsDeadTheGameOverScreenShowsAndRestartPlaysTheLevelAgain()
+		{
+			StartLevel(1, GameManager.GameDifficulty.Medium, 2);
+			KillViking(0);
+			KillViking(1);
+			Play.Seconds(2.5f);
+			Assert.True(Game.GameOver);
+			Assert.True(Game.GameWinObject.GetComponent<Canvas>().enabled);
+			Assert.True(Play.Find("CampaignGameOver").activeSelf);
+			Assert.Equal(1, MatchSettingsManager.TotalGameLooseCounter);
+
+			Play.Press(0, "Fire");
+			Play.Seconds(3f);
+			Assert.False(Game.GameWinObject.GetComponent<Canvas>().enabled);
+			Assert.Equal(1, MatchSettingsManager.CurrentCampaignLevelNumber);
+			Assert.NotNull(Play.Find("Level_1_2(Clone)"));
+			Assert.False(Viking(0).IsDead);
+			Assert.False(Viking(1).IsDead);
+			Play.Seconds(4f);
+			Assert.True(Game.GameIsStarted);
+			Assert.True(Waves()[0].enabled);
+			Assert.Empty(Play.Errors);
+		}
+
+		// ---------------------------------------------------------------- J16 rules
+
+		/// <summary>Loses the level (every viking killed) and restarts it from the game over screen.</summary>
+		static void LoseAndRestart(int vikings)
+		{
+			for (int i = 0; i < vikings; i++) KillViking(i);
+			Play.Seconds(2.5f);
+			Play.Press(0, "Fire");
+			Play.Seconds(1f);
+			for (int s = 0; s < 20 && !(Viking(0).enabled && !Viking(0).IsDead); s++) Play.Seconds(0.5f);
+		}
+
+		[Fact]
+		public void AfterTheDifficultysNumberOfLossesTheNextTryStartsWithArmour()
+		{
+			StartLevel(0, GameManager.GameDifficulty.Hard, 1);
+			MatchSettingsManager.TotalGameLooseCounter = Globals.TotalGameLooseCount_Hard[0] - 2;
+			LoseAndRestart(1);
+			Assert.False(Viking(0).Armored);
+			LoseAndRestart(1);
+			Assert.Equal(Globals.TotalGameLooseCount_Hard[0], MatchSettingsManager.TotalGameLooseCounter);
+			Assert.True(Viking(0).Armored);
+			Assert.Equal(Globals.GameLooseWithotArmorPercentage[0], Viking(0).FlackJacket);
+			Assert.Empty(Play.Errors);
+		}
+
+		[Fact]
+		public void OnInsanityLossesAreNotCountedAndNoTryStartsWithArmour()
+		{
+			StartLevel(0, GameManager.GameDifficulty.Insanity, 1);
+			MatchSettingsManager.TotalGameLooseCounter = Globals.TotalGameLooseCount_Hard[1];
+			LoseAndRestart(1);
+			Assert.Equal(Globals.TotalGameLooseCount_Hard[1], MatchSettingsManager.TotalGameLooseCounter);
+			Assert.False(Viking(0).Armored);
+			Assert.Empty(Play.Errors);
+		}
+
+		[Fact]
+		public void TheDifficultyAndTheVikingCountScaleTheWavesIntervalLimitLaunchesAndEnemyLife()
+		{
+			StartLevel(0, GameManager.GameDifficulty.Medium, 1);
+			EnemyWave medium = Waves()[0];
+			float mediumInterval = medium.m_launchInterval, mediumLimit = medium.m_maxCountOnScene;
+			int mediumLaunches = medium.m_launchCount;
+			Play.Seconds(3f);
+			float mediumLife = AliveEnemies()[0].Life;
+
+			StartLevel(0, GameManager.GameDifficulty.Insanity, 3);
+			EnemyWave insane = Waves()[0];
+			GameManager g = Game;
+			Assert.Equal(mediumInterval * (1 - g.ExtremeModeLaunchCountPercentage / 100f), insane.m_launchInterval, 3);
+			Assert.Equal(mediumLimit + (int)mediumLimit * g.ExtremeModeLaunchCountPercentage / 100, insane.m_maxCountOnScene);
+			int perKind = mediumLaunches;
+			Assert.Equal(perKind + perKind * g.ExtremeModeLaunchCountPercentage / 100, insane.m_launchCount);
+			Play.Seconds(3f);
+			float lifePercent = g.ExtremeModeEnemyLifePercentage + g.ExtremeModeMultiplayerEnemyLifePercentage[1];
+			Assert.Equal(mediumLife * (1 + lifePercent / 100f), AliveEnemies()[0].Life, 3);
+			Assert.Empty(Play.Errors);
+		}
+
+		[Fact]
+		public void AWaveNeverHasMoreEnemiesOnTheSceneThanItsLimit()
+		{
+			StartLevel(0, GameManager.GameDifficulty.Medium, 1);
+			EnemyWave wave = Waves()[0];
+			int most = 0;
+			for (int s = 0; s < 24; s++)
+			{
+				Play.Seconds(0.5f);
+				most = System.Math.Max(most, AliveEnemies().Count);
+			}
+			Assert.Equal((int)wave.m_maxCountOnScene, most);
+			Assert.False(wave.LaunchFinished());
+			Assert.Empty(Play.Errors);
+		}
+
+		// ---------------------------------------------------------------- J17 enemies
+
+		static GameObject EnemyPrefab(string name)
+		{
+			return Object.FindObjectsOfType<EnemyWave>().SelectMany(w => w.m_enemyPrefabs).First(p => p.name == name);
+		}
+
+		/// <summary>Puts an enemy from the waves' prefabs at (dx, dy) from the first viking, as a wave launches it.</summary>
+		static Enemy Launch(string name, float dx, float dy)
+		{
+			Vector3 at = Viking(0).transform.position + new Vector3(dx, dy, 0f);
+			GameObject enemy = Object.Instantiate(EnemyPrefab(name), at, Quaternion.identity);
+			enemy.transform.SetParent(Enemies.EnemiesParent);
+			return enemy.GetComponent<Enemy>();
+		}
+
+		[Theory]
+		[InlineData("Walker", -3f, 0f)]
+		[InlineData("ExplodingWalker", -3f, 0f)]
+		[InlineData("Jumper", 3f, 0f)]
+		[InlineData("Faller", 5f, 0f)]
+		[InlineData("Flyer", 6f, 4f)]
+		[InlineData("FlyingMachineGunner", 6f, 6f)]
+		[InlineData("FlyingSpiral", 6f, 4f)]
+		[InlineData("BomberMan", 6f, 3f)]
+		[InlineData("RocketMan", 6f, 3f)]
+		public void J17_EachEnemyKindGoesForTheNearestVikingAndHurtsIt(string kind, float dx, float dy)
+		{
+			StartLevel(0, GameManager.GameDifficulty.Medium, 1);
+			Enemies.Run(false);
+			BlastEnemies();
+			Play.Frames(2);
+			Enemy enemy = Launch(kind, dx, dy);
+			float life = Viking(0).Life;
+			for (int s = 0; s < 24 && Viking(0).Life == life; s++) Play.Seconds(0.5f);
+			Assert.True(Viking(0).Life < life);
+			Assert.Empty(Play.Errors);
+		}
+
+		[Fact]
+		public void J17_AFlyingShooterShootsAndAFlyingBomberManThrowsGrenades()
+		{
+			StartLevel(1, GameManager.GameDifficulty.Medium, 1);
+			Enemies.Run(false);
+			BlastEnemies();
+			Launch("FlyingShooter", 6f, 6f);
+			Launch("FlyingBomberMan", 6f, 3f);
+			Play.Seconds(3.5f);
+			Assert.NotEmpty(GameObject.FindGameObjectsWithTag("enemybullet"));
+			Assert.NotEmpty(GameObject.FindGameObjectsWithTag("enemygrenade"));
+			Assert.Empty(Play.Errors);
+		}
+
+		[Fact]
+		public void J17_AnEnemyShotDeadCountsForTheShooterAndTowardTheWeaponsMastery()
+		{
+			StartLevel(0, GameManager.GameDifficulty.Medium, 1);
+			Enemies.Run(false);
+			BlastEnemies();
+			Play.Frames(2);
+			// a pistol where the viking stands (as a bonus spawn puts one), picked up
+			GameObject pistol = Object.FindObjectOfType<BonusSpawn>().WeaponBonusObjects[(int)Item.ItemType.Pistol];
+			Object.Instantiate(pistol, Viking(0).transform.position, Quaternion.identity);
+			Play.Frames(5);
+			Play.Press(0, "WeaponDrop");
+			int kills = Viking(0).KillCount;
+			AchievementsList.GlobalPistolKillCounter = AchievementsList.WEAPON_MASTERY_KILL_COUNT;
+			Enemy walker = Launch("Walker", 5f, 0f);
+			Play.Frames(10);
+			for (int s = 0; s < 10 && walker; s++) Play.Press(0, "Fire");
+			Assert.True(walker == null);
+			Assert.Equal(kills + 1, Viking(0).KillCount);
+			Assert.Equal((kills + 1).ToString(), Viking(0).KillCountTextObject.GetComponent<UnityEngine.UI.Text>().text);
+			Assert.Contains(AchievementsList.PISTOL_500_KILL, SteamUserStats.StoredAchievements);
+			Assert.Empty(Play.Errors);
+		}
+	}
+}
