@@ -456,9 +456,9 @@ namespace Host
 			List<CampaignWave> waves = new List<CampaignWave>();
 			if (pit && !wrap)
 			{
-				waves.Add(Wave(6 + more, 3, 2f, e.Jumper, 60, e.Flyer, 40));
-				waves.Add(Wave(8 + more, 4, 1.8f, e.Faller, 30, e.FlyingMachineGunner, 30, e.Flyer, 40));
-				waves.Add(Wave(9 + more, 5, 1.6f, e.FlyingSpiral, 40, e.RocketMan, 20, e.FlyingBomberMan, 40));
+				waves.Add(Wave(6 + more, 3, 2f, e.Jumper, 50, e.Flyer, 50));
+				waves.Add(Wave(8 + more, 4, 1.8f, e.Faller, 30, e.FlyingShooter, 20, e.FlyingMachineGunner, 20, e.Flyer, 30));
+				waves.Add(Wave(9 + more, 5, 1.6f, e.FlyingSpiral, 30, e.RocketMan, 20, e.BomberMan, 20, e.FlyingBomberMan, 30));
 			}
 			else if (wrap)
 			{
@@ -468,9 +468,10 @@ namespace Host
 			}
 			else
 			{
+				// a floor between two walls: enemies that come to the vikings
 				waves.Add(Wave(6 + more, 3, 2f, e.Walker, 100));
-				waves.Add(Wave(8 + more, 4, 1.8f, e.Walker, 50, e.Jumper, 30, e.Flyer, 20));
-				waves.Add(Wave(9 + more, 5, 1.6f, e.ExplodingWalker, 30, e.FlyingShooter, 30, e.BomberMan, 20, e.Walker, 20));
+				waves.Add(Wave(8 + more, 4, 1.8f, e.Walker, 60, e.Flyer, 40));
+				waves.Add(Wave(9 + more, 5, 1.6f, e.ExplodingWalker, 40, e.FlyingSpiral, 30, e.Walker, 30));
 			}
 
 			// enemies get tougher world by world
