@@ -27,12 +27,12 @@ namespace Game.Tests
 			return Play.Find("Level_" + (MatchSettingsManager.CurrentCampaignLevelNumber + 1) + "_Waves").GetComponentsInChildren<EnemyWave>();
 		}
 
-		/// <summary>A campaign level of world 1 as the single-player menus start it, with the tutorial dismissed and the
+		/// <summary>A campaign level (of world 1 unless said) as the single-player menus start it, with the tutorial dismissed and the
 		/// fight counted down: the first wave is on.</summary>
-		static void StartLevel(int level, GameManager.GameDifficulty difficulty, int vikings)
+		static void StartLevel(int level, GameManager.GameDifficulty difficulty, int vikings, int world = 1)
 		{
-			Play.Start("GameScene_1");
-			Host.Scenes.PrepareCampaign(1, level, difficulty, vikings);
+			Play.Start("GameScene_" + world);
+			Host.Scenes.PrepareCampaign(world, level, difficulty, vikings);
 			Play.Frames(30);
 			Play.Press(0, "Fire");
 			Play.Seconds(1f);
@@ -211,11 +211,13 @@ namespace Game.Tests
 			Assert.Empty(Play.Errors);
 		}
 
-		// ---------------------------------------------------------------- J17 enemies
+		// ---------------------------------------------------------------- J17 enemies (world 2: its pit and floor levels send every kind)
 
 		static GameObject EnemyPrefab(string name)
 		{
-			return Object.FindObjectsOfType<EnemyWave>().SelectMany(w => w.m_enemyPrefabs).First(p => p.name == name);
+			// the waves of every level of the world, the ones not running too
+			return Enemies.LevelWaves.SelectMany(h => h.Cast<Transform>()).Select(t => t.GetComponent<EnemyWave>()).Where(w => w != null)
+				.SelectMany(w => w.m_enemyPrefabs).First(p => p.name == name);
 		}
 
 		/// <summary>Puts an enemy from the waves' prefabs at (dx, dy) from the first viking, as a wave launches it.</summary>
@@ -239,7 +241,7 @@ namespace Game.Tests
 		[InlineData("RocketMan", 6f, 3f)]
 		public void J17_EachEnemyKindGoesForTheNearestVikingAndHurtsIt(string kind, float dx, float dy)
 		{
-			StartLevel(0, GameManager.GameDifficulty.Medium, 1);
+			StartLevel(0, GameManager.GameDifficulty.Medium, 1, 2);
 			Enemies.Run(false);
 			BlastEnemies();
 			Play.Frames(2);
@@ -253,7 +255,7 @@ namespace Game.Tests
 		[Fact]
 		public void J17_AFlyingShooterShootsAndAFlyingBomberManThrowsGrenades()
 		{
-			StartLevel(1, GameManager.GameDifficulty.Medium, 1);
+			StartLevel(1, GameManager.GameDifficulty.Medium, 1, 2);
 			Enemies.Run(false);
 			BlastEnemies();
 			Launch("FlyingShooter", 6f, 6f);
@@ -267,7 +269,7 @@ namespace Game.Tests
 		[Fact]
 		public void J17_AnEnemyShotDeadCountsForTheShooterAndTowardTheWeaponsMastery()
 		{
-			StartLevel(0, GameManager.GameDifficulty.Medium, 1);
+			StartLevel(0, GameManager.GameDifficulty.Medium, 1, 2);
 			Enemies.Run(false);
 			BlastEnemies();
 			Play.Frames(2);

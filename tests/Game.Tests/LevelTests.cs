@@ -166,6 +166,7 @@ namespace Game.Tests
 		public void ABlastShakesTheCameraAroundItsPlaceForAMomentThenItIsBack()
 		{
 			Match(1);
+			Play.Seconds(3f);
 			ScreenShake shake = Camera.main.GetComponent<ScreenShake>();
 			Vector3 rest = Camera.main.transform.position;
 

@@ -1975,6 +1975,7 @@ public class GameManager : MonoBehaviour {
             {
                 Camera.main.transform.position = Vector3.Lerp(Camera.main.transform.position, new Vector3(0, 0, Camera.main.transform.position.z), Time.deltaTime / 2f);
             }
+            MoveCameraPerspective();
 
 
             if (CurrentGameModeType != GameModeType.CaptureTheFlag)
@@ -2153,7 +2154,6 @@ public class GameManager : MonoBehaviour {
         {
             UpdateCharacters();
         }
-        MoveCameraPerspective();
     }
 
     private void NewPlayerJoinInput()

@@ -71,7 +71,7 @@ public class ChoosePlanetCanvas : MonoBehaviour {
 		//We chose first level of planet 1 as available
 		for(int i = 0; i < Globals.CampaignWorldUnlockKeys.Length; i++){
 			for(int j = 0; j < PlanetObjects.Length; j++){			
-				SavesManager.SetInt(Globals.CampaignWorldUnlockKeys[i] + j.ToString() + "_" + 0, 1);
+				SavesManager.SetInt(Globals.CampaignLevelUnlockKeys[i] + j.ToString() + "_" + 0, 1);
 			}
 		}
 	}
