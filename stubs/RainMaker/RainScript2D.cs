@@ -9,7 +9,7 @@ namespace DigitalRuby.RainMaker
 		[NonSerialized] bool soundPaused;
 
 		/// <summary>Hosting: whether the rain sound is paused.</summary>
-		public bool RainSoundPaused { get { return soundPaused; } }
+		internal bool RainSoundPaused { get { return soundPaused; } }
 
 		public void PauseRainSound(bool pause) { soundPaused = pause; }
 	}

@@ -6,7 +6,7 @@ namespace UnityEngine
 {
 	public class Camera : Behaviour
 	{
-		public const float aspect = 16f / 9f;
+		internal const float aspect = 16f / 9f;
 		public float orthographicSize = 5f;
 
 		public static Camera main

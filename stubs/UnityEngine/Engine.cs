@@ -11,7 +11,7 @@ namespace UnityEngine
 {
 	public static class Engine
 	{
-		public const float FrameTime = 1f / 60f;
+		internal const float FrameTime = 1f / 60f;
 
 		class Scene { public string name; public int index; public Action build; }
 		class Invocation { public MonoBehaviour target; public string method; public float due, rate; }
@@ -34,7 +34,7 @@ namespace UnityEngine
 		/// <summary>Raised with the scene's name each time a scene is loaded.</summary>
 		public static event Action<string> SceneLoaded;
 		/// <summary>Raised by Reset so that every stand-in starts from a clean state.</summary>
-		public static event Action Resetting;
+		internal static event Action Resetting;
 		/// <summary>Raised at each fixed step after FixedUpdate (the physics runs here).</summary>
 		internal static event Action<float> FixedStep;
 		/// <summary>Raised at the end of each frame (input devices roll their state here).</summary>

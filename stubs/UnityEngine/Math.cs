@@ -157,7 +157,7 @@ namespace UnityEngine
 
 	public struct Plane
 	{
-		public Vector3 normal;
+		internal Vector3 normal;
 		public float distance;
 		public Plane(Vector3 normal, float distance) { this.normal = normal; this.distance = distance; }
 	}

@@ -47,7 +47,6 @@ namespace UnityEngine
 		internal bool loaded;
 		public bool allowSceneActivation = true;
 		public bool isDone { get { return loaded; } }
-		public float progress { get { return loaded ? 1f : 0.9f; } }
 	}
 
 	public static class Time

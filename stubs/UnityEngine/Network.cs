@@ -32,7 +32,7 @@ namespace UnityEngine
 		internal static readonly Dictionary<NetworkViewID, List<string>> buffered = new Dictionary<NetworkViewID, List<string>>();
 
 		public static string incomingPassword = "";
-		public static int maxConnections;
+		internal static int maxConnections;
 
 #pragma warning disable CA2255 // the stand-ins are reset from the host through Engine.Resetting
 		[System.Runtime.CompilerServices.ModuleInitializer]
@@ -50,7 +50,7 @@ namespace UnityEngine
 		}
 
 		public static bool isServer { get { return server; } }
-		public static bool isClient { get { return client; } }
+		internal static bool isClient { get { return client; } }
 		public static NetworkPlayer player { get { return self; } }
 		public static NetworkPlayer[] connections { get { return clients.ToArray(); } }
 
@@ -138,13 +138,6 @@ namespace UnityEngine
 
 		public static void RemoveRPCs(NetworkViewID viewID) { buffered.Remove(viewID); }
 
-		/// <summary>Hosting: the names of the buffered RPCs kept for a view, oldest first.</summary>
-		public static string[] BufferedRPCs(NetworkViewID viewID)
-		{
-			List<string> list;
-			return buffered.TryGetValue(viewID, out list) ? list.ToArray() : new string[0];
-		}
-
 		/// <summary>Sends a network message to every script of the active scene objects (disabled scripts too).</summary>
 		internal static void Broadcast(string message, params object[] args)
 		{
@@ -197,7 +190,6 @@ namespace UnityEngine
 		}
 
 		public static HostData[] PollHostList() { return received.ToArray(); }
-		public static void ClearHostList() { received.Clear(); }
 	}
 
 	/// <summary>An address of this machine answers at once (time 0 ms, loopback); any other address never answers here.</summary>

@@ -22,7 +22,7 @@ namespace UnityEngine
 		public void SetColor(string name, Color color) { colors[name] = color; }
 
 		/// <summary>Hosting: the colour last set under that property name ((0, 0, 0, 0) if none).</summary>
-		public Color GetColor(string name) { Color c; return colors.TryGetValue(name, out c) ? c : new Color(0, 0, 0, 0); }
+		internal Color GetColor(string name) { Color c; return colors.TryGetValue(name, out c) ? c : new Color(0, 0, 0, 0); }
 	}
 
 	/// <summary>A Component with enabled (not a Behaviour, as in Unity).</summary>

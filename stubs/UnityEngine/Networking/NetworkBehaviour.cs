@@ -45,6 +45,6 @@ namespace UnityEngine.Networking
 		}
 
 		/// <summary>Hosting: whether the parameter at that index is sent automatically.</summary>
-		public bool GetParameterAutoSend(int index) { return index >= 0 && index <= 31 && (parameterSendBits & (1u << index)) != 0; }
+		internal bool GetParameterAutoSend(int index) { return index >= 0 && index <= 31 && (parameterSendBits & (1u << index)) != 0; }
 	}
 }

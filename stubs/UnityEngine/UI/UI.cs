@@ -49,7 +49,7 @@ namespace UnityEngine.UI
 		[NonSerialized] bool focused;
 
 		/// <summary>Hosting read: whether the field is being typed in.</summary>
-		public bool isFocused { get { return focused; } }
+		internal bool isFocused { get { return focused; } }
 		public void ActivateInputField() { focused = true; }
 		public void DeactivateInputField() { focused = false; }
 	}
