@@ -146,7 +146,7 @@ namespace Host
 				GameGround(l, "Ceiling", 0f, 10.5f, 40f, 1f);
 			}
 			// the low platforms: a jump from the floor reaches them
-			float lowX = 8f, lowY = full ? -5.5f : -5f;
+			float lowX = 8f, lowY = -7f;
 			GameGround(l, "PlatformLeft", -lowX, lowY, 6f, 1f);
 			GameGround(l, "PlatformRight", lowX, lowY, 6f, 1f);
 			if (full)

@@ -446,8 +446,10 @@ namespace Host
 
 			// 0: the sprite rig
 			GameObject rig = At(Obj("Sprite", root, typeof(Animator), typeof(Puppet2D_GlobalControl), typeof(AnimationCallback),
-				typeof(WeaponController), typeof(BoxCollider2D), typeof(MaleeWeapon)), 0.3f, 0f);
+				typeof(WeaponController), typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(MaleeWeapon)), 0.3f, 0f);
 			rig.tag = "malee";
+			// the sword's trigger is a body of its own: what it touches is not the viking's own contact
+			Body(rig, true, 0f);
 			Box<BoxCollider2D>(rig, 2.8f, 1.2f, true).enabled = false;
 			Animator body = rig.GetComponent<Animator>();
 			body.state = "idle";
