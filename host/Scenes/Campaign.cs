@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using static Host.Scenes;
 
 namespace Host
 {
@@ -30,39 +31,6 @@ namespace Host
 
 		int enemyLayer, flyingLayer;
 		GameObject deathParticle, blast, blastPlayer, grenadeBlast;
-
-		static GameObject Obj(string name, Transform parent, params Type[] components) { return Scenes.Obj(name, parent, components); }
-
-		static GameObject At(GameObject go, float x, float y)
-		{
-			go.transform.localPosition = new Vector3(x, y, 0f);
-			return go;
-		}
-
-		static GameObject Spr(string name, Transform parent, string art, float x, float y, params Type[] more)
-		{
-			Type[] all = new Type[more.Length + 1];
-			all[0] = typeof(SpriteRenderer);
-			more.CopyTo(all, 1);
-			GameObject go = At(Obj(name, parent, all), x, y);
-			go.GetComponent<SpriteRenderer>().sprite = Scenes.Art(art);
-			return go;
-		}
-
-		static BoxCollider2D Box(GameObject go, float w, float h, bool trigger)
-		{
-			BoxCollider2D box = go.AddComponent<BoxCollider2D>();
-			box.size = new Vector2(w, h);
-			box.isTrigger = trigger;
-			return box;
-		}
-
-		static AudioClip[] Clips(string name, int count, float seconds)
-		{
-			AudioClip[] clips = new AudioClip[count];
-			for (int i = 0; i < count; i++) clips[i] = Scenes.Sound(name + "_" + (i + 1), seconds);
-			return clips;
-		}
 
 		/// <summary>A particle effect that removes itself after lifeTime (ParticleLifeTime); with a sound of its own.</summary>
 		static GameObject Particle(string name, float lifeTime)
@@ -113,7 +81,7 @@ namespace Host
 			// an enemy bolt (EnemyBullet, tag enemybullet): moved by its facing (FallingEnemy) or by the force it was given
 			Bolt = Spr("EnemyBolt", null, "enemy_bolt", 0f, 0f, typeof(Rigidbody2D), typeof(TrailRenderer), typeof(AudioSource), typeof(EnemyBullet));
 			Bolt.tag = "enemybullet";
-			Box(Bolt, 0.4f, 0.2f, true);
+			Box<BoxCollider2D>(Bolt, 0.4f, 0.2f, true);
 			Rigidbody2D body = Bolt.GetComponent<Rigidbody2D>();
 			body.gravityScale = 0f;
 			EnemyBullet bolt = Bolt.GetComponent<EnemyBullet>();
@@ -126,7 +94,7 @@ namespace Host
 			// blasts the vikings near it; audio 0 throw, 1 bounce, 2 fuse; last child its blast sound
 			Grenade = Spr("EnemyGrenade", null, "enemy_grenade", 0f, 0f, typeof(Rigidbody2D), typeof(AudioSource), typeof(AudioSource), typeof(AudioSource), typeof(EnemyGrenade));
 			Grenade.tag = "enemygrenade";
-			BoxCollider2D grenadeBox = Box(Grenade, 0.4f, 0.4f, false);
+			BoxCollider2D grenadeBox = Box<BoxCollider2D>(Grenade, 0.4f, 0.4f, false);
 			PhysicsMaterial2D bouncy = new PhysicsMaterial2D();
 			bouncy.name = "EnemyGrenade";
 			bouncy.bounciness = 0.4f;
@@ -156,7 +124,7 @@ namespace Host
 			// spot, then flies at the nearest viking
 			Rocket = Spr("EnemyRocket", null, "enemy_rocket", 0f, 0f, typeof(Rigidbody2D), typeof(TrailRenderer), typeof(AudioSource), typeof(EnemyRocket));
 			Rocket.tag = "enemy";
-			Box(Rocket, 0.4f, 0.8f, true);
+			Box<BoxCollider2D>(Rocket, 0.4f, 0.8f, true);
 			Rocket.GetComponent<TrailRenderer>().enabled = false;
 			EnemyRocket rocket = Rocket.GetComponent<EnemyRocket>();
 			ShotFields(rocket);
@@ -224,13 +192,13 @@ namespace Host
 		{
 			GameObject go = MakeEnemy<NormalEnemy>(name, false, exploding ? 20f : 30f, exploding ? 30f : 20f, exploding ? 4f : 3f);
 			Body(go);
-			Box(go, 1f, 1f, false);
+			Box<BoxCollider2D>(go, 1f, 1f, false);
 			// turns the walker round at a wall; above the ground it walks on, on the enemies' layer (so it walks through
 			// the vikings, hurting them, rather than turning round in front of them)
 			GameObject side = At(Obj("SideTrigger", go.transform, typeof(NormalEnemyHitTrigger)), 0f, 0.15f);
 			side.tag = "enemysidecollide";
 			side.layer = enemyLayer;
-			Box(side, 1.1f, 0.4f, true);
+			Box<BoxCollider2D>(side, 1.1f, 0.4f, true);
 			NormalEnemy e = go.GetComponent<NormalEnemy>();
 			LifeBar(e, go.transform, 0.8f);
 			e.hasLandSound = true;
@@ -249,7 +217,7 @@ namespace Host
 		{
 			GameObject go = MakeEnemy<JumpingEnemy>("Jumper", false, 40f, 20f, 4f);
 			Body(go);
-			Box(go, 1f, 1f, false);
+			Box<BoxCollider2D>(go, 1f, 1f, false);
 			JumpingEnemy e = go.GetComponent<JumpingEnemy>();
 			e.JumpForce = 750f;
 			e.jumpingEnemyLandSounds = Clips("jumper_land", 3, 0.3f);
@@ -263,7 +231,7 @@ namespace Host
 		{
 			GameObject go = MakeEnemy<FallingEnemy>("Faller", false, 50f, 20f, 0f);
 			Body(go);
-			Box(go, 1.2f, 1.2f, false);
+			Box<BoxCollider2D>(go, 1.2f, 1.2f, false);
 			FallingEnemy e = go.GetComponent<FallingEnemy>();
 			e.FallingEnemy = true;
 			e.JumpForce = 900f;
@@ -287,7 +255,7 @@ namespace Host
 		GameObject MakeFlyer()
 		{
 			GameObject go = MakeEnemy<FlyingEnemy>("Flyer", true, 20f, 15f, 2.5f);
-			Box(go, 1f, 1f, true);
+			Box<BoxCollider2D>(go, 1f, 1f, true);
 			FlyingEnemy e = go.GetComponent<FlyingEnemy>();
 			e.FlyingDamage = true;
 			LifeBar(e, go.transform, 0.8f);
@@ -303,7 +271,7 @@ namespace Host
 			GameObject go = machineGunner
 				? MakeEnemy<FlyingMachineGunner>(name, true, 30f, 15f, 2f)
 				: MakeEnemy<FlyingShooter>(name, true, 30f, 15f, 2f);
-			Box(go, 1.2f, 1f, true);
+			Box<BoxCollider2D>(go, 1.2f, 1f, true);
 			FlyingShooter e = go.GetComponent<FlyingShooter>();
 			e.FlyingDamage = true;
 			e.ShootBullet = Bolt;
@@ -323,7 +291,7 @@ namespace Host
 		GameObject MakeSpiralChild()
 		{
 			GameObject go = MakeEnemy<FlyingSpiralChild>("SpiralChild", true, 10f, 10f, 0f);
-			Box(go, 0.5f, 0.5f, true);
+			Box<BoxCollider2D>(go, 0.5f, 0.5f, true);
 			go.GetComponent<FlyingSpiralChild>().IsMinion = true;
 			Spr("Sprite", go.transform, "spiral_child", 0f, 0f);
 			return Engine.Prefab(go);
@@ -333,7 +301,7 @@ namespace Host
 		GameObject MakeFlyingSpiral()
 		{
 			GameObject go = MakeEnemy<FLyingSpiral>("FlyingSpiral", true, 40f, 15f, 2f);
-			Box(go, 1.2f, 1.2f, true);
+			Box<BoxCollider2D>(go, 1.2f, 1.2f, true);
 			Obj("Children", go.transform);
 			FLyingSpiral e = go.GetComponent<FLyingSpiral>();
 			e.FlyingDamage = true;
@@ -353,7 +321,7 @@ namespace Host
 		{
 			GameObject go = MakeEnemy<FlyingBomberMan>("FlyingBomberMan", false, 20f, 20f, 0f);
 			Body(go);
-			Box(go, 1f, 1.2f, false);
+			Box<BoxCollider2D>(go, 1f, 1.2f, false);
 			FlyingBomberMan e = go.GetComponent<FlyingBomberMan>();
 			e.GrenadeObject = Grenade;
 			e.GrenadeShootForce = new Vector2(250f, 700f);
@@ -370,7 +338,7 @@ namespace Host
 		{
 			GameObject go = MakeEnemy<BomberMan>(name, false, grenades ? 60f : 50f, 20f, 0f);
 			if (!grenades) go.AddComponent<RocketEnemy>();
-			BoxCollider2D box = Box(go, 1.2f, 1.8f, false);
+			BoxCollider2D box = Box<BoxCollider2D>(go, 1.2f, 1.8f, false);
 			box.enabled = false;
 			BomberMan e = go.GetComponent<BomberMan>();
 			e.ShootsGrenades = grenades;

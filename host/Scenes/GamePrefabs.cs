@@ -4,6 +4,7 @@
 // items that the bonus spawns and a thrown weapon make, plus the capture-the-flag flag.
 using System;
 using UnityEngine;
+using static Host.Scenes;
 
 namespace Host
 {
@@ -64,41 +65,6 @@ namespace Host
 		}
 
 		// ---- small makers
-
-		static GameObject Obj(string name, Transform parent, params Type[] components) { return Scenes.Obj(name, parent, components); }
-
-		static GameObject At(GameObject go, float x, float y)
-		{
-			go.transform.localPosition = new Vector3(x, y, 0f);
-			return go;
-		}
-
-		/// <summary>An object showing a placeholder sprite.</summary>
-		static GameObject Spr(string name, Transform parent, string art, float x, float y, params Type[] more)
-		{
-			Type[] all = new Type[more.Length + 1];
-			all[0] = typeof(SpriteRenderer);
-			more.CopyTo(all, 1);
-			GameObject go = At(Obj(name, parent, all), x, y);
-			go.GetComponent<SpriteRenderer>().sprite = Scenes.Art(art);
-			return go;
-		}
-
-		static AudioClip[] Clips(string name, int count, float seconds)
-		{
-			AudioClip[] clips = new AudioClip[count];
-			for (int i = 0; i < count; i++) clips[i] = Scenes.Sound(name + "_" + (i + 1), seconds);
-			return clips;
-		}
-
-		static T Box<T>(GameObject go, float w, float h, bool trigger) where T : Collider2D
-		{
-			T c = go.GetComponent<T>() ?? (T)go.AddComponent(typeof(T));
-			BoxCollider2D box = c as BoxCollider2D;
-			if (box != null) box.size = new Vector2(w, h);
-			c.isTrigger = trigger;
-			return c;
-		}
 
 		static Rigidbody2D Body(GameObject go, bool kinematic, float gravityScale)
 		{
