@@ -19,24 +19,7 @@ namespace Game.Tests
 		static void BossLevel(int world, GameManager.GameDifficulty difficulty, int vikings = 1)
 		{
 			Play.Start("GameScene_" + world, vikings - 1);
-			MatchSettingsManager.IsCampaign = true;
-			MatchSettingsManager.Matchtype = Globals.CampaignMatchTypeNumber;
-			MatchSettingsManager.GameDifficulty = difficulty;
-			MatchSettingsManager.CurrentWorldNumber = world - 1;
-			MatchSettingsManager.CurrentCampaignLevelNumber = 2;
-			SharedMenuManager.Instance.IsInGame = true;
-			GlobalPlayersManager.Instance.Reset();
-			string[] keys = { Globals.GunarKey, Globals.EinarKey };
-			for (int i = 0; i < vikings; i++)
-			{
-				GlobalPlayer joined = new GlobalPlayer();
-				joined.player = Rewired.ReInput.players.GetPlayer(i);
-				joined.playerId = i;
-				GlobalPlayersManager.Instance.PlayerIds.Add(joined);
-				PlayerPrefs.SetInt(keys[i], i);
-			}
-			PlayerPrefs.SetInt(Globals.TotalInGamePlayersCountString, vikings);
-			BattleOptionsManager.instance.ResetBattleOptionsManager();
+			Host.Scenes.PrepareCampaign(world, 2, difficulty, vikings);
 			Play.Seconds(1.5f);
 			Play.Press(0, vikings > 1 ? "Jump" : "Fire");
 			WaitFor(() => Game().GameIsStarted, 10f);
@@ -110,9 +93,7 @@ namespace Game.Tests
 		public void TheGapSceneAfterWorld4SavesTheNextWorldForTheDifficultyAndTheFifthVersusPlanet()
 		{
 			Play.Start("GameScene_4");
-			MatchSettingsManager.IsCampaign = true;
-			MatchSettingsManager.GameDifficulty = GameManager.GameDifficulty.Insanity;
-			MatchSettingsManager.CurrentWorldNumber = 3;
+			Host.Scenes.PrepareCampaign(4, 2, GameManager.GameDifficulty.Insanity, 1);
 			Play.Frames(2);
 			SceneManager.LoadScene("GapScene");
 			Play.Seconds(3f);
