@@ -12,7 +12,7 @@ namespace Host
 		// clip lengths (seconds) of the menus' animations, where their end events fall
 		const float MenusAnim = 0.5f, MenusCrownStart = 1f;
 		// the campaign levels of each world, as the GameScene setups make them (LevelManager.Levels)
-		const int MenusLevelsPerWorld = 2;
+		const int MenusLevelsPerWorld = 3;
 		const int MenusWorlds = 6;
 
 		static readonly Color MenusSelectColor = new Color(205f / 255, 101f / 255, 1);
