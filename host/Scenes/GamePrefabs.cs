@@ -446,7 +446,7 @@ namespace Host
 
 			// 0: the sprite rig
 			GameObject rig = At(Obj("Sprite", root, typeof(Animator), typeof(Puppet2D_GlobalControl), typeof(AnimationCallback),
-				typeof(WeaponController), typeof(BoxCollider2D), typeof(MaleeWeapon)), 0.3f, 0f);
+				typeof(WeaponController), typeof(NetworkView), typeof(BoxCollider2D), typeof(MaleeWeapon)), 0.3f, 0f);
 			rig.tag = "malee";
 			Box<BoxCollider2D>(rig, 2.8f, 1.2f, true).enabled = false;
 			Animator body = rig.GetComponent<Animator>();
@@ -480,7 +480,7 @@ namespace Host
 
 			// the weapon hand
 			GameObject weaponObj = At(Obj("LeftHandRifle", rig.transform, typeof(NetworkView), typeof(Weapon)), 0.2f, 0f);
-			GameObject hand = Spr("Hand", weaponObj.transform, art + "_hand", 0f, 0f, typeof(Animator), typeof(WeaponController));
+			GameObject hand = Spr("Hand", weaponObj.transform, art + "_hand", 0f, 0f, typeof(Animator), typeof(WeaponController), typeof(NetworkView));
 			hand.tag = "weaponSpr";
 			hand.layer = playerLayer;
 			Animator handAnim = hand.GetComponent<Animator>();

@@ -306,7 +306,7 @@ namespace Host
 		/// opening ends with LevelOpened, closing (state LoadLevelInAnim until it opens again) with LevelClosed.</summary>
 		static void GameLevelOpenning(Transform parent)
 		{
-			GameObject level = Ui("LevelOpenning", parent, typeof(Animator), typeof(AudioSource), typeof(OpenLevelLoad));
+			GameObject level = Ui("LevelOpenning", parent, typeof(Animator), typeof(AudioSource), typeof(OpenLevelLoad), typeof(NetworkView));
 			Ui("TopHalf", level.transform, typeof(Image)).transform.localPosition = new Vector3(0, 1080, 0);
 			Ui("BottomHalf", level.transform, typeof(Image)).transform.localPosition = new Vector3(0, -1080, 0);
 			level.GetComponent<AudioSource>().clip = Sound("level_close", 1f);

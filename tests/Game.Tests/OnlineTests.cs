@@ -66,7 +66,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void CreatedMatchIsJoinedAndItsLevelLoadsOnline()
+		public void CreatedMatchIsJoinedAndPlayedOnline()
 		{
 			CreateMatch("Valhalla");
 			Assert.Equal("Waiting... (1 / 2 )", Status());
@@ -90,10 +90,29 @@ namespace Game.Tests
 			Play.Seconds(0.5f);
 			Assert.True(lobby.StartWhenReady.activeSelf);
 
+			// the level loads and this peer's viking (Gunar, its choice) is put in; the fight waits for every player's viking
 			Play.Press(0, "Start");
 			Play.Seconds(4f);
 			Assert.Equal(new[] { "MainMenu", "GameScene_1" }, Play.Loaded);
-			Assert.Equal(0, OnlineGlobalPlayersManager.instance.CurrentCharacterPlayerId);
+			GameManager game = Object.FindObjectOfType<GameManager>();
+			VikingsController mine = Object.FindObjectOfType<VikingsController>();
+			Assert.Equal(new object[] { "Gunar", 0, true, false }, new object[] { mine.VikingName, mine.PlayerIndex, mine.IsInGame, game.GameIsStarted });
+
+			// the other peer's viking arrives with its count RPC: the countdown runs and the fight starts
+			GameObject other = (GameObject)Network.Instantiate(game.CharacterPrefabs[1], new Vector3(3, 0, 0), Quaternion.identity, 0);
+			NetworkViewID otherID = other.GetComponent<NetworkView>().viewID;
+			game.GetComponent<NetworkView>().RPC("UpdateOnlineCharactersCount", RPCMode.All, 1, otherID, otherID);
+			Play.Seconds(4f);
+			Assert.True(game.GameIsStarted);
+			Assert.True(mine.enabled && mine.PlayerReady);
+
+			// Gunar's shot kills the other viking: the round is his (a win, the crown), and the level closes for the next one
+			other.GetComponent<NetworkView>().RPC("BulletDamageRPC", RPCMode.All, mine.GetComponent<NetworkView>().viewID, 1000f, 0);
+			Play.Seconds(0.5f);
+			Assert.True(game.LevelIsEnded);
+			Assert.Equal(1, mine.WinCount);
+			Assert.True(mine.CharCrownObject.activeSelf);
+			Play.Seconds(3f);
 			Assert.Empty(Play.Errors);
 		}
 

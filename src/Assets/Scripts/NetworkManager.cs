@@ -1,8 +1,9 @@
+using System.Collections;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
 //Online matches over Unity's networking: starts and registers the server, lists and joins the hosts,
-//opens the online lobby and loads the level on every peer (RPCs of the NetworkView on this object)
+//opens the online lobby and loads the level on every peer (RPCs of the NetworkView on this object), where each peer puts its own viking in
 public class NetworkManager : MonoBehaviour
 {
 	//Seconds to wait for the master server's host list
@@ -179,6 +180,41 @@ public class NetworkManager : MonoBehaviour
 		//Levels start at build index 2 (GameScene_1)
 		MatchSettingsManager.CurrentWorldNumber = levelNumber - 2;
 		SharedMenuManager.Instance.IsInGame = true;
-		SceneManager.LoadSceneAsync(levelNumber);
+		StartCoroutine(PutOwnVikingInMatch(SceneManager.LoadSceneAsync(levelNumber)));
+	}
+
+	//Once the level is loaded and the game manager has set it up (InitGame, in the frame after the load), this peer
+	//puts its own viking in, set up as GameManager.InitCharacters sets one offline, and tells the server that counts
+	//the joined vikings (all in: the fight countdown starts)
+	IEnumerator PutOwnVikingInMatch(AsyncOperation levelLoading)
+	{
+		yield return levelLoading;
+		yield return null;
+
+		GameManager gameManager = FindObjectOfType<GameManager>();
+		OnlineGlobalPlayersManager onlinePlayer = OnlineGlobalPlayersManager.instance;
+
+		GameObject viking = Network.Instantiate(gameManager.CharacterPrefabs[onlinePlayer.CurrentCharacterPlayerId], gameManager.GetValidSpawnPoints(), Quaternion.identity, 0) as GameObject;
+		VikingsController vikingController = viking.GetComponent<VikingsController>();
+		vikingController.PlayerIndex = onlinePlayer.CurrentCharacterPlayerId;
+		vikingController.TeamIndex = onlinePlayer.CurrentTeamIndex;
+		vikingController.enabled = false;
+		vikingController.IsInGame = true;
+		GlobalPlayersManager.Instance.InGamePlayersCount++;
+
+		if (gameManager.CurrentGameModeType != GameManager.GameModeType.TeamDeathMatch)
+		{
+			InGameHud inGameHud = GameObject.Find("HudCanvas").GetComponent<InGameHud>();
+			vikingController.KillCountTextObject = inGameHud.InstantiateCharacterPanel(onlinePlayer.CurrentCharacterPlayerId);
+			inGameHud.ArrangeHudPanels();
+			vikingController.EnablePlayerMarkWithIndex(0);
+		}
+		else
+		{
+			vikingController.EnablePlayerMarkWithIndex(vikingController.TeamIndex);
+		}
+
+		NetworkViewID vikingViewID = viking.GetComponent<NetworkView>().viewID;
+		gameManager.GetComponent<NetworkView>().RPC("UpdateOnlineCharactersCount", RPCMode.All, 1, vikingViewID, vikingViewID);
 	}
 }
