@@ -108,13 +108,6 @@ namespace Host
 			return Engine.Prefab(go);
 		}
 
-		static AudioClip[] BossClips(string name, int count, float seconds)
-		{
-			AudioClip[] clips = new AudioClip[count];
-			for (int i = 0; i < count; i++) clips[i] = Sound(name + "_" + (i + 1), seconds);
-			return clips;
-		}
-
 		static void BossSounds(GameObject go, int count, string name)
 		{
 			for (int i = 0; i < count; i++) go.AddComponent<AudioSource>().clip = Sound(name + "_" + i, 1f);
@@ -144,7 +137,7 @@ namespace Host
 			bullet.SoundEffectVolumeLimiter = new Vector2(0f, 1f);
 			bullet.PitchRandomer = new Vector2(0.9f, 1.1f);
 			bullet.HitSounds = new AudioClip[0];
-			bullet.ShootSounds = BossClips("enemy_shot", 2, 0.4f);
+			bullet.ShootSounds = Clips("enemy_shot", 2, 0.4f);
 			bullet.BulletBlastObj = kit.Blast;
 			bullet.BulletBlastPlayerObj = kit.BlastPlayer;
 			bullet.BulletBlastOnEnemyObjArray = new GameObject[0];
@@ -189,8 +182,8 @@ namespace Host
 			BossBulletFields(grenade, kit, 100f);
 			grenade.GrenadeBlastObj = kit.GrenadeBlast;
 			grenade.ActivateSpeed = 1.2f;
-			grenade.BlastSounds = BossClips("enemy_grenade_blast", 2, 1f);
-			grenade.GrenadeHitSounds = BossClips("enemy_grenade_hit", 2, 0.2f);
+			grenade.BlastSounds = Clips("enemy_grenade_blast", 2, 1f);
+			grenade.GrenadeHitSounds = Clips("enemy_grenade_hit", 2, 0.2f);
 			grenade.GrenadePowderSound = Sound("enemy_grenade_powder", 1f);
 			grenade.ThrowSoundLimiter = new Vector2(0f, 1f);
 			grenade.BounceSoundLimiter = new Vector2(0f, 1f);
@@ -248,7 +241,7 @@ namespace Host
 			boss.HitDamage = 30f;
 			boss.DeathParticle = kit.DeathParticle;
 			boss.SfxVolumeLimiters = new Vector2(0f, 1f);
-			boss.enemyDamageHitAudioClips = BossClips(name.ToLowerInvariant() + "_hit", 3, 0.3f);
+			boss.enemyDamageHitAudioClips = Clips(name.ToLowerInvariant() + "_hit", 3, 0.3f);
 			return boss;
 		}
 
@@ -296,7 +289,7 @@ namespace Host
 				shooter.CanShoot = true;
 				shooter.ShootBullet = kit.SunBullet;
 				shooter.ChildShooterParent = ring.transform;
-				shooter.hitSounds = BossClips("sun_child_hit", 2, 0.2f);
+				shooter.hitSounds = Clips("sun_child_hit", 2, 0.2f);
 			}
 			GameObject head = BossSprite("SunHead", root, 0f, 0f);
 			head.AddComponent<Animator>().state = "Idle";
@@ -417,8 +410,8 @@ namespace Host
 			jumper.ShieldObject = shield;
 			jumper.bullet = kit.Grenade;
 			jumper.ExplodeParticle = kit.Explosion;
-			jumper.ExplosionSounds = BossClips("jumper_explosion", 2, 0.8f);
-			jumper.LandingSounds = BossClips("jumper_land", 2, 0.5f);
+			jumper.ExplosionSounds = Clips("jumper_explosion", 2, 0.8f);
+			jumper.LandingSounds = Clips("jumper_land", 2, 0.5f);
 			jumper.jumpingEnemyLandSounds = jumper.LandingSounds;
 			jumper.Life = 1000f;
 			jumper.LifeIncreaseConstsArray = new[] { 800f, 1000f, 1300f, 1600f };
@@ -460,8 +453,8 @@ namespace Host
 				shooter.NonOrganic = true;
 				shooter.DeathParticle = kit.Explosion;
 				shooter.SfxVolumeLimiters = new Vector2(0f, 1f);
-				shooter.enemyDamageHitAudioClips = BossClips("airplane_shooter_hit", 2, 0.2f);
-				shooter.deathAudioClips = BossClips("airplane_shooter_death", 2, 0.6f);
+				shooter.enemyDamageHitAudioClips = Clips("airplane_shooter_hit", 2, 0.2f);
+				shooter.deathAudioClips = Clips("airplane_shooter_death", 2, 0.6f);
 			}
 			GameObject main = Obj("MainShooter", root, typeof(Animator));
 			main.transform.localPosition = new Vector3(4.5f, 0f, 0f);
@@ -481,7 +474,7 @@ namespace Host
 			BossSounds(body, 3, "airplane_body");
 			AirplaneBody airplaneBody = body.AddComponent<AirplaneBody>();
 			airplaneBody.SfxVolumeLimiters = new Vector2(0f, 1f);
-			airplaneBody.enemyDamageHitAudioClips = BossClips("airplane_body_hit", 3, 0.2f);
+			airplaneBody.enemyDamageHitAudioClips = Clips("airplane_body_hit", 3, 0.2f);
 			BossLifeBar(airplane, 2.5f);
 
 			airplane.MainShooterObject = main;
@@ -561,8 +554,8 @@ namespace Host
 				animator.enabled = false;
 				DragonChild child = part.AddComponent<DragonChild>();
 				child.DragonHitChildDamage = 1f;
-				child.hitSoundsArray = BossClips("dragon_child_hit", 2, 0.2f);
-				child.explosionClipsArray = BossClips("dragon_child_explosion", 2, 0.8f);
+				child.hitSoundsArray = Clips("dragon_child_hit", 2, 0.2f);
+				child.explosionClipsArray = Clips("dragon_child_explosion", 2, 0.8f);
 				child.ExplosinParticleSystemPrefab = kit.Explosion;
 			}
 			GameObject bar = BossLifeBar(dragon, 2.5f);
