@@ -90,6 +90,36 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void J18_TheDragonShotDeadSetsTheCampaignWinAchievementOfTheDifficulty()
+		{
+			BossLevel(6, GameManager.GameDifficulty.Hard);
+			DragonBoss dragon = (DragonBoss)Boss<DragonBoss>();
+			VikingsController viking = Viking();
+			// a minigun where the viking stands, picked up (a sword's blow doesn't reach the dragon's own hit handler that
+			// awards the win); then it fires at the head from the front while the head is on screen, and waits on the floor
+			GameObject gun = UnityEngine.Object.FindObjectOfType<BonusSpawn>().WeaponBonusObjects[(int)Item.ItemType.MiniGun];
+			UnityEngine.Object.Instantiate(gun, viking.transform.position, Quaternion.identity);
+			Play.Frames(5);
+			Play.Press(viking.PlayerIndex, "WeaponDrop");
+			for (int i = 0; i < 3000 && !dragon.Dying && !viking.IsDead; i++)
+			{
+				bool onScreen = Mathf.Abs(dragon.transform.position.x) < 16f;
+				float side = dragon.transform.right.x > 0 ? 1f : -1f;
+				viking.transform.position = onScreen ? dragon.transform.position + new Vector3(4.5f * side, 0f, 0f) : new Vector3(0f, -9.1f, 0f);
+				viking.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
+				Rewired.ReInput.SetInput(viking.PlayerIndex, "Move Horizontal", onScreen ? -side : 0f);
+				Rewired.ReInput.SetInput(viking.PlayerIndex, "Fire", onScreen ? 1f : 0f);
+				Play.Frames(1);
+			}
+			Rewired.ReInput.SetInput(viking.PlayerIndex, "Fire", 0f);
+			Assert.True(dragon.Dying);
+			Assert.Contains(AchievementsList.WIN_CAMPAIGN_MATCH_HARD, Steamworks.SteamUserStats.StoredAchievements);
+			Assert.DoesNotContain(AchievementsList.WIN_CAMPAIGN_MATCH_EASY, Steamworks.SteamUserStats.StoredAchievements);
+			Assert.DoesNotContain(AchievementsList.WIN_CAMPAIGN_MATCH, Steamworks.SteamUserStats.StoredAchievements);
+			Assert.Empty(Play.Errors);
+		}
+
+		[Fact]
 		public void TheGapSceneAfterWorld4SavesTheNextWorldForTheDifficultyAndTheFifthVersusPlanet()
 		{
 			Play.Start("GameScene_4");
