@@ -171,13 +171,7 @@ namespace Host
 			circle.sharedMaterial.name = name + "Material";
 			circle.sharedMaterial.bounciness = 0.4f;
 			BossSounds(go, 3, name.ToLowerInvariant());
-			Obj("Fuse", go.transform, typeof(ParticleSystem));
-			GameObject sound = Obj("BlastSound", go.transform, typeof(AudioSource), typeof(ParticleLifeTime));
-			ParticleLifeTime life = sound.GetComponent<ParticleLifeTime>();
-			life.LifeConst = 1.5f;
-			life.SfxVolumeLimit = new Vector2(0f, 1f);
-			life.SplatAudioClips = new AudioClip[0];
-			life.enabled = false;
+			GrenadeFuse(go);
 			T grenade = go.AddComponent<T>();
 			BossBulletFields(grenade, kit, 100f);
 			grenade.GrenadeBlastObj = kit.GrenadeBlast;

@@ -99,13 +99,7 @@ namespace Host
 			bouncy.name = "EnemyGrenade";
 			bouncy.bounciness = 0.4f;
 			grenadeBox.sharedMaterial = bouncy;
-			Obj("Fuse", Grenade.transform, typeof(ParticleSystem));
-			GameObject sound = Obj("BlastSound", Grenade.transform, typeof(AudioSource), typeof(ParticleLifeTime));
-			ParticleLifeTime life = sound.GetComponent<ParticleLifeTime>();
-			life.LifeConst = 1.5f;
-			life.SfxVolumeLimit = new Vector2(0f, 1f);
-			life.SplatAudioClips = new AudioClip[0];
-			life.enabled = false;
+			GrenadeFuse(Grenade);
 			EnemyGrenade grenade = Grenade.GetComponent<EnemyGrenade>();
 			ShotFields(grenade);
 			grenade.DamageIndex = 40f;
