@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 namespace Host
@@ -51,7 +52,8 @@ namespace Host
 			{
 				foreach (InputLine line in byFrame[frame])
 				{
-					if (line.Player < 0) Open(line.Action);
+					if (line.Peer != null) Peer(line.Peer);
+					else if (line.Player < 0) Open(line.Action);
 					else Rewired.ReInput.SetInput(line.Player, line.Action, line.Value);
 				}
 				Engine.Step();
@@ -67,6 +69,36 @@ namespace Host
 			menu.GetComponent<Canvas>().enabled = true;
 			menu.SendMessage("MenuIn", true);
 		}
+
+		/// <summary>What the other peer of an online match sends (one process has no second peer): `frame;peer;viking;N` puts
+		/// its viking N in, as its NetworkManager does once its level is loaded (player and team N);
+		/// `frame;peer;OBJECT;RPC;ARG...` sends the RPC to OBJECT's NetworkView, each argument read as the RPC declares it
+		/// (a view id: the named object's; a player: the peer).</summary>
+		static void Peer(string[] args)
+		{
+			if (args[0] == "viking")
+			{
+				GameManager game = UnityEngine.Object.FindObjectOfType<GameManager>();
+				GameObject viking = (GameObject)Network.InstantiateForPeer(game.CharacterPrefabs[int.Parse(args[1])], game.GetValidSpawnPoints(), Quaternion.identity);
+				VikingsController controller = viking.GetComponent<VikingsController>();
+				//Its player and team index, as its first state update (VikingNetworkSerializer) brings them
+				controller.PlayerIndex = controller.TeamIndex = int.Parse(args[1]);
+				NetworkViewID id = viking.GetComponent<NetworkView>().viewID;
+				game.GetComponent<NetworkView>().RPC("UpdateOnlineCharactersCount", RPCMode.All, 1, id, id);
+				return;
+			}
+			NetworkView view = GameObject.Find(args[0]).GetComponent<NetworkView>();
+			MethodInfo rpc = view.GetComponents<MonoBehaviour>().Select(mb => mb.GetType().GetMethod(args[1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)).First(m => m != null);
+			ParameterInfo[] parameters = rpc.GetParameters();
+			view.RPC(args[1], RPCMode.All, args.Skip(2).Select((arg, i) => Argument(parameters[i].ParameterType, arg)).ToArray());
+		}
+
+		static object Argument(Type type, string text)
+		{
+			if (type == typeof(NetworkViewID)) return GameObject.Find(text).GetComponent<NetworkView>().viewID;
+			if (type == typeof(NetworkPlayer)) return Network.connections[0];
+			return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+		}
 	}
 
 	public struct InputLine
@@ -74,9 +106,10 @@ namespace Host
 		public int Frame, Player;
 		public string Action;
 		public float Value;
+		public string[] Peer;
 	}
 
-	/// <summary>The input script: one line a change, `frame;player;action;value`.</summary>
+	/// <summary>The input script: one line a change, `frame;player;action;value` (or `frame;open;CANVAS`, `frame;peer;...`).</summary>
 	public static class InputScript
 	{
 		public static IEnumerable<InputLine> Read(IEnumerable<string> lines)
@@ -86,6 +119,7 @@ namespace Host
 				string line = raw.Trim();
 				if (line.Length == 0 || line.StartsWith("#")) continue;
 				string[] p = line.Split(';');
+				if (p[1] == "peer") { yield return new InputLine { Frame = int.Parse(p[0]), Peer = p.Skip(2).ToArray() }; continue; }
 				if (p[1] == "open") { yield return new InputLine { Frame = int.Parse(p[0]), Player = -1, Action = p[2] }; continue; }
 				yield return new InputLine { Frame = int.Parse(p[0]), Player = int.Parse(p[1]), Action = p[2], Value = float.Parse(p[3], CultureInfo.InvariantCulture) };
 			}

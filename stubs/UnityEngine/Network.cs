@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's legacy networking (Network, MasterServer, HostData, NetworkPlayer, Ping), one process:
 // this process is the only peer (NetworkPlayer 0). InitializeServer makes it the server; MasterServer keeps the host it
 // registers; Connect to that host checks the password and the free slots and joins it as a client of its own server.
+// The host can put in an object as the other peer (its first connection) instantiates it.
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
@@ -116,16 +117,27 @@ namespace UnityEngine
 				Engine.Log("Failed Network.Instantiate because we are not connected.");
 				return null;
 			}
+			return InstantiateFor(self, prefab, position, rotation);
+		}
+
+		/// <summary>Hosting: an object that the other peer (the first connection) instantiates on the network, its views that peer's.</summary>
+		public static Object InstantiateForPeer(Object prefab, Vector3 position, Quaternion rotation)
+		{
+			return InstantiateFor(clients[0], prefab, position, rotation);
+		}
+
+		static Object InstantiateFor(NetworkPlayer owner, Object prefab, Vector3 position, Quaternion rotation)
+		{
 			Object copy = Object.Instantiate(prefab, position, rotation);
 			GameObject go = copy is Component ? ((Component)copy).gameObject : (GameObject)copy;
-			GiveViewIDs(go.transform);
+			GiveViewIDs(go.transform, owner);
 			return copy;
 		}
 
-		static void GiveViewIDs(Transform t)
+		static void GiveViewIDs(Transform t, NetworkPlayer owner)
 		{
-			foreach (NetworkView view in t.gameObject.GetComponents<NetworkView>()) view.viewID = AllocateViewID();
-			foreach (Transform child in t.children) GiveViewIDs(child);
+			foreach (NetworkView view in t.gameObject.GetComponents<NetworkView>()) view.viewID = new NetworkViewID(++lastViewID, owner.index);
+			foreach (Transform child in t.children) GiveViewIDs(child, owner);
 		}
 
 		public static void Destroy(GameObject gameObject) { Object.Destroy(gameObject); }

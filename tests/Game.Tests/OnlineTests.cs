@@ -58,6 +58,9 @@ namespace Game.Tests
 			Play.Seconds(1f);
 		}
 
+		/// <summary>The other peer's part, as the host's input line `frame;peer;...` plays it.</summary>
+		static void Peer(string line) { Host.Program.Run(Host.InputScript.Read(new[] { "1;peer;" + line }), 1); }
+
 		static void TypePassword(string password)
 		{
 			Play.Find("PasswordInput").GetComponent<InputField>().text = password;
@@ -82,11 +85,10 @@ namespace Game.Tests
 			Play.Press(0, "Start");
 			Play.Seconds(1f);
 			Play.Press(0, "Start");
-			NetworkView view = lobby.GetComponent<NetworkView>();
-			view.RPC("CharacterChooseRPC", RPCMode.All, 0, 0, "Other", view.viewID);
+			Peer("ChoosePlayerMenu;CharacterChooseRPC;0;0;Other;ChoosePlayerMenu");
 			Play.Seconds(1f);
-			view.RPC("CharacterChooseRPC", RPCMode.All, 0, 0, "Other", view.viewID);
-			view.RPC("AssignPlayerIdsRPC", RPCMode.All, 2, Network.connections[0]);
+			Peer("ChoosePlayerMenu;CharacterChooseRPC;0;0;Other;ChoosePlayerMenu");
+			Peer("ChoosePlayerMenu;AssignPlayerIdsRPC;2;peer");
 			Play.Seconds(0.5f);
 			Assert.True(lobby.StartWhenReady.activeSelf);
 
@@ -99,15 +101,14 @@ namespace Game.Tests
 			Assert.Equal(new object[] { "Gunar", 0, true, false }, new object[] { mine.VikingName, mine.PlayerIndex, mine.IsInGame, game.GameIsStarted });
 
 			// the other peer's viking arrives with its count RPC: the countdown runs and the fight starts
-			GameObject other = (GameObject)Network.Instantiate(game.CharacterPrefabs[1], new Vector3(3, 0, 0), Quaternion.identity, 0);
-			NetworkViewID otherID = other.GetComponent<NetworkView>().viewID;
-			game.GetComponent<NetworkView>().RPC("UpdateOnlineCharactersCount", RPCMode.All, 1, otherID, otherID);
+			Peer("viking;1");
+			GameObject other = Object.FindObjectsOfType<VikingsController>().First(v => v != mine).gameObject;
 			Play.Seconds(4f);
 			Assert.True(game.GameIsStarted);
 			Assert.True(mine.enabled && mine.PlayerReady);
 
 			// Gunar's shot kills the other viking: the round is his (a win, the crown), and the level closes for the next one
-			other.GetComponent<NetworkView>().RPC("BulletDamageRPC", RPCMode.All, mine.GetComponent<NetworkView>().viewID, 1000f, 0);
+			Peer(other.name + ";BulletDamageRPC;" + mine.name + ";1000;0");
 			Play.Seconds(0.5f);
 			Assert.True(game.LevelIsEnded);
 			Assert.Equal(1, mine.WinCount);
