@@ -53,6 +53,7 @@ namespace Host
 				foreach (InputLine line in byFrame[frame])
 				{
 					if (line.Peer != null) Peer(line.Peer);
+					else if (line.Typed != null) UnityEngine.UI.InputField.Type(line.Typed);
 					else if (line.Player < 0) Open(line.Action);
 					else Rewired.ReInput.SetInput(line.Player, line.Action, line.Value);
 				}
@@ -70,12 +71,18 @@ namespace Host
 			menu.SendMessage("MenuIn", true);
 		}
 
-		/// <summary>What the other peer of an online match sends (one process has no second peer): `frame;peer;viking;N` puts
+		/// <summary>What the other peer of an online match sends (one process has no second peer): `frame;peer;lost` drops
+		/// the connection between them (this process's server goes, with its registered host); `frame;peer;viking;N` puts
 		/// its viking N in, as its NetworkManager does once its level is loaded (player and team N);
 		/// `frame;peer;OBJECT;RPC;ARG...` sends the RPC to OBJECT's NetworkView, each argument read as the RPC declares it
 		/// (a view id: the named object's; a player: the peer).</summary>
 		static void Peer(string[] args)
 		{
+			if (args[0] == "lost")
+			{
+				Network.Disconnect();
+				return;
+			}
 			if (args[0] == "viking")
 			{
 				GameManager game = UnityEngine.Object.FindObjectOfType<GameManager>();
@@ -107,9 +114,10 @@ namespace Host
 		public string Action;
 		public float Value;
 		public string[] Peer;
+		public string Typed;
 	}
 
-	/// <summary>The input script: one line a change, `frame;player;action;value` (or `frame;open;CANVAS`, `frame;peer;...`).</summary>
+	/// <summary>The input script: one line a change, `frame;player;action;value` (or `frame;open;CANVAS`, `frame;type;TEXT`, `frame;peer;...`).</summary>
 	public static class InputScript
 	{
 		public static IEnumerable<InputLine> Read(IEnumerable<string> lines)
@@ -120,6 +128,7 @@ namespace Host
 				if (line.Length == 0 || line.StartsWith("#")) continue;
 				string[] p = line.Split(';');
 				if (p[1] == "peer") { yield return new InputLine { Frame = int.Parse(p[0]), Peer = p.Skip(2).ToArray() }; continue; }
+				if (p[1] == "type") { yield return new InputLine { Frame = int.Parse(p[0]), Typed = p[2] }; continue; }
 				if (p[1] == "open") { yield return new InputLine { Frame = int.Parse(p[0]), Player = -1, Action = p[2] }; continue; }
 				yield return new InputLine { Frame = int.Parse(p[0]), Player = int.Parse(p[1]), Action = p[2], Value = float.Parse(p[3], CultureInfo.InvariantCulture) };
 			}

@@ -1,5 +1,6 @@
-// Stand-in for Unity UI (UnityEngine.UI): Graphic, Image, Text, Button, Scrollbar, InputField. Nothing is drawn or
-// typed: each keeps its state (colour, text, value, focus); Text measures its text with a plain fixed-width rule.
+// Stand-in for Unity UI (UnityEngine.UI): Graphic, Image, Text, Button, Scrollbar, InputField. Nothing is drawn: each
+// keeps its state (colour, text, value, focus); the host's typing goes into the focused InputField; Text measures its
+// text with a plain fixed-width rule.
 using System;
 using System.Linq;
 using UnityEngine.Events;
@@ -46,11 +47,16 @@ namespace UnityEngine.UI
 	public class InputField : Behaviour
 	{
 		public string text = "";
-		[NonSerialized] bool focused;
+		// The field being typed in: activating one leaves the one before, as the event system selects one at a time
+		static InputField typing;
 
-		/// <summary>Hosting read: whether the field is being typed in.</summary>
-		internal bool isFocused { get { return focused; } }
-		public void ActivateInputField() { focused = true; }
-		public void DeactivateInputField() { focused = false; }
+		public void ActivateInputField() { typing = this; }
+		public void DeactivateInputField() { if (typing == this) typing = null; }
+
+		/// <summary>Hosting: keyboard typing, which goes into the field being typed in (if it is shown).</summary>
+		public static void Type(string typed)
+		{
+			if (typing != null && typing.enabled && typing.gameObject.activeInHierarchy) typing.text += typed;
+		}
 	}
 }
