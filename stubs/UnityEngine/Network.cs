@@ -108,7 +108,8 @@ namespace UnityEngine
 			Broadcast("OnDisconnectedFromServer", NetworkDisconnection.Disconnected);
 		}
 
-		public static NetworkViewID AllocateViewID() { return new NetworkViewID(++lastViewID, self.index); }
+		public static NetworkViewID AllocateViewID() { return AllocateViewID(self); }
+		static NetworkViewID AllocateViewID(NetworkPlayer owner) { return new NetworkViewID(++lastViewID, owner.index); }
 
 		public static Object Instantiate(Object prefab, Vector3 position, Quaternion rotation, int group)
 		{
@@ -136,7 +137,7 @@ namespace UnityEngine
 
 		static void GiveViewIDs(Transform t, NetworkPlayer owner)
 		{
-			foreach (NetworkView view in t.gameObject.GetComponents<NetworkView>()) view.viewID = new NetworkViewID(++lastViewID, owner.index);
+			foreach (NetworkView view in t.gameObject.GetComponents<NetworkView>()) view.viewID = AllocateViewID(owner);
 			foreach (Transform child in t.children) GiveViewIDs(child, owner);
 		}
 
