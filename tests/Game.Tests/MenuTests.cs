@@ -47,6 +47,8 @@ namespace Game.Tests
 			Play.Seconds(1f);
 		}
 
+		static string Caption(string planet) { return Play.Find(planet).GetComponentInChildren<Text>().text; }
+
 		static float MenuMusicVolume()
 		{
 			return Play.Find("MusicManager").GetComponent<AudioSource>().volume;
@@ -177,13 +179,15 @@ namespace Game.Tests
 			Play.Seconds(2.5f);
 			Assert.True(Canvas("ChoosePlanetCanvas").enabled);
 
-			// planet index 5 (no key saved), then 4 (key saved)
+			// planet index 5 (no key saved), then 4 (key saved): each captioned by its own key, not by the one left
 			for (int i = 0; i < 5; i++) Step("Move Horizontal", 1);
+			Assert.Equal(LanguageFile()["ChoosePlanet.Locked"], Caption("Planet_6"));
 			Play.Press(0, "Start");
 			Play.Seconds(4f);
 			Assert.Equal(new[] { "MainMenu" }, Play.Loaded);
 
 			Step("Move Horizontal", -1);
+			Assert.Equal(LanguageFile()["ChoosePlanet.World5"], Caption("Planet_5"));
 			Play.Press(0, "Start");
 			Play.Seconds(4f);
 			Assert.Equal(new[] { "MainMenu", "GameScene_5" }, Play.Loaded);

@@ -71,7 +71,7 @@ public class ChoosePlanetCanvas : MonoBehaviour {
 		//We chose first level of planet 1 as available
 		for(int i = 0; i < Globals.CampaignWorldUnlockKeys.Length; i++){
 			for(int j = 0; j < PlanetObjects.Length; j++){			
-				SavesManager.SetInt(Globals.CampaignLevelUnlockKeys[i] + j.ToString() + "_" + 0, 1);
+				SavesManager.SetInt(Globals.CampaignWorldUnlockKeys[i] + j.ToString() + "_" + 0, 1);
 			}
 		}
 	}
@@ -604,7 +604,7 @@ public class ChoosePlanetCanvas : MonoBehaviour {
 				PlanetsParenter.transform.GetChild(CurrentPlanetCounter).GetChild(0).GetChild(PlanetsParenter.transform.GetChild(CurrentPlanetCounter).GetChild(0).childCount - 2).GetChild(0).gameObject.SetActive(true);
 				PlanetsParenter.transform.GetChild(CurrentPlanetCounter).GetChild(0).GetChild(PlanetsParenter.transform.GetChild(CurrentPlanetCounter).GetChild(0).childCount - 2).GetChild(1).gameObject.SetActive(true);
 			}else if(!MatchSettingsManager.IsCampaign){
-				if(SavesManager.GetInt(Globals.CurrentVersusUnlockedWorldString + previousPlanetCounter, 0) == 0){
+				if(SavesManager.GetInt(Globals.CurrentVersusUnlockedWorldString + CurrentPlanetCounter, 0) == 0){
 					PlanetsParenter.transform.GetChild(CurrentPlanetCounter).GetChild(0).GetChild(PlanetsParenter.transform.GetChild(CurrentPlanetCounter).GetChild(0).childCount - 2).GetChild(0).gameObject.SetActive(true);
 					PlanetsParenter.transform.GetChild(CurrentPlanetCounter).GetChild(0).GetChild(PlanetsParenter.transform.GetChild(CurrentPlanetCounter).GetChild(0).childCount - 2).GetChild(0).GetComponents<CustomTextTranslator>()[0].enabled = false;
 					PlanetsParenter.transform.GetChild(CurrentPlanetCounter).GetChild(0).GetChild(PlanetsParenter.transform.GetChild(CurrentPlanetCounter).GetChild(0).childCount - 2).GetChild(0).GetComponents<CustomTextTranslator>()[1].enabled = true;
@@ -658,7 +658,7 @@ public class ChoosePlanetCanvas : MonoBehaviour {
 				PlanetsParenter.transform.GetChild(CurrentPlanetCounter).GetChild(0).GetChild(PlanetsParenter.transform.GetChild(CurrentPlanetCounter).GetChild(0).childCount - 2).GetChild(1).gameObject.SetActive(true);
 			}else{
 				if(!MatchSettingsManager.IsCampaign){
-					if(SavesManager.GetInt(Globals.CurrentVersusUnlockedWorldString + previousPlanetCounter, 0) == 0){
+					if(SavesManager.GetInt(Globals.CurrentVersusUnlockedWorldString + CurrentPlanetCounter, 0) == 0){
 						PlanetsParenter.transform.GetChild(CurrentPlanetCounter).GetChild(0).GetChild(PlanetsParenter.transform.GetChild(CurrentPlanetCounter).GetChild(0).childCount - 2).GetChild(0).gameObject.SetActive(true);
 						PlanetsParenter.transform.GetChild(CurrentPlanetCounter).GetChild(0).GetChild(PlanetsParenter.transform.GetChild(CurrentPlanetCounter).GetChild(0).childCount - 2).GetChild(0).GetComponents<CustomTextTranslator>()[0].enabled = false;
 						PlanetsParenter.transform.GetChild(CurrentPlanetCounter).GetChild(0).GetChild(PlanetsParenter.transform.GetChild(CurrentPlanetCounter).GetChild(0).childCount - 2).GetChild(0).GetComponents<CustomTextTranslator>()[1].enabled = true;
