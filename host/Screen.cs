@@ -1,4 +1,5 @@
-// The host's closing print: the scene, each active GameObject as an indented tree line, then the PlayerPrefs.
+// The host's closing print: the scene, each active GameObject as an indented tree line, then the PlayerPrefs and the
+// achievements stored.
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -18,6 +19,8 @@ namespace Host
 			sb.AppendLine("prefs:");
 			foreach (KeyValuePair<string, object> kv in PlayerPrefs.All)
 				sb.AppendLine("  " + kv.Key + " = " + System.Convert.ToString(kv.Value, CultureInfo.InvariantCulture));
+			sb.AppendLine("achievements:");
+			foreach (string name in Steamworks.SteamUserStats.StoredAchievements) sb.AppendLine("  " + name);
 			return sb.ToString();
 		}
 
@@ -32,11 +35,15 @@ namespace Host
 			Text text = go.GetComponent<Text>();
 			if (text != null) sb.Append(" text:\"" + text.text + "\"");
 			Graphic graphic = go.GetComponent<Graphic>();
-			if (graphic != null) sb.Append(" colour:" + Colour(graphic.color));
+			if (graphic != null) sb.Append(" colour:" + Colour(graphic.color) + (graphic.enabled ? "" : " off"));
 			SpriteRenderer sprite = go.GetComponent<SpriteRenderer>();
 			if (sprite != null && sprite.enabled && sprite.sprite != null) sb.Append(" sprite:" + sprite.sprite.name);
 			TextMesh mesh = go.GetComponent<TextMesh>();
 			if (mesh != null) sb.Append(" text:\"" + mesh.text + "\"");
+			Animator animator = go.GetComponent<Animator>();
+			if (animator != null && animator.state != "") sb.Append(" anim:" + animator.state);
+			foreach (AudioSource audio in go.GetComponents<AudioSource>())
+				if (audio.isPlaying) sb.Append(string.Format(CultureInfo.InvariantCulture, " audio:{0} {1:0.##}", (audio.clip != null ? audio.clip : audio.LastOneShot).name, audio.volume));
 			return sb.ToString();
 		}
 

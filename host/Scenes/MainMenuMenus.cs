@@ -150,12 +150,13 @@ namespace Host
 			animator.StateOnTrigger("menu_out", "MainMenuOut");
 			animator.StateOnTrigger("menu_in", "MainMenuIn");
 
-			// texts filled every frame from the language file (MainMenu.Local ... MainMenu.Quit)
+			// texts filled every frame from the language file (MainMenu.Local ... MainMenu.Quit), and built with them, as
+			// MainMenuManager.Start places the selection by the first one's width
 			string[] names = { "Local", "Single", "Settings", "About", "Quit" };
 			GameObject[] items = new GameObject[names.Length];
 			for (int i = 0; i < names.Length; i++)
 			{
-				Text text = Label(names[i], panel.transform, 0, 160 - i * 80, "");
+				Text text = Label(names[i], panel.transform, 0, 160 - i * 80, SmartLocalization.LanguageManager.Instance.GetTextValue("MainMenu." + names[i]));
 				text.fontSize = 48;
 				items[i] = text.gameObject;
 			}
@@ -184,6 +185,7 @@ namespace Host
 			animator.OnTrigger("crown_out", MenusAnim, "CrownOutCallback");
 			animator.StateOnTrigger("crown_out", "MenuCrown_Out");
 			animator.StateOnTrigger("crown_in", "MenuCrown_In");
+			animator.StateOnTrigger("crown_start", "MenuCrown_Start");
 			crown.SetActive(false);
 			return crown;
 		}
@@ -439,6 +441,10 @@ namespace Host
 		{
 			GameObject root = Canvas("WarningsCanvas", true);
 			GameObject box = Ui("ServerMsgBox", root.transform, typeof(Image), typeof(Animator), typeof(ServerMsgBox));
+			Animator animator = box.GetComponent<Animator>();
+			animator.state = "Hidden";
+			animator.StateOnTrigger("msg_on", "Shown");
+			animator.StateOnTrigger("msg_off", "Hidden");
 			MenusTranslated("Text", box.transform, 0, 0, "Online.Disconnected");
 			return root;
 		}
