@@ -73,7 +73,7 @@ namespace Host
 
 		/// <summary>What the other peer of an online match sends (one process has no second peer): `frame;peer;lost` drops
 		/// the connection between them (this process's server goes, with its registered host); `frame;peer;viking;N` puts
-		/// its viking N in, as its NetworkManager does once its level is loaded (player and team N);
+		/// its viking N in, as its NetworkManager does in each level (player and team N; its HUD panel, its count);
 		/// `frame;peer;OBJECT;RPC;ARG...` sends the RPC to OBJECT's NetworkView, each argument read as the RPC declares it
 		/// (a view id: the named object's; a player: the peer).</summary>
 		static void Peer(string[] args)
@@ -90,8 +90,7 @@ namespace Host
 				VikingsController controller = viking.GetComponent<VikingsController>();
 				//Its player and team index, as its first state update (VikingNetworkSerializer) brings them
 				controller.PlayerIndex = controller.TeamIndex = int.Parse(args[1]);
-				NetworkViewID id = viking.GetComponent<NetworkView>().viewID;
-				game.GetComponent<NetworkView>().RPC("UpdateOnlineCharactersCount", RPCMode.All, 1, id, id);
+				NetworkManager.instance.VikingIsIn(viking, int.Parse(args[1]));
 				return;
 			}
 			NetworkView view = GameObject.Find(args[0]).GetComponent<NetworkView>();

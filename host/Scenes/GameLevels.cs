@@ -230,7 +230,7 @@ namespace Host
 		/// freeze, armor, jetpack) spawns on it, again some time after it is picked up.</summary>
 		static void GameBonusSpawn(GamePrefabs prefabs, Transform parent, string name, float x, float y, BonusSpawn.BonusType type, Item.ItemType item)
 		{
-			GameObject go = Obj(name, parent, typeof(BonusSpawn));
+			GameObject go = Obj(name, parent, typeof(BonusSpawn), typeof(NetworkView));
 			go.transform.localPosition = new Vector3(x, y, 0);
 			BonusSpawn spawn = go.GetComponent<BonusSpawn>();
 			spawn.CurrentBonusType = type;

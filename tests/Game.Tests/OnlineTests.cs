@@ -76,6 +76,8 @@ namespace Game.Tests
 
 			OpenJoinMenu();
 			Assert.Equal(new[] { "Server Name:  Valhalla", "Match Type:  Deathmatch", "Players:  1 / 2", "Map:  NUSA" }, HostCell());
+			//a HeadHunter match (the mode menu's choice): the vikings' HUD panels count the kills
+			MatchSettingsManager.Matchtype = (int)GameManager.GameModeType.HeadHunter;
 			Play.Press(0, "Start");
 			Play.Seconds(1.5f);
 			Assert.True(Canvas("ChoosePlayerMenu").enabled);
@@ -113,7 +115,23 @@ namespace Game.Tests
 			Assert.True(game.LevelIsEnded);
 			Assert.Equal(1, mine.WinCount);
 			Assert.True(mine.CharCrownObject.activeSelf);
-			Play.Seconds(3f);
+
+			// the level closes and the next one opens: the last round's vikings and bonus items go, this peer's viking comes
+			// in new, the other peer's with its line, and the fight starts again
+			Play.Seconds(4.5f);
+			Assert.True(mine == null && other == null);
+			Assert.All(Object.FindObjectsOfType<Item>(), item => Assert.True(item.bonusSpawnParent));
+			VikingsController mineAgain = Object.FindObjectOfType<VikingsController>();
+			Peer("viking;1");
+			VikingsController otherAgain = Object.FindObjectsOfType<VikingsController>().First(v => v != mineAgain);
+			Play.Seconds(4f);
+			Assert.True(game.GameIsStarted && mineAgain.enabled);
+
+			// the other peer's viking kills this one: its HUD panel counts the kill and its round win
+			Peer(mineAgain.name + ";BulletDamageRPC;" + otherAgain.name + ";1000;0");
+			Play.Seconds(0.5f);
+			Assert.Equal("1", otherAgain.KillCountTextObject.GetComponent<Text>().text);
+			Assert.Equal(1, otherAgain.WinCount);
 			Assert.Empty(Play.Errors);
 		}
 
@@ -204,13 +222,11 @@ namespace Game.Tests
 			NetworkView.Synchronize(flagFrom.GetComponent<NetworkView>(), flagTo.GetComponent<NetworkView>());
 			Assert.Equal(new[] { new Vector3(-3, 4, 0), new Vector3(-1, 1, 1) }, new[] { flagTo.transform.position, flagTo.transform.localScale });
 
-			// bonus item (one not from a spawn): place and the view id it carries
+			// bonus item: place and the view id of the bonus spawn it came from
 			GameObject itemFrom = Copy(Object.FindObjectOfType<Item>().gameObject), itemTo = Copy(itemFrom);
-			itemFrom.GetComponent<Item>().bonusSpawnParent = null;
-			itemFrom.GetComponent<BonusItemNetworkSerializer>().viewId = from.GetComponent<NetworkView>().viewID;
 			itemFrom.transform.position = new Vector3(7, -2, 0);
 			NetworkView.Synchronize(itemFrom.GetComponent<NetworkView>(), itemTo.GetComponent<NetworkView>());
-			Assert.Equal(from.GetComponent<NetworkView>().viewID, itemTo.GetComponent<BonusItemNetworkSerializer>().viewId);
+			Assert.Equal(itemFrom.GetComponent<Item>().bonusSpawnParent.GetComponent<NetworkView>().viewID, itemTo.GetComponent<BonusItemNetworkSerializer>().viewId);
 			Assert.Equal(new Vector3(7, -2, 0), itemTo.transform.position);
 
 			// ghost: scale

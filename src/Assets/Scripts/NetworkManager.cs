@@ -1,4 +1,3 @@
-using System.Collections;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -180,17 +179,28 @@ public class NetworkManager : MonoBehaviour
 		//Levels start at build index 2 (GameScene_1)
 		MatchSettingsManager.CurrentWorldNumber = levelNumber - 2;
 		SharedMenuManager.Instance.IsInGame = true;
-		StartCoroutine(PutOwnVikingInMatch(SceneManager.LoadSceneAsync(levelNumber)));
+		SceneManager.LoadSceneAsync(levelNumber);
 	}
 
-	//Once the level is loaded and the game manager has set it up (InitGame, in the frame after the load), this peer
-	//puts its own viking in, set up as GameManager.InitCharacters sets one offline, and tells the server that counts
-	//the joined vikings (all in: the fight countdown starts)
-	IEnumerator PutOwnVikingInMatch(AsyncOperation levelLoading)
+	//Server: a later level of the match, as its own LevelClosed loads it (clients never run LevelClosed)
+	public void LoadNextLevelOnClients()
 	{
-		yield return levelLoading;
-		yield return null;
+		GetComponent<NetworkView>().RPC("LoadNextLevelOnClientsRPC", RPCMode.All);
+	}
 
+	[RPC]
+	void LoadNextLevelOnClientsRPC()
+	{
+		if (!Network.isServer)
+		{
+			FindObjectOfType<GameManager>().LoadLevelAfterLevelCloses();
+		}
+	}
+
+	//Each level, once the game manager has set it up (LevelManager): this peer puts its own viking in, set up as
+	//GameManager.InitCharacters sets one offline
+	public void PutOwnVikingInMatch()
+	{
 		GameManager gameManager = FindObjectOfType<GameManager>();
 		OnlineGlobalPlayersManager onlinePlayer = OnlineGlobalPlayersManager.instance;
 
@@ -201,20 +211,22 @@ public class NetworkManager : MonoBehaviour
 		vikingController.enabled = false;
 		vikingController.IsInGame = true;
 		GlobalPlayersManager.Instance.InGamePlayersCount++;
+		vikingController.EnablePlayerMarkWithIndex(gameManager.CurrentGameModeType != GameManager.GameModeType.TeamDeathMatch ? 0 : vikingController.TeamIndex);
+
+		VikingIsIn(viking, onlinePlayer.CurrentCharacterPlayerId);
+	}
+
+	//A peer's viking (character index: its HUD panel) is in: every peer shows its panel (but in team deathmatch), and the
+	//server counts the joined vikings (all in: the fight countdown starts)
+	public void VikingIsIn(GameObject viking, int characterIndex)
+	{
+		GameManager gameManager = FindObjectOfType<GameManager>();
+		NetworkViewID vikingViewID = viking.GetComponent<NetworkView>().viewID;
 
 		if (gameManager.CurrentGameModeType != GameManager.GameModeType.TeamDeathMatch)
 		{
-			InGameHud inGameHud = GameObject.Find("HudCanvas").GetComponent<InGameHud>();
-			vikingController.KillCountTextObject = inGameHud.InstantiateCharacterPanel(onlinePlayer.CurrentCharacterPlayerId);
-			inGameHud.ArrangeHudPanels();
-			vikingController.EnablePlayerMarkWithIndex(0);
+			GameObject.Find("HudCanvas").GetComponent<NetworkView>().RPC("InstantiateCharacterPanelRPC", RPCMode.All, vikingViewID, characterIndex);
 		}
-		else
-		{
-			vikingController.EnablePlayerMarkWithIndex(vikingController.TeamIndex);
-		}
-
-		NetworkViewID vikingViewID = viking.GetComponent<NetworkView>().viewID;
 		gameManager.GetComponent<NetworkView>().RPC("UpdateOnlineCharactersCount", RPCMode.All, 1, vikingViewID, vikingViewID);
 	}
 }

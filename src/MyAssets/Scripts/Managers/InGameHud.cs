@@ -91,6 +91,14 @@ public class InGameHud : MonoBehaviour
         return panel.GetChild(1).gameObject;
     }
 
+    // Online: a peer's viking is in (NetworkManager.VikingIsIn); its panel shows its kill count on every peer
+    [RPC]
+    void InstantiateCharacterPanelRPC(NetworkViewID vikingViewId, int i)
+    {
+        NetworkView.Find(vikingViewId).GetComponent<VikingsController>().KillCountTextObject = InstantiateCharacterPanel(i);
+        ArrangeHudPanels();
+    }
+
     // The panels of the vikings in play take the top slots, keeping their order on the leaderboard
     public void ArrangeHudPanels()
     {

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 public class LevelManager : MonoBehaviour
@@ -67,6 +68,10 @@ public class LevelManager : MonoBehaviour
             while (Levels[currentLevelIndex].IsBossLevel);
         }
 
+        // online, the server's level change reaches the clients, which never run LevelClosed
+        if (MatchSettingsManager.OnlinePlaying && Network.isServer && currentLevelObject)
+            NetworkManager.instance.LoadNextLevelOnClients();
+
         RemoveCharactersOfLastLevel();
 
         if (currentLevelObject)
@@ -90,20 +95,36 @@ public class LevelManager : MonoBehaviour
     void InitLevelGame()
     {
         gameManager.InitGame();
+
+        // online, each peer puts its own viking in
+        if (MatchSettingsManager.OnlinePlaying)
+            NetworkManager.instance.PutOwnVikingInMatch();
     }
 
-    // The vikings (and what they left: ghosts, RIP stones) of the level that ends; the game manager makes new ones
+    // The vikings (and what they left: ghosts, RIP stones) of the level that ends; the game manager makes new ones.
+    // Online the match's networked vikings and ghosts, and the items of the level's bonus spawns (not their children
+    // online), go on every peer by the server's Network.Destroy.
     void RemoveCharactersOfLastLevel()
     {
-        if (gameManager.AllCharactersInGame == null)
+        if (MatchSettingsManager.OnlinePlaying)
+        {
+            foreach (Item item in FindObjectsOfType<Item>())
+            {
+                if (item.bonusSpawnParent)
+                    RemoveLevelObject(item.gameObject);
+            }
+        }
+
+        List<GameObject> characters = MatchSettingsManager.OnlinePlaying ? new List<GameObject>(GameObject.FindGameObjectsWithTag("Player")) : gameManager.AllCharactersInGame;
+        if (characters == null)
             return;
 
-        foreach (GameObject character in gameManager.AllCharactersInGame)
+        foreach (GameObject character in characters)
         {
             VikingsController viking = character.GetComponent<VikingsController>();
             if (viking.ghostControllerObj)
             {
-                Destroy(viking.ghostControllerObj);
+                RemoveLevelObject(viking.ghostControllerObj);
             }
             if (viking.RipObject)
             {
@@ -111,8 +132,16 @@ public class LevelManager : MonoBehaviour
             }
 
             character.SetActive(false);
-            Destroy(character);
+            RemoveLevelObject(character);
         }
+    }
+
+    void RemoveLevelObject(GameObject obj)
+    {
+        if (MatchSettingsManager.OnlinePlaying)
+            gameManager.GetComponent<NetworkView>().RPC("DestroyNetworkObjectInPool", RPCMode.All, obj.GetComponent<NetworkView>().viewID);
+        else
+            Destroy(obj);
     }
 
     // After a restart: versus starts again from the first level, the campaign plays the same level again
