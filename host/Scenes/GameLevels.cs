@@ -40,6 +40,9 @@ namespace Host
 						// above the left corner of the floor: a rock that no viking stops lies where it fell, and hurts
 						// whoever runs into it
 						GameRockFall(l, -19f, 10f, 12f);
+						// the rocks falling past both sides of the top platform keep the vikings off it: the flag on the
+						// middle-left platform
+						l.FindChild("Flag").localPosition = new Vector3(-6f, 3.5f, 0f);
 					}));
 					levels.Add(GameArena(prefabs, world, 2, GameLayout.Floor, l =>
 					{
@@ -149,6 +152,13 @@ namespace Host
 			float lowX = 8f, lowY = -7f;
 			GameGround(l, "PlatformLeft", -lowX, lowY, 6f, 1f);
 			GameGround(l, "PlatformRight", lowX, lowY, 6f, 1f);
+			// the steps up (a jump lifts a viking about 3.8): from the low platforms out to the walls, then in to the
+			// middle platforms, which lead up to the top ones
+			float stepX = full ? 8.5f : 11.5f, topX = full ? 11f : 14f;
+			GameGround(l, "StepLowLeft", -15.5f, -3.95f, 3f, 0.5f);
+			GameGround(l, "StepLowRight", 15.5f, -3.95f, 3f, 0.5f);
+			GameGround(l, "StepLeft", -stepX, -0.75f, 3f, 0.5f);
+			GameGround(l, "StepRight", stepX, -0.75f, 3f, 0.5f);
 			if (full)
 			{
 				GameGround(l, "PlatformMiddle", 0f, 2f, 10f, 1f);
@@ -158,10 +168,10 @@ namespace Host
 				// the column above the pit stays open (falling rocks, vikings dropping through)
 				GameGround(l, "PlatformMiddleLeft", -7f, 2f, 6f, 1f);
 				GameGround(l, "PlatformMiddleRight", 7f, 2f, 6f, 1f);
-				GameGround(l, "PlatformTop", 0f, 7f, 4f, 1f);
+				GameGround(l, "PlatformTop", 0f, 5f, 4f, 1f);
 			}
-			GameGround(l, "PlatformTopLeft", -14f, 6.5f, 6f, 1f);
-			GameGround(l, "PlatformTopRight", 14f, 6.5f, 6f, 1f);
+			GameGround(l, "PlatformTopLeft", -topX, 5f, 6f, 1f);
+			GameGround(l, "PlatformTopRight", topX, 5f, 6f, 1f);
 
 			GameObject spawns = Obj("CharacterSpawnPoints", l);
 			Vector2[] points = { new Vector2(-16f, -8.5f), new Vector2(16f, -8.5f), new Vector2(-lowX, lowY + 1.5f), new Vector2(lowX, lowY + 1.5f) };
@@ -170,12 +180,12 @@ namespace Host
 				Obj("SpawnPoint_" + (i + 1), spawns.transform).transform.localPosition = points[i];
 			}
 
-			GameSceneFlag(l, 0f, full ? 3.5f : 8.5f);
+			GameSceneFlag(l, 0f, full ? 3.5f : 6.5f);
 
 			GameObject bonuses = Obj("BonusSpawns", l);
 			Item.ItemType[] weapons = { Item.ItemType.Rifle, Item.ItemType.Shotgun, Item.ItemType.RocketLauncher, Item.ItemType.Sniper, Item.ItemType.MiniGun, Item.ItemType.FlameThrower };
-			GameBonusSpawn(prefabs, bonuses.transform, "WeaponSpawnLeft", -14f, 7.5f, BonusSpawn.BonusType.WeaponStaticBonus, weapons[(world + number) % weapons.Length]);
-			GameBonusSpawn(prefabs, bonuses.transform, "WeaponSpawnRight", 14f, 7.5f, BonusSpawn.BonusType.WeaponStaticBonus, weapons[(world + number + 2) % weapons.Length]);
+			GameBonusSpawn(prefabs, bonuses.transform, "WeaponSpawnLeft", -topX, 6f, BonusSpawn.BonusType.WeaponStaticBonus, weapons[(world + number) % weapons.Length]);
+			GameBonusSpawn(prefabs, bonuses.transform, "WeaponSpawnRight", topX, 6f, BonusSpawn.BonusType.WeaponStaticBonus, weapons[(world + number + 2) % weapons.Length]);
 			GameBonusSpawn(prefabs, bonuses.transform, "WeaponSpawnLow", -lowX, lowY + 1f, BonusSpawn.BonusType.WeaponStaticBonus, Item.ItemType.Pistol);
 			GameBonusSpawn(prefabs, bonuses.transform, "GrenadeSpawn", lowX, lowY + 1f, BonusSpawn.BonusType.WeaponStaticBonus, Item.ItemType.ThrowGrenade);
 			Item.ItemType[] items = { Item.ItemType.Life, Item.ItemType.Armor, Item.ItemType.Jetpack, Item.ItemType.Freeze };

@@ -153,6 +153,15 @@ namespace Game.Tests
 			Assert.Empty(Play.Errors);
 		}
 
+		/// <summary>Einar's climb (input script lines, frames from now) from his spawn point on the floor to the flag on the
+		/// middle platform: onto the low platform, up to the low step by the wall, the step over the low platform, the middle.</summary>
+		static readonly string[] ClimbToTheFlag =
+		{
+			"6;1;Move Horizontal;-1", "13;1;Jump;1", "51;1;Move Horizontal;0", "51;1;Jump;0",
+			"58;1;Jump;1", "64;1;Move Horizontal;1", "96;1;Move Horizontal;0", "96;1;Jump;0",
+			"102;1;Jump;1", "104;1;Move Horizontal;-1", "140;1;Jump;0", "156;1;Jump;1", "216;1;Move Horizontal;0", "216;1;Jump;0",
+		};
+
 		[Fact]
 		public void J10_CaptureTheFlagGivesTheRoundToWhoHeldTheFlagForTheLevelTime()
 		{
@@ -160,7 +169,8 @@ namespace Game.Tests
 			for (int round = 0; round < 5; round++)
 			{
 				if (round > 0) NextRound();
-				Viking(1).transform.position = GameObject.FindGameObjectWithTag("flag").transform.position;
+				if (round == 0) Host.Program.Run(Host.InputScript.Read(ClimbToTheFlag), 240);
+				else Viking(1).transform.position = GameObject.FindGameObjectWithTag("flag").transform.position;
 				Play.Seconds(1f);
 				Assert.True(Viking(1).GotFlag);
 				Play.Seconds(MatchSettingsManager.TotalLevelTime - 2f);

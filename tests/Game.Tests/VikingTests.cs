@@ -108,6 +108,8 @@ namespace Game.Tests
 		{
 			Match();
 			VikingsController gunar = Viking(0);
+			// out from under the low step over his spawn point
+			gunar.transform.position = new Vector3(-12f, Floor, 0f);
 			Give(gunar, Item.ItemType.Jetpack);
 			Assert.True(gunar.GotJetPack);
 			Rewired.ReInput.SetInput(0, "Jump", 1f);
