@@ -185,13 +185,15 @@ namespace Game.Tests
 				Play.Press(0, "Move Vertical", -1);
 			}
 			Play.Press(0, "Jump");
-			Play.Seconds(1f);
+			for (int i = 0; i < 120 && !Shown("ChoosePlanetCanvas"); i++) Play.Frames(1);
 			Assert.Equal(new object[] { 0, false, 50f, 0.75f, true }, Options());
 			Assert.Equal(Options(), SavedOptions());
 			Assert.True(Shown("ChoosePlanetCanvas"));
 
+			// WeaponDrop while the planets are still coming in opens the battle options again
 			Play.Press(0, "WeaponDrop");
 			Play.Seconds(1f);
+			Assert.True(Shown("BattleVariantsCanvas"));
 			Play.Press(0, "WeaponDrop");
 			Assert.Equal(new object[] { -1, true, 100f, 1f, false }, Options());
 			Assert.Equal(Options(), SavedOptions());
