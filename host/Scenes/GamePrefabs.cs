@@ -186,11 +186,14 @@ namespace Host
 
 		void MakeBullets()
 		{
-			pistolBullet = MakeBullet("PistolBullet", 0.3f, 0.08f);
+			// each box long enough that, shrinking with its bullet over the arena's width, it meets a viking's 0.8 wide hit
+			// box at a physics step (50 a second) however fast its bullet flies (two 60 Hz frames between steps), and
+			// still when the bullet comes out of the gun inside him
+			pistolBullet = MakeBullet("PistolBullet", 0.8f, 0.08f);
 			rifleBullet = MakeBullet("RifleBullet", 0.3f, 0.08f);
-			sniperBullet = MakeBullet("SniperBullet", 0.4f, 0.08f);
+			sniperBullet = MakeBullet("SniperBullet", 0.75f, 0.08f);
 			shotgunBullet = MakeBullet("ShotgunBullet", 0.4f, 0.3f);
-			minigunBullet = MakeBullet("MinigunBullet", 0.25f, 0.08f);
+			minigunBullet = MakeBullet("MinigunBullet", 0.35f, 0.08f);
 			flameBullet = MakeBullet("FlameThrowerBullet", 0.4f, 0.4f);
 
 			// the rocket: follows a viking its Target child (a big trigger with a body of its own) finds; last child: blast sound

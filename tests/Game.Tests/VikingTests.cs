@@ -300,6 +300,24 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void PointBlankPistolShotsAllLand()
+		{
+			// Einar against Gunar's gun; a shot every 11 frames meets each phase of the 60 Hz frames against the 50 Hz physics
+			Match(3, o => o.CharactersLife = 200f);
+			VikingsController gunar = Viking(0), einar = Target(-14.98f);
+			Give(gunar, Item.ItemType.Pistol);
+			for (int i = 0; i < 6; i++)
+			{
+				// back where the recoil pushed him from
+				gunar.transform.position = new Vector3(-16f, Floor, 0f);
+				Play.Press(0, "Fire");
+				Play.Frames(5);
+			}
+			Play.Seconds(0.5f);
+			Assert.InRange(einar.Life + einar.FlackJacket, 0f, 200f - 6 * 19f);
+		}
+
+		[Fact]
 		public void ArmourTakesTheHitBeforeLife()
 		{
 			Match();
