@@ -193,6 +193,10 @@ namespace Host
 			GameBonusSpawn(prefabs, bonuses.transform, "ItemSpawnLeft", -itemX, 3f, BonusSpawn.BonusType.ItemStaticBonus, items[(world + number) % items.Length]);
 			GameBonusSpawn(prefabs, bonuses.transform, "ItemSpawnRight", itemX, 3f, BonusSpawn.BonusType.ItemStaticBonus, items[(world + number + 1) % items.Length]);
 
+			// the second arena of each world: an item no bonus spawn brings (high jump, flying, shield, super power in
+			// turn), on the low step by the left wall
+			if (number == 2) UnityEngine.Object.Instantiate(prefabs.OtherItems[(world + 2) % 4], new Vector3(-15.5f, -3.2f, 0f), Quaternion.identity).transform.SetParent(l, false);
+
 			if (layout == GameLayout.Wrap) GameBigPortals(l);
 			features(l);
 			return Engine.Prefab(root);
