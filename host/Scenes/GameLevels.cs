@@ -93,6 +93,12 @@ namespace Host
 					levels.Add(GameArena(prefabs, world, 1, GameLayout.Box, l =>
 					{
 						GameRunWorld(l, RunWorld.WorldActions.ChangeGravity);
+						// a second in, the vikings fall to the ceiling and walk along it: the top weapons and the items hang
+						// from it
+						foreach (Transform spawn in l.FindChild("BonusSpawns"))
+						{
+							if (spawn.localPosition.y > 0f) spawn.localPosition = new Vector3(spawn.localPosition.x, 9.5f, 0f);
+						}
 						GamePortals(l, -18.5f, -8.5f, 18.5f, 7.5f);
 					}));
 					levels.Add(GameArena(prefabs, world, 2, GameLayout.Wrap, l =>
