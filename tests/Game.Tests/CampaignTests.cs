@@ -21,10 +21,10 @@ namespace Game.Tests
 			return Enemies.EnemiesParent.Cast<Transform>().Select(t => t.GetComponent<Enemy>()).Where(e => e && !e.isDead).ToList();
 		}
 
-		/// <summary>The waves of the campaign level now played.</summary>
+		/// <summary>The waves of the campaign level now played (the EnemyManager's copy of the level's waves for this try).</summary>
 		static EnemyWave[] Waves()
 		{
-			return Play.Find("Level_" + (MatchSettingsManager.CurrentCampaignLevelNumber + 1) + "_Waves").GetComponentsInChildren<EnemyWave>();
+			return Play.Find("Level_" + (MatchSettingsManager.CurrentCampaignLevelNumber + 1) + "_Waves(Clone)").GetComponentsInChildren<EnemyWave>();
 		}
 
 		/// <summary>A campaign level (of world 1 unless said) as the single-player menus start it, with the tutorial dismissed and the
@@ -111,9 +111,12 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J16_WhenEveryVikingIsDeadTheGameOverScreenShowsAndRestartPlaysTheLevelAgain()
+		public void J16_WhenEveryVikingIsDeadTheGameOverScreenShowsAndRestartPlaysTheLevelAgainWithTheSameWaves()
 		{
-			StartLevel(1, GameManager.GameDifficulty.Medium, 2);
+			StartLevel(1, GameManager.GameDifficulty.Hard, 2);
+			EnemyWave first = Waves()[0];
+			float interval = first.m_launchInterval, limit = first.m_maxCountOnScene;
+			int launches = first.m_launchCount;
 			KillViking(0);
 			KillViking(1);
 			Play.Seconds(2.5f);
@@ -131,7 +134,11 @@ namespace Game.Tests
 			Assert.False(Viking(1).IsDead);
 			Play.Seconds(4f);
 			Assert.True(Game.GameIsStarted);
-			Assert.True(Waves()[0].enabled);
+			EnemyWave again = Waves()[0];
+			Assert.True(again.enabled);
+			Assert.Equal(interval, again.m_launchInterval);
+			Assert.Equal(limit, again.m_maxCountOnScene);
+			Assert.Equal(launches, again.m_launchCount);
 			Assert.Empty(Play.Errors);
 		}
 

@@ -16,6 +16,7 @@ public class EnemyManager : MonoBehaviour
     public bool canPlayChildSound = true;
 
     private EnemyWave[] waves = new EnemyWave[0];
+    private GameObject levelWavesCopy;
     private int currentWaveIndex;
     private bool running;
     private bool paused;
@@ -30,7 +31,15 @@ public class EnemyManager : MonoBehaviour
             return;
         }
 
-        waves = LevelWaves[MatchSettingsManager.CurrentCampaignLevelNumber].GetComponentsInChildren<EnemyWave>();
+        // each run plays a fresh copy of the level's waves as they were made (an enabled wave scales its own fields)
+        if (levelWavesCopy)
+        {
+            Destroy(levelWavesCopy);
+        }
+        GameObject levelWaves = LevelWaves[MatchSettingsManager.CurrentCampaignLevelNumber].gameObject;
+        levelWavesCopy = Instantiate(levelWaves, levelWaves.transform.position, levelWaves.transform.rotation);
+        levelWavesCopy.transform.SetParent(transform);
+        waves = levelWavesCopy.GetComponentsInChildren<EnemyWave>();
         currentWaveIndex = 0;
         paused = false;
         running = true;
