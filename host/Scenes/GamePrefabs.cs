@@ -26,7 +26,7 @@ namespace Host
 		/// the scripts count on "Player" being 8 (VikingsController.EnableSprites), the RIP's layer being 13 and the bullets'
 		/// 14 (Globals.RipParentLayerIndex, BulletParentLayerIndex). Level grounds: tag "Ground" on layer "Ground", and a 3D
 		/// Collider on layer "fire" for the grenades to land on and arm (Grenade.OnCollisionEnter).</summary>
-		public static readonly string[] ProjectLayers = { "Player", "Ground", "fire", "grenade", "itemsLayer", "RipParent", "BulletParent", "enemyLayer", "flyingEnemyLayer" };
+		public static readonly string[] ProjectLayers = { "Player", "Ground", "fire", "grenade", "itemsLayer", "RipParent", "BulletParent", "enemyLayer", "flyingEnemyLayer", "Ghost" };
 
 		/// <summary>The project's 2D gravity (Globals.GravityConst; Weapon.RotateWeapon compares against it).</summary>
 		public static readonly Vector2 ProjectGravity = new Vector2(0f, -Globals.GravityConst);
@@ -120,7 +120,8 @@ namespace Host
 			Box<BoxCollider2D>(sensor, 0.7f, 0.3f, true);
 			Template(rip);
 
-			// the ghost of a dead viking: flies with its player's input; last child: the campaign revive circle
+			// the ghost of a dead viking: flies with its player's input; child 1: its body, on a layer that meets the ground
+			// only, so that the walls hold it (and where it revives its viking) in the arena; last child: the campaign revive circle
 			ghost = Obj("Ghost", null, typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(NetworkView), typeof(GhostController));
 			ghost.tag = "Ghost";
 			Body(ghost, false, 0f);
@@ -130,6 +131,11 @@ namespace Host
 			gc.GhostSprite = Scenes.Art("ghost");
 			GameObject ghostSprite = Spr("GhostSprite", ghost.transform, "ghost", 0f, 0f, typeof(Animator));
 			ghostSprite.GetComponent<Animator>().state = "fly";
+			GameObject ghostBody = Obj("GhostBody", ghost.transform, typeof(BoxCollider2D));
+			ghostBody.layer = LayerMask.NameToLayer("Ghost");
+			Box<BoxCollider2D>(ghostBody, 1f, 1.4f, false);
+			for (int layer = 0; layer < 32; layer++)
+				if (layer != LayerMask.NameToLayer("Ground")) Physics2D.IgnoreLayerCollision(ghostBody.layer, layer);
 			GameObject revive = Spr("ReviveProgress", ghost.transform, "progress_circle", 0f, 1.2f, typeof(BindCircleForShader));
 			revive.GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, 0f);
 			Template(ghost);

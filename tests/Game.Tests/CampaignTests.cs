@@ -83,7 +83,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J16_ADeadVikingBecomesAGhostWhoseReviveBarBringsItBackAfterThePlayerCountsTime()
+		public void J16_ADeadVikingBecomesAGhostWhoseReviveBarBringsItBackInsideTheArenaAfterThePlayerCountsTime()
 		{
 			StartLevel(0, GameManager.GameDifficulty.Medium, 3);
 			KillViking(1);
@@ -93,19 +93,22 @@ namespace Game.Tests
 			Assert.True(Viking(1).IsDead);
 			Assert.False(Game.GameOver);
 
-			// three players: 12 s (ReviveTimeArray), not the 10 s of one or two
+			// three players: 12 s (ReviveTimeArray), not the 10 s of one or two; the ghost's player holds the stick towards
+			// the nearer wall all along
+			Rewired.ReInput.SetInput(1, "Move Horizontal", System.Math.Sign(Viking(1).transform.position.x));
 			for (int s = 0; s < 22; s++)
 			{
 				Play.Seconds(0.5f);
 				BlastEnemies();
 			}
 			Assert.True(Viking(1).IsDead);
-			for (int s = 0; s < 4; s++)
+			for (int f = 0; f < 120 && Viking(1).IsDead; f++)
 			{
-				Play.Seconds(0.5f);
-				BlastEnemies();
+				Play.Frames(1);
 			}
 			Assert.False(Viking(1).IsDead);
+			// back where the ghost was, between the walls (their inner faces at x = -20 and 20)
+			Assert.InRange(Viking(1).transform.position.x, -20f, 20f);
 			Assert.Null(Object.FindObjectOfType<GhostController>());
 			Assert.Empty(Play.Errors);
 		}
