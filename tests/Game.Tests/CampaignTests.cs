@@ -21,10 +21,10 @@ namespace Game.Tests
 			return Enemies.EnemiesParent.Cast<Transform>().Select(t => t.GetComponent<Enemy>()).Where(e => e && !e.isDead).ToList();
 		}
 
-		/// <summary>The waves of the campaign level now played.</summary>
+		/// <summary>The waves of the campaign level now played (the EnemyManager's copy of the level's waves for this try).</summary>
 		static EnemyWave[] Waves()
 		{
-			return Play.Find("Level_" + (MatchSettingsManager.CurrentCampaignLevelNumber + 1) + "_Waves").GetComponentsInChildren<EnemyWave>();
+			return Play.Find("Level_" + (MatchSettingsManager.CurrentCampaignLevelNumber + 1) + "_Waves(Clone)").GetComponentsInChildren<EnemyWave>();
 		}
 
 		/// <summary>A campaign level (of world 1 unless said) as the single-player menus start it, with the tutorial dismissed and the
@@ -83,7 +83,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J16_ADeadVikingBecomesAGhostWhoseReviveBarBringsItBackAfterThePlayerCountsTime()
+		public void J16_ADeadVikingBecomesAGhostWhoseReviveBarBringsItBackInsideTheArenaAfterThePlayerCountsTime()
 		{
 			StartLevel(0, GameManager.GameDifficulty.Medium, 3);
 			KillViking(1);
@@ -93,27 +93,33 @@ namespace Game.Tests
 			Assert.True(Viking(1).IsDead);
 			Assert.False(Game.GameOver);
 
-			// three players: 12 s (ReviveTimeArray), not the 10 s of one or two
+			// three players: 12 s (ReviveTimeArray), not the 10 s of one or two; the ghost's player holds the stick towards
+			// the nearer wall all along
+			Rewired.ReInput.SetInput(1, "Move Horizontal", System.Math.Sign(Viking(1).transform.position.x));
 			for (int s = 0; s < 22; s++)
 			{
 				Play.Seconds(0.5f);
 				BlastEnemies();
 			}
 			Assert.True(Viking(1).IsDead);
-			for (int s = 0; s < 4; s++)
+			for (int f = 0; f < 120 && Viking(1).IsDead; f++)
 			{
-				Play.Seconds(0.5f);
-				BlastEnemies();
+				Play.Frames(1);
 			}
 			Assert.False(Viking(1).IsDead);
+			// back where the ghost was, between the walls (their inner faces at x = -20 and 20)
+			Assert.InRange(Viking(1).transform.position.x, -20f, 20f);
 			Assert.Null(Object.FindObjectOfType<GhostController>());
 			Assert.Empty(Play.Errors);
 		}
 
 		[Fact]
-		public void J16_WhenEveryVikingIsDeadTheGameOverScreenShowsAndRestartPlaysTheLevelAgain()
+		public void J16_WhenEveryVikingIsDeadTheGameOverScreenShowsAndRestartPlaysTheLevelAgainWithTheSameWaves()
 		{
-			StartLevel(1, GameManager.GameDifficulty.Medium, 2);
+			StartLevel(1, GameManager.GameDifficulty.Hard, 2);
+			EnemyWave first = Waves()[0];
+			float interval = first.m_launchInterval, limit = first.m_maxCountOnScene;
+			int launches = first.m_launchCount;
 			KillViking(0);
 			KillViking(1);
 			Play.Seconds(2.5f);
@@ -131,7 +137,11 @@ namespace Game.Tests
 			Assert.False(Viking(1).IsDead);
 			Play.Seconds(4f);
 			Assert.True(Game.GameIsStarted);
-			Assert.True(Waves()[0].enabled);
+			EnemyWave again = Waves()[0];
+			Assert.True(again.enabled);
+			Assert.Equal(interval, again.m_launchInterval);
+			Assert.Equal(limit, again.m_maxCountOnScene);
+			Assert.Equal(launches, again.m_launchCount);
 			Assert.Empty(Play.Errors);
 		}
 
