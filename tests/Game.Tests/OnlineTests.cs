@@ -120,7 +120,7 @@ namespace Game.Tests
 			// in new, the other peer's with its line, and the fight starts again
 			Play.Seconds(4.5f);
 			Assert.True(mine == null && other == null);
-			Assert.All(Object.FindObjectsOfType<Item>(), item => Assert.True(item.bonusSpawnParent));
+			Assert.All(Object.FindObjectsOfType<Item>(), item => Assert.True(item.bonusSpawnParent || item.transform.parent)); // the new level's spawns' or placed in it
 			VikingsController mineAgain = Object.FindObjectOfType<VikingsController>();
 			Peer("viking;1");
 			VikingsController otherAgain = Object.FindObjectsOfType<VikingsController>().First(v => v != mineAgain);
