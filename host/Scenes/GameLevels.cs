@@ -20,7 +20,7 @@ namespace Host
 				case 1:
 					levels.Add(GameArena(prefabs, world, 1, GameLayout.Floor, l =>
 					{
-						GamePortals(l, -18.5f, -8.5f, 18.5f, -8.5f);
+						GamePortals(l, -19.5f, -8.5f, 19.5f, -8.5f);
 						GameDiamond(l, -14f, 9f);
 					}));
 					levels.Add(GameArena(prefabs, world, 2, GameLayout.Floor, l =>
@@ -99,7 +99,7 @@ namespace Host
 						{
 							if (spawn.localPosition.y > 0f) spawn.localPosition = new Vector3(spawn.localPosition.x, 9.5f, 0f);
 						}
-						GamePortals(l, -18.5f, -8.5f, 18.5f, 7.5f);
+						GamePortals(l, -19.5f, -8.5f, 19.5f, 7.5f);
 					}));
 					levels.Add(GameArena(prefabs, world, 2, GameLayout.Wrap, l =>
 					{
