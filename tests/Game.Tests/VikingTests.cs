@@ -218,6 +218,9 @@ namespace Game.Tests
 		{
 			Match();
 			VikingsController gunar = Viking(0);
+			// in the middle of the floor: thrown from his place by the wall, the weapon lies in the portal there, out of reach
+			gunar.transform.position = new Vector3(0f, Floor, 0f);
+			Play.Frames(2);
 			Give(gunar, Item.ItemType.Shotgun);
 			Play.Press(0, "WeaponDrop");
 			Assert.False(gunar.WeGotWeapon);
