@@ -384,7 +384,9 @@ namespace Host
 			BossLifeBar(jumper, 2.5f);
 			GameObject shield = BossSprite("BossShield", root, 0f, 0f);
 			shield.tag = "bossshield";
-			shield.layer = 0;
+			// on a layer that doesn't meet the ground: the ground it touches would count as landed (JumperBoss.OnTriggerEnter2D)
+			shield.layer = LayerMask.NameToLayer("bossShield");
+			Physics2D.IgnoreLayerCollision(shield.layer, LayerMask.NameToLayer("Ground"));
 			BossBox<CircleCollider2D>(shield, 4.4f, 4.4f, true);
 			shield.AddComponent<BossShield>().HitParticleObjectPrefab = kit.ShieldHit;
 			jumper.JumpDownParticle = Obj("JumpDownParticle", root, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
