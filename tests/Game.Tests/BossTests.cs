@@ -168,10 +168,10 @@ namespace Game.Tests
 			Assert.True(terminal.isDead);
 			Assert.Null(UnityEngine.Object.FindObjectOfType<JumperBoss>());
 
-			// it lands on the middle platform (top 2.5), then jumps off it
+			// it lands on the middle platform (x -5..5, top 2.5), then jumps off it
 			JumperBoss jumper = (JumperBoss)Boss<JumperBoss>();
 			WaitFor(() => Mathf.Abs(jumper.transform.position.y - 4f) < 0.05f, 5f);
-			WaitFor(() => jumper.transform.position.y < 2f, 5f);
+			WaitFor(() => Mathf.Abs(jumper.transform.position.x) > 6.5f, 5f);
 			float life = jumper.Life;
 			Hit(jumper, 2);
 			Assert.Equal(life, jumper.Life);
