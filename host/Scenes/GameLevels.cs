@@ -93,6 +93,12 @@ namespace Host
 					levels.Add(GameArena(prefabs, world, 1, GameLayout.Box, l =>
 					{
 						GameRunWorld(l, RunWorld.WorldActions.ChangeGravity);
+						// a second in, the vikings fall to the ceiling and walk along it: the top weapons and the items hang
+						// from it
+						foreach (Transform spawn in l.FindChild("BonusSpawns"))
+						{
+							if (spawn.localPosition.y > 0f) spawn.localPosition = new Vector3(spawn.localPosition.x, 9.5f, 0f);
+						}
 						GamePortals(l, -18.5f, -8.5f, 18.5f, 7.5f);
 					}));
 					levels.Add(GameArena(prefabs, world, 2, GameLayout.Wrap, l =>
@@ -192,6 +198,10 @@ namespace Host
 			float itemX = full ? 3.5f : 7f;
 			GameBonusSpawn(prefabs, bonuses.transform, "ItemSpawnLeft", -itemX, 3f, BonusSpawn.BonusType.ItemStaticBonus, items[(world + number) % items.Length]);
 			GameBonusSpawn(prefabs, bonuses.transform, "ItemSpawnRight", itemX, 3f, BonusSpawn.BonusType.ItemStaticBonus, items[(world + number + 1) % items.Length]);
+
+			// the second arena of each world: an item no bonus spawn brings (high jump, flying, shield, super power in
+			// turn), on the low step by the left wall
+			if (number == 2) UnityEngine.Object.Instantiate(prefabs.OtherItems[(world + 2) % 4], new Vector3(-15.5f, -3.2f, 0f), Quaternion.identity).transform.SetParent(l, false);
 
 			if (layout == GameLayout.Wrap) GameBigPortals(l);
 			features(l);
