@@ -60,9 +60,12 @@ namespace UnityEngine
 			List<Entry> taken = table.Where(e => e.trigger && e.parameter == name).ToList();
 			// a trigger that no transition takes stays set, as in Unity
 			bools[name] = taken.Count == 0;
-			// a trigger that takes the animator to its clip leaves the clip that was playing: its events still to come are dropped
-			if (taken.Count > 0) pending.RemoveAll(p => p.entry.trigger);
-			if (taken.Count > 0) Schedule(name, true, taken);
+			if (taken.Count > 0)
+			{
+				// a trigger that takes the animator to its clip leaves the clip that was playing: its events still to come are dropped
+				pending.RemoveAll(p => p.entry.trigger);
+				Schedule(name, true, taken);
+			}
 		}
 
 		public void SetBool(string name, bool value)
