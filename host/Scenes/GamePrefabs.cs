@@ -453,6 +453,8 @@ namespace Host
 			grip.layer = playerLayer;
 			GameObject wallCheck = Obj("MeleeCheckWall", rig.transform, typeof(BoxCollider2D), typeof(MAleeCheckWall));
 			wallCheck.tag = "meleeCheckWallTag";
+			// a body of its own, so that what the wall check touches is told to it only, not to the sword's MaleeWeapon
+			Body(wallCheck, true, 0f);
 			Box<BoxCollider2D>(wallCheck, 0.9f, 0.3f, true).offset = new Vector2(0f, 0.1f);
 
 			// the weapon hand

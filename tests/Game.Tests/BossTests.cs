@@ -153,6 +153,27 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ABossThatAVikingWalksIntoWithoutSwingingLosesNoLifeAndASwingTakesTheSwordsDamage()
+		{
+			BossLevel(1, GameManager.GameDifficulty.Medium);
+			SunBoss sun = (SunBoss)Boss<SunBoss>();
+			VikingsController viking = Viking();
+			float life = sun.Life;
+			for (int i = 0; i < 30; i++)
+			{
+				viking.transform.position = sun.transform.position + new Vector3(-1.5f, 0, 0);
+				Rewired.ReInput.SetInput(viking.PlayerIndex, "Move Horizontal", 1f);
+				Play.Frames(1);
+			}
+			Rewired.ReInput.SetInput(viking.PlayerIndex, "Move Horizontal", 0f);
+			Assert.Equal(life, sun.Life);
+			// the sword's blow (the sun is not in its damageable state: only the sword's own hit counts)
+			Hit(sun, 1);
+			Play.Seconds(0.5f);
+			Assert.Equal(life - 50f, sun.Life);
+		}
+
+		[Fact]
 		public void TheJumperComesAfterTheTerminalAndItsShieldTakesEveryHitUntilAGrenadeBlastDropsItForThreeSeconds()
 		{
 			BossLevel(3, GameManager.GameDifficulty.Medium);
