@@ -1,7 +1,9 @@
 // Stand-in for the Unity engine's legacy networking (Network, MasterServer, HostData, NetworkPlayer, Ping), one process:
 // this process is the only peer (NetworkPlayer 0). InitializeServer makes it the server; MasterServer keeps the host it
 // registers; Connect to that host checks the password and the free slots and joins it as a client of its own server.
-// The host can put in an object as the other peer (its first connection) instantiates it.
+// The host can put in an object as the other peer (its first connection) instantiates it. While this peer is a server with
+// a connection or a client, each enabled view of this peer's on an active object has its scripts write their state at
+// the send rate, as the engine sends it (the other peer is played by the host's input lines, so nothing reads it).
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
@@ -28,7 +30,9 @@ namespace UnityEngine
 		static readonly NetworkPlayer self = new NetworkPlayer(0);
 		static readonly List<NetworkPlayer> clients = new List<NetworkPlayer>();
 		static bool server, client;
-		static int lastViewID, lastPlayer;
+		static int lastViewID, lastPlayer, sentPeriod;
+		// Unity's Network.sendRate default: the state updates a second
+		const float sendRate = 15f;
 		internal static int session;
 		internal static readonly Dictionary<NetworkViewID, List<string>> buffered = new Dictionary<NetworkViewID, List<string>>();
 
@@ -37,14 +41,14 @@ namespace UnityEngine
 
 #pragma warning disable CA2255 // the stand-ins are reset from the host through Engine.Resetting
 		[System.Runtime.CompilerServices.ModuleInitializer]
-		internal static void Hook() { Engine.Resetting += Clear; }
+		internal static void Hook() { Engine.Resetting += Clear; Engine.FrameEnded += SendState; }
 #pragma warning restore CA2255
 
 		static void Clear()
 		{
 			clients.Clear(); buffered.Clear();
 			server = client = false;
-			lastViewID = lastPlayer = session = 0;
+			lastViewID = lastPlayer = session = sentPeriod = 0;
 			incomingPassword = "";
 			maxConnections = 0;
 			MasterServer.Clear();
@@ -150,6 +154,17 @@ namespace UnityEngine
 		}
 
 		public static void RemoveRPCs(NetworkViewID viewID) { buffered.Remove(viewID); }
+
+		/// <summary>Once each 1/sendRate of game time while a connection runs: this peer's views write their state.</summary>
+		static void SendState()
+		{
+			int period = (int)(Time.time * sendRate);
+			if (period == sentPeriod || !(server && clients.Count > 0 || client)) return;
+			sentPeriod = period;
+			foreach (GameObject go in Engine.SceneObjects().Where(g => g.activeInHierarchy))
+				foreach (NetworkView view in go.GetComponents<NetworkView>())
+					if (view.enabled && view.isMine) view.Write();
+		}
 
 		/// <summary>Sends a network message to every script of the active scene objects (disabled scripts too).</summary>
 		internal static void Broadcast(string message, params object[] args)

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's legacy networking (NetworkView, NetworkViewID, RPC, BitStream), one process: an RPC
 // calls the [RPC] method on the view's own scripts when the mode includes this peer and keeps the buffered ones per view;
-// a BitStream really writes values to bytes and reads them back, so one view's state can be read into another's.
+// at each state send a view's scripts write their OnSerializeNetworkView into a BitStream, which really writes values to
+// bytes and reads them back, so one view's state can be read into another's.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -80,10 +81,16 @@ namespace UnityEngine
 		/// OnSerializeNetworkView into a stream, the scripts of `to` read theirs from the same bytes.</summary>
 		public static void Synchronize(NetworkView from, NetworkView to)
 		{
-			BitStream writing = new BitStream(null);
-			foreach (MonoBehaviour mb in from.GetComponents<MonoBehaviour>()) Engine.Send(mb, "OnSerializeNetworkView", writing, new NetworkMessageInfo());
-			BitStream reading = new BitStream(writing.ToArray());
+			BitStream reading = new BitStream(from.Write().ToArray());
 			foreach (MonoBehaviour mb in to.GetComponents<MonoBehaviour>()) Engine.Send(mb, "OnSerializeNetworkView", reading, new NetworkMessageInfo());
+		}
+
+		/// <summary>The view's scripts write their OnSerializeNetworkView into a new stream, as at each state send.</summary>
+		internal BitStream Write()
+		{
+			BitStream writing = new BitStream(null);
+			foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>()) Engine.Send(mb, "OnSerializeNetworkView", writing, new NetworkMessageInfo());
+			return writing;
 		}
 	}
 

@@ -136,6 +136,38 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ItemPickedUpFromASpawnOnlineIsMadeAgain()
+		{
+			CreateMatch("Vanaheim");
+			OpenJoinMenu();
+			Play.Press(0, "Start");
+			Play.Seconds(1.5f);
+			Play.Press(0, "Start");
+			Play.Seconds(1f);
+			Play.Press(0, "Start");
+			Peer("ChoosePlayerMenu;CharacterChooseRPC;0;0;Other;ChoosePlayerMenu");
+			Play.Seconds(1f);
+			Peer("ChoosePlayerMenu;CharacterChooseRPC;0;0;Other;ChoosePlayerMenu");
+			Peer("ChoosePlayerMenu;AssignPlayerIdsRPC;2;peer");
+			Play.Seconds(0.5f);
+			Play.Press(0, "Start");
+			Play.Seconds(4f);
+			VikingsController mine = Object.FindObjectOfType<VikingsController>();
+			Peer("viking;1");
+			Play.Seconds(4f);
+
+			// this peer's viking picks the pistol up from its spawn: the spawn (told by the item's state sent) makes the next one
+			BonusSpawn spawn = Play.Find("WeaponSpawnLow").GetComponent<BonusSpawn>();
+			mine.transform.position = spawn.transform.position + new Vector3(0, 0.5f, 0);
+			Play.Seconds(0.5f);
+			Play.Press(0, "WeaponDrop");
+			Assert.DoesNotContain(Object.FindObjectsOfType<Item>(), item => item.bonusSpawnParent == spawn);
+			Play.Seconds(spawn.NextSpawnTime);
+			Assert.Contains(Object.FindObjectsOfType<Item>(), item => item.bonusSpawnParent == spawn);
+			Assert.Empty(Play.Errors);
+		}
+
+		[Fact]
 		public void MatchWaitsForThePlayersCountChosen()
 		{
 			CreateMatch("Asgard", "", 1);
