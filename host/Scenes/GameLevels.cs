@@ -122,7 +122,8 @@ namespace Host
 
 		/// <summary>An arena (the camera sees x -21..21, y -12..12): Background (child 0), ground (tagged Ground, layer
 		/// Ground) with platforms, CharacterSpawnPoints (four points apart), the Flag, the BonusSpawns, then the features.
-		/// Floor: a full floor between two walls; Box: a Floor with a ceiling (for the world whose gravity turns over);
+		/// Floor: a full floor between two walls, closed above the screen by a ceiling that holds only the vikings and the
+		/// ghosts; Box: a Floor with a ceiling on screen (for the world whose gravity turns over);
 		/// Pit: the floor has a pit in its middle; Wrap: no walls, a pit, and the big portals around the screen wrap the
 		/// vikings, rockets, items and flag to the other side.</summary>
 		static GameObject GameArena(GamePrefabs prefabs, int world, int number, GameLayout layout, Action<Transform> features)
@@ -154,6 +155,8 @@ namespace Host
 			{
 				GameGround(l, "Ceiling", 0f, 10.5f, 40f, 1f);
 			}
+			// on the walls' top (above the screen): what holds the vikings and the ghosts in (layer Ceiling meets only theirs)
+			else if (layout != GameLayout.Wrap) GameGround(l, "Ceiling", 0f, 13.5f, 42f, 1f).layer = LayerMask.NameToLayer("Ceiling");
 			// the low platforms: a jump from the floor reaches them
 			float lowX = 8f, lowY = -7f;
 			GameGround(l, "PlatformLeft", -lowX, lowY, 6f, 1f);

@@ -26,7 +26,7 @@ namespace Host
 		/// the scripts count on "Player" being 8 (VikingsController.EnableSprites), the RIP's layer being 13 and the bullets'
 		/// 14 (Globals.RipParentLayerIndex, BulletParentLayerIndex). Level grounds: tag "Ground" on layer "Ground", and a 3D
 		/// Collider on layer "fire" for the grenades to land on and arm (Grenade.OnCollisionEnter).</summary>
-		public static readonly string[] ProjectLayers = { "Player", "Ground", "fire", "grenade", "itemsLayer", "RipParent", "BulletParent", "enemyLayer", "flyingEnemyLayer", "Ghost" };
+		public static readonly string[] ProjectLayers = { "Player", "Ground", "fire", "grenade", "itemsLayer", "RipParent", "BulletParent", "enemyLayer", "flyingEnemyLayer", "Ghost", "Ceiling" };
 
 		/// <summary>The project's 2D gravity (Globals.GravityConst; Weapon.RotateWeapon compares against it).</summary>
 		public static readonly Vector2 ProjectGravity = new Vector2(0f, -Globals.GravityConst);
@@ -121,7 +121,8 @@ namespace Host
 			Template(rip);
 
 			// the ghost of a dead viking: flies with its player's input; child 1: its body, on a layer that meets the ground
-			// only, so that the walls hold it (and where it revives its viking) in the arena; last child: the campaign revive circle
+			// and the arenas' ceiling only, so that they hold it (and where it revives its viking) in the arena; last child:
+			// the campaign revive circle
 			ghost = Obj("Ghost", null, typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(NetworkView), typeof(GhostController));
 			ghost.tag = "Ghost";
 			Body(ghost, false, 0f);
@@ -134,8 +135,14 @@ namespace Host
 			GameObject ghostBody = Obj("GhostBody", ghost.transform, typeof(BoxCollider2D));
 			ghostBody.layer = LayerMask.NameToLayer("Ghost");
 			Box<BoxCollider2D>(ghostBody, 1f, 1.4f, false);
+			// the arenas' ceiling (above the walls' top, layer Ceiling) meets the vikings and the ghosts only: all else comes
+			// in from above and goes as before
+			int ceiling = LayerMask.NameToLayer("Ceiling");
 			for (int layer = 0; layer < 32; layer++)
-				if (layer != LayerMask.NameToLayer("Ground")) Physics2D.IgnoreLayerCollision(ghostBody.layer, layer);
+			{
+				if (layer != LayerMask.NameToLayer("Ground") && layer != ceiling) Physics2D.IgnoreLayerCollision(ghostBody.layer, layer);
+				if (layer != playerLayer && layer != ghostBody.layer) Physics2D.IgnoreLayerCollision(ceiling, layer);
+			}
 			GameObject revive = Spr("ReviveProgress", ghost.transform, "progress_circle", 0f, 1.2f, typeof(BindCircleForShader));
 			revive.GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, 0f);
 			Template(ghost);

@@ -114,6 +114,27 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void J16_AGhostHeldUpAndTowardsAWallStaysUnderTheWallsTopAndItsVikingRevivesInside()
+		{
+			StartLevel(0, GameManager.GameDifficulty.Medium, 2, 2);
+			KillViking(0);
+			Play.Frames(2);
+			// Level_2_1 on Normal: Gunar's ghost held up and towards the left wall until he revives
+			Rewired.ReInput.SetInput(0, "Move Horizontal", -1f);
+			Rewired.ReInput.SetInput(0, "Move Vertical", 1f);
+			for (int s = 0; s < 24 && Viking(0).IsDead; s++)
+			{
+				Play.Seconds(0.5f);
+				BlastEnemies();
+			}
+			Assert.False(Viking(0).IsDead);
+			// by the left wall (inner face x = -20), high up but under the walls' top (y 13)
+			Assert.InRange(Viking(0).transform.position.x, -20f, -15f);
+			Assert.InRange(Viking(0).transform.position.y, 5f, 13f);
+			Assert.Empty(Play.Errors);
+		}
+
+		[Fact]
 		public void J16_WhenEveryVikingIsDeadTheGameOverScreenShowsAndRestartPlaysTheLevelAgainWithTheSameWaves()
 		{
 			StartLevel(1, GameManager.GameDifficulty.Hard, 2);
