@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (Physics2D module): Rigidbody2D, Collider2D, BoxCollider2D, CircleCollider2D, Physics2D,
 // Collision2D, ContactPoint2D, RaycastHit2D, PhysicsMaterial2D, ForceMode2D. Plain axis-aligned physics (PhysicsWorld.cs):
-// bodies move by velocity and gravity, stop at solid colliders, and trigger/collision messages are sent per pair.
+// bodies move by velocity and gravity, stop at solid colliders, and trigger/collision messages are sent per pair; a box's
+// bounds are those of the box turned with its object about z.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -78,7 +79,13 @@ namespace UnityEngine
 	public sealed class BoxCollider2D : Collider2D
 	{
 		public Vector2 size = new Vector2(1f, 1f);
-		internal override Vector2 HalfSize(Vector3 scale) { return new Vector2(size.x * scale.x, size.y * scale.y) * 0.5f; }
+		/// <summary>The half size of the bounds of the box turned with its object about z (a quarter turn swaps width and height).</summary>
+		internal override Vector2 HalfSize(Vector3 scale)
+		{
+			Vector3 x = transform.rotation * Vector3.right, y = transform.rotation * new Vector3(0f, 1f, 0f);
+			float w = size.x * scale.x * 0.5f, h = size.y * scale.y * 0.5f;
+			return new Vector2(Math.Abs(x.x) * w + Math.Abs(y.x) * h, Math.Abs(x.y) * w + Math.Abs(y.y) * h);
+		}
 	}
 
 	public sealed class CircleCollider2D : Collider2D

@@ -4,7 +4,8 @@
 // playing particle system that sends collision messages sends OnParticleCollision(other GameObject) to its own scripts
 // for each 3D collider its particles' reach meets (a segment along its transform.right, startSpeed * startLifetime long,
 // tested like Linecast: enabled colliders of active objects, triggers too, not on the Ignore Raycast layer).
-// Axis-aligned: boxes (and circles, by their bounds when blocking) in x and y, no rotation, no friction.
+// Axis-aligned: boxes (and circles, by their bounds when blocking) in x and y, no friction; a box turned with its object
+// about z takes the bounds of the turned box (a quarter turn swaps its width and height).
 using System;
 using System.Collections.Generic;
 using System.Linq;

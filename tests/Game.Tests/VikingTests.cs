@@ -320,6 +320,31 @@ namespace Game.Tests
 			Assert.InRange(einar.Life + einar.FlackJacket, 0f, 200f - 6 * 19f);
 		}
 
+		/// <summary>The highest the viking's pistol shot fired straight up from (x, y) gets.</summary>
+		static float ShotUp(VikingsController v, float x, float y)
+		{
+			v.transform.position = new Vector3(x, y, 0f);
+			Rewired.ReInput.SetInput(v.PlayerIndex, "Move Vertical", 1f);
+			Play.Frames(10);
+			Play.Press(v.PlayerIndex, "Fire");
+			float top = float.MinValue;
+			for (int i = 0; i < 30; i++, Play.Frames(1))
+				foreach (Transform t in Object.FindObjectsOfType<Transform>().Where(t => t.name.StartsWith("PistolBullet"))) top = Mathf.Max(top, t.position.y);
+			Rewired.ReInput.SetInput(v.PlayerIndex, "Move Vertical", 0f);
+			return top;
+		}
+
+		[Fact]
+		public void AShotUpPassesBesideThePlatformsEdgeAndStopsUnderItsMiddle()
+		{
+			Match();
+			VikingsController gunar = Viking(0);
+			Give(gunar, Item.ItemType.Pistol);
+			// the shot turned upright stops under the middle platform (x -5..5, y 1.5..2.5), and 0.5 beside its edge flies on
+			Assert.InRange(ShotUp(gunar, -0.3f, Floor), -9f, 2.5f);
+			Assert.InRange(ShotUp(gunar, -5.8f, -5.6f), 8f, 30f);
+		}
+
 		[Fact]
 		public void ArmourTakesTheHitBeforeLife()
 		{
