@@ -61,6 +61,19 @@ namespace Game.Tests
 		/// <summary>The other peer's part, as the host's input line `frame;peer;...` plays it.</summary>
 		static void Peer(string line) { Host.Program.Run(Host.InputScript.Read(new[] { "1;peer;" + line }), 1); }
 
+		/// <summary>In the online lobby: this player joins and picks the first viking; the other peer's choice arrives as its RPCs.</summary>
+		static void ChooseVikings()
+		{
+			Play.Press(0, "Start");
+			Play.Seconds(1f);
+			Play.Press(0, "Start");
+			Peer("ChoosePlayerMenu;CharacterChooseRPC;0;0;Other;ChoosePlayerMenu");
+			Play.Seconds(1f);
+			Peer("ChoosePlayerMenu;CharacterChooseRPC;0;0;Other;ChoosePlayerMenu");
+			Peer("ChoosePlayerMenu;AssignPlayerIdsRPC;2;peer");
+			Play.Seconds(0.5f);
+		}
+
 		static void TypePassword(string password)
 		{
 			Play.Find("PasswordInput").GetComponent<InputField>().text = password;
@@ -82,16 +95,8 @@ namespace Game.Tests
 			Play.Seconds(1.5f);
 			Assert.True(Canvas("ChoosePlayerMenu").enabled);
 
-			// this player joins and picks the first viking; the other peer's choice arrives as its RPCs
 			ChooseCharactersMenu lobby = Play.Find("ChoosePlayerMenu").GetComponent<ChooseCharactersMenu>();
-			Play.Press(0, "Start");
-			Play.Seconds(1f);
-			Play.Press(0, "Start");
-			Peer("ChoosePlayerMenu;CharacterChooseRPC;0;0;Other;ChoosePlayerMenu");
-			Play.Seconds(1f);
-			Peer("ChoosePlayerMenu;CharacterChooseRPC;0;0;Other;ChoosePlayerMenu");
-			Peer("ChoosePlayerMenu;AssignPlayerIdsRPC;2;peer");
-			Play.Seconds(0.5f);
+			ChooseVikings();
 			Assert.True(lobby.StartWhenReady.activeSelf);
 
 			// the level loads and this peer's viking (Gunar, its choice) is put in; the fight waits for every player's viking
@@ -142,14 +147,7 @@ namespace Game.Tests
 			OpenJoinMenu();
 			Play.Press(0, "Start");
 			Play.Seconds(1.5f);
-			Play.Press(0, "Start");
-			Play.Seconds(1f);
-			Play.Press(0, "Start");
-			Peer("ChoosePlayerMenu;CharacterChooseRPC;0;0;Other;ChoosePlayerMenu");
-			Play.Seconds(1f);
-			Peer("ChoosePlayerMenu;CharacterChooseRPC;0;0;Other;ChoosePlayerMenu");
-			Peer("ChoosePlayerMenu;AssignPlayerIdsRPC;2;peer");
-			Play.Seconds(0.5f);
+			ChooseVikings();
 			Play.Press(0, "Start");
 			Play.Seconds(4f);
 			VikingsController mine = Object.FindObjectOfType<VikingsController>();
