@@ -106,6 +106,11 @@ namespace Game.Tests
 			GameManager game = Object.FindObjectOfType<GameManager>();
 			VikingsController mine = Object.FindObjectOfType<VikingsController>();
 			Assert.Equal(new object[] { "Gunar", 0, true, false }, new object[] { mine.VikingName, mine.PlayerIndex, mine.IsInGame, game.GameIsStarted });
+			// Fire or Jump before the fight: online no tutorial waits for this player's button
+			Play.Press(0, "Fire");
+			Play.Press(0, "Jump");
+			Assert.Empty(Play.Errors);
+			Assert.False(game.GameIsStarted);
 
 			// the other peer's viking arrives with its count RPC: the countdown runs and the fight starts
 			Peer("viking;1");

@@ -20,7 +20,7 @@ public class GameManager : MonoBehaviour {
 
     private IList<Player> players;
     private Player OnlinePlayerInput;
-    private List<PlayersData> playersData;
+    private List<PlayersData> playersData = new List<PlayersData>();
     private bool IsInitialized = false;
     private bool FirstTutorialHasShown;
     private bool GameModeImageHasShown;
@@ -186,7 +186,8 @@ public class GameManager : MonoBehaviour {
         if(!NetworkObjectDestroyPool.ContainsKey(viewId))
         {
             NetworkObjectDestroyPool[viewId] = true;
-            GameObject obj = NetworkView.Find(viewId).gameObject;
+            NetworkView objView = NetworkView.Find(viewId);
+            GameObject obj = objView ? objView.gameObject : null;
             
             if (obj)
             {
@@ -794,18 +795,24 @@ public class GameManager : MonoBehaviour {
 
                 
                 OnlineCharactersCount--;
+                PlayersLiveMarks[deadVikingId] = false;
 
                 if (LevelIsEnded)
                     return;
 
                 int redTeamCount = 0, blueTeamCount = 0;
-                GameObject deadCharacter = NetworkView.Find(viewID).gameObject;
-                VikingsController viking = deadCharacter.GetComponent<VikingsController>();
+                foreach (KeyValuePair<NetworkViewID, bool> liveMark in PlayersLiveMarks)
+                {
+                    if (!liveMark.Value)
+                        continue;
 
-                if (viking.TeamIndex == Globals.AlphaTeamIndex)
-                    ++redTeamCount;
-                if (viking.TeamIndex == Globals.BravoTeamIndex)
-                    ++blueTeamCount;
+                    VikingsController viking = NetworkView.Find(liveMark.Key).GetComponent<VikingsController>();
+
+                    if (viking.TeamIndex == Globals.AlphaTeamIndex)
+                        ++redTeamCount;
+                    if (viking.TeamIndex == Globals.BravoTeamIndex)
+                        ++blueTeamCount;
+                }
 
                 if(redTeamCount == 0 || blueTeamCount == 0)
                 {
@@ -815,12 +822,12 @@ public class GameManager : MonoBehaviour {
                         LevelIsStarted = false;
 
                         string winnerTeam = string.Empty;
-                        int teamIndex = 0;
+                        int teamIndex = (redTeamCount == 0) ? Globals.BravoTeamIndex : Globals.AlphaTeamIndex;
 
                         ScreenShake shake = Camera.main.GetComponent<ScreenShake>();
                         shake.StartLevelEndShake(false);
 
-                        inGameHud.GetComponent<NetworkView>().RPC("UpdateTeamWinCountRPC", RPCMode.All, viking.TeamIndex);
+                        inGameHud.GetComponent<NetworkView>().RPC("UpdateTeamWinCountRPC", RPCMode.All, teamIndex);
                         GetComponent<NetworkView>().RPC("LevelEndProcessStartedRPC", RPCMode.All, GetComponent<NetworkView>().viewID, false);
                     }
                 }
@@ -1297,7 +1304,7 @@ public class GameManager : MonoBehaviour {
         if(CurrentGameModeType != GameModeType.CaptureTheFlag)
                 CheckGameWinPerPlayer();
 
-        if (!MatchHasEnded)
+        if (!MatchHasEnded && !IsInvoking("LoadNextLevelAfterFightEnds"))
         {
             Invoke("LoadNextLevelAfterFightEnds", 1f);
         }
@@ -1366,7 +1373,7 @@ public class GameManager : MonoBehaviour {
                     }
                 }
             }
-            else
+            else if (MatchSettingsManager.OnlinePlaying)
             {
                 Invoke("LoadNextLevelAfterFightEnds", 2f);
             }
@@ -1602,7 +1609,7 @@ public class GameManager : MonoBehaviour {
 
         float camMargine = 2f;
         float leftPlaneDist = planes[0].distance - camMargine, rightPlaneDist = planes[1].distance - camMargine;
-        float topPlaneDist = planes[3].distance - camMargine, bottomPlaneDist = planes[4].distance - camMargine;
+        float topPlaneDist = planes[3].distance - camMargine, bottomPlaneDist = planes[2].distance - camMargine;
 
         float fHalfWidth = Mathf.Abs(leftPlaneDist) + Mathf.Abs(rightPlaneDist);
         float fHalfHeight = Mathf.Abs(topPlaneDist) + Mathf.Abs(bottomPlaneDist);
@@ -1665,7 +1672,9 @@ public class GameManager : MonoBehaviour {
                             {
                                 initialArmorPercentage = Globals.GameLooseWithotArmorPercentage[0];
 
-                                if (MatchSettingsManager.TotalGameLooseCounter >= Globals.TotalGameLooseCount_Easy[1])
+                                loosedMatchCount = (gameDifficulty == GameDifficulty.Easy || gameDifficulty == GameDifficulty.Medium) ? Globals.TotalGameLooseCount_Easy[1] : Globals.TotalGameLooseCount_Hard[1];
+
+                                if (MatchSettingsManager.TotalGameLooseCounter >= loosedMatchCount)
                                 {
                                     initialArmorPercentage = Globals.GameLooseWithotArmorPercentage[1];
                                 }
@@ -1682,7 +1691,7 @@ public class GameManager : MonoBehaviour {
 
                                 loosedMatchCount = (gameDifficulty == GameDifficulty.Easy || gameDifficulty == GameDifficulty.Medium) ? Globals.TotalGameLooseCount_Easy[1] : Globals.TotalGameLooseCount_Hard[1];
 
-                                if (MatchSettingsManager.TotalGameLooseCounter >= Globals.TotalGameLooseCount_Easy[1])
+                                if (MatchSettingsManager.TotalGameLooseCounter >= loosedMatchCount)
                                 {
                                     initialArmorPercentage = Globals.GameLooseWithArmorPercentage[1];
                                 }
@@ -1856,12 +1865,12 @@ public class GameManager : MonoBehaviour {
                     if (redTeamCount == NetworkManager.instance.GetMasterServerPlayerCount())
                     {
                         GetComponent<NetworkView>().RPC("CheckOnlineCharacterWonRPC", RPCMode.All, GetComponent<NetworkView>().viewID);
-                        levelIsEnded = true;
+                        levelIsEnded = GameHasWon = true;
                     }
                     else if (blueTeamCount == NetworkManager.instance.GetMasterServerPlayerCount())
                     {
                         GetComponent<NetworkView>().RPC("CheckOnlineCharacterWonRPC", RPCMode.All, GetComponent<NetworkView>().viewID);
-                        levelIsEnded = true;
+                        levelIsEnded = GameHasWon = true;
                     }
 
                     if (levelIsEnded)
