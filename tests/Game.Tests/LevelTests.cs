@@ -75,6 +75,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void PortalTakesAVikingFallingInFromAboveAsComingInFromAbove()
+		{
+			Match(1);
+			VikingsController gunar = Viking("Gunar");
+			Portal entry = Play.Find("Portal_1").GetComponent<Portal>();
+			Transform exit = Play.Find("Portal_2").transform;
+
+			// Gunar drops onto Portal_1 a little right of its middle: he comes out at the middle of Portal_2
+			gunar.transform.position = entry.transform.position + new Vector3(0.2f, 4f, 0f);
+			for (int i = 0; i < 120 && gunar.transform.position.x < 0f; i++) Play.Frames(1);
+
+			Assert.Equal(Portal.PortalInDirection.UpperIn, entry.CurrentPortalInDirection);
+			Assert.Equal(exit.position.x, gunar.transform.position.x, 1);
+		}
+
+		[Fact]
 		public void BigPortalsWrapAVikingAcrossTheScreenAndFromTheBottomToTheTop()
 		{
 			Match(4);
@@ -159,6 +175,24 @@ namespace Game.Tests
 			Assert.True(cornerFall == null);
 			Assert.True(gunar.IsDead);
 			Assert.Equal(0f, gunar.Life);
+			Assert.Empty(Play.Errors);
+		}
+
+		[Fact]
+		public void AnItemTakenFromItsSpawnComesAgainAfterTheSpawnTime()
+		{
+			Match(1);
+			VikingsController gunar = Viking("Gunar");
+			BonusSpawn spawn = Play.Find("ItemSpawnLeft").GetComponent<BonusSpawn>();
+			Assert.Equal(1, spawn.transform.childCount);
+
+			gunar.transform.position = spawn.transform.position + new Vector3(0, 0.5f, 0);
+			Play.Seconds(0.5f);
+			Play.Press(0, "WeaponDrop");
+			Assert.Equal(0, spawn.transform.childCount);
+			Play.Seconds(spawn.NextSpawnTime + 0.5f);
+			Assert.Equal(1, spawn.transform.childCount);
+			Assert.NotNull(spawn.GetComponentInChildren<Item>());
 			Assert.Empty(Play.Errors);
 		}
 

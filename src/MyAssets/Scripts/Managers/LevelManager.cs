@@ -139,7 +139,10 @@ public class LevelManager : MonoBehaviour
     void RemoveLevelObject(GameObject obj)
     {
         if (MatchSettingsManager.OnlinePlaying)
-            gameManager.GetComponent<NetworkView>().RPC("DestroyNetworkObjectInPool", RPCMode.All, obj.GetComponent<NetworkView>().viewID);
+        {
+            if (Network.isServer)
+                gameManager.GetComponent<NetworkView>().RPC("DestroyNetworkObjectInPool", RPCMode.All, obj.GetComponent<NetworkView>().viewID);
+        }
         else
             Destroy(obj);
     }

@@ -79,7 +79,7 @@ public class BonusSpawn : MonoBehaviour
                         SpawnWeapon();
                         NextSpawn = false;
                     }
-                    else if (CurrentBonusType == BonusType.ItemDynamicBonus)
+                    else if (CurrentBonusType == BonusType.ItemStaticBonus)
                     {
                         SpawnItem();
                         NextSpawn = false;
@@ -98,7 +98,7 @@ public class BonusSpawn : MonoBehaviour
                 {
                     SpawnWeapon();
                 }
-                else if (CurrentBonusType == BonusType.ItemDynamicBonus)
+                else if (CurrentBonusType == BonusType.ItemStaticBonus)
                 {
                     SpawnItem();
                 }

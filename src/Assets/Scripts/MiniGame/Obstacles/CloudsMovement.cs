@@ -22,7 +22,7 @@ public class CloudsMovement : MonoBehaviour
                     new Vector3(SidePositionX,
                     childCloud.transform.localPosition.y,
                     childCloud.transform.localPosition.z);
-                break;
+                continue;
             }
             float positionX = childCloud.transform.localPosition.x;
             positionX -= MovementSpeed * Time.deltaTime;

@@ -165,8 +165,8 @@ public class Item : MonoBehaviour
                 {
                     Destroy(SoundChild, SoundChild.GetComponent<AudioSource>().clip.length);
                 }
-                Destroy(gameObject);
             }
+            Destroy(gameObject);
         }
         else
         {
