@@ -1373,7 +1373,7 @@ public class GameManager : MonoBehaviour {
                     }
                 }
             }
-            else if (MatchSettingsManager.OnlinePlaying)
+            else
             {
                 Invoke("LoadNextLevelAfterFightEnds", 2f);
             }
