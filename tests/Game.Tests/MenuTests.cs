@@ -163,6 +163,28 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void J9_BackFromASecondWorldsLevelsClosesItsViewForThePlanets()
+		{
+			OpenMainMenu(new Dictionary<string, object>
+			{
+				{ Globals.CampaignWorldUnlockKeys[(int)GameManager.GameDifficulty.Hard] + "1", 1 },
+			});
+			Open(1);
+			ChooseDifficultyAndPlayer(1);
+			Play.Press(0, "Start");
+			Play.Seconds(1.5f);
+			Transform levels = Play.Find("ChooseLevelCanvas").transform;
+			Assert.True(levels.GetChild(1).gameObject.activeSelf);
+
+			Play.Press(0, "Back");
+			Play.Seconds(1.5f);
+			Assert.True(Canvas("ChoosePlanetCanvas").enabled);
+			Assert.False(Canvas("ChooseLevelCanvas").enabled);
+			Assert.False(levels.GetChild(1).gameObject.activeSelf);
+			Assert.Empty(Play.Errors);
+		}
+
+		[Fact]
 		public void J9_VersusOffersPlanetFourOrFiveOnlyOnceItsUnlockKeyIsSaved()
 		{
 			OpenMainMenu(new Dictionary<string, object> { { Globals.CurrentVersusUnlockedWorldString + "4", 1 } }, 1);

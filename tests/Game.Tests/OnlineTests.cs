@@ -58,8 +58,8 @@ namespace Game.Tests
 			Play.Seconds(1f);
 		}
 
-		/// <summary>The other peer's part, as the host's input line `frame;peer;...` plays it.</summary>
-		static void Peer(string line) { Host.Program.Run(Host.InputScript.Read(new[] { "1;peer;" + line }), 1); }
+		/// <summary>The other peer's part, as the host's input line `frame;peer;...` plays it (several lines: in one frame).</summary>
+		static void Peer(params string[] lines) { Host.Program.Run(Host.InputScript.Read(lines.Select(line => "1;peer;" + line)), 1); }
 
 		/// <summary>In the online lobby: this player joins and picks the first viking; the other peer's choice arrives as its RPCs.</summary>
 		static void ChooseVikings()
@@ -162,6 +162,88 @@ namespace Game.Tests
 			Assert.DoesNotContain(Object.FindObjectsOfType<Item>(), item => item.bonusSpawnParent == spawn);
 			Play.Seconds(spawn.NextSpawnTime);
 			Assert.Contains(Object.FindObjectsOfType<Item>(), item => item.bonusSpawnParent == spawn);
+			Assert.Empty(Play.Errors);
+		}
+
+		[Fact]
+		public void RefreshButtonListsTheHosts()
+		{
+			CreateMatch("Alfheim");
+			Canvas("JoinMatchCanvas").enabled = true;
+			JoinMatchCanvas join = Play.Find("JoinMatchCanvas").GetComponent<JoinMatchCanvas>();
+			join.MenuIn(true);
+			Play.Seconds(1f);
+			// the refresh button's click
+			join.RefreshHostList();
+			Play.Seconds(1f);
+			Assert.Equal("Server Name:  Alfheim", HostCell()[0]);
+			Play.Press(0, "Start");
+			Play.Seconds(1.5f);
+			Assert.True(Canvas("ChoosePlayerMenu").enabled);
+			Assert.Empty(Play.Errors);
+		}
+
+		[Fact]
+		public void BackInTheOnlineLobbyLeavesTheMatchForTheCreateMenuOnly()
+		{
+			// back before this player joined a box, then back on its box joined but not ready
+			foreach (int starts in new[] { 0, 1 })
+			{
+				CreateMatch("Niflheim");
+				OpenJoinMenu();
+				Play.Press(0, "Start");
+				Play.Seconds(1.5f);
+				ChooseCharactersMenu lobby = Play.Find("ChoosePlayerMenu").GetComponent<ChooseCharactersMenu>();
+				for (int i = 0; i < starts; i++) Play.Press(0, "Start");
+				Play.Seconds(1f);
+				Assert.Equal(starts, lobby.ChoosePlayerBoxes.Count(b => b.GetComponent<PlayerBoxSet>().PlayerId != -1));
+
+				Play.Press(0, "Back");
+				Play.Seconds(1f);
+				Assert.False(Canvas("ChoosePlayerMenu").enabled);
+				Assert.False(Canvas("MainMenuCanvas").enabled);
+				Assert.True(Canvas("CreateMatchCanvas").enabled);
+				Assert.False(NetworkManager.instance.ServerIsInitialized);
+				Assert.All(lobby.ChoosePlayerBoxes, b => Assert.Equal(-1, b.GetComponent<PlayerBoxSet>().PlayerId));
+				Assert.Empty(GlobalPlayersManager.Instance.PlayerIds);
+				Assert.Empty(Play.Errors);
+			}
+		}
+
+		[Fact]
+		public void OtherPeersChoicesArrivingInOneFrameAreAllTaken()
+		{
+			CreateMatch("Muspelheim");
+			OpenJoinMenu();
+			Play.Press(0, "Start");
+			Play.Seconds(1.5f);
+			ChooseCharactersMenu lobby = Play.Find("ChoosePlayerMenu").GetComponent<ChooseCharactersMenu>();
+			Play.Press(0, "Start");
+			Play.Seconds(1f);
+			// the other peer's box and its viking taken, as its buffered calls come on joining
+			Peer("ChoosePlayerMenu;CharacterChooseRPC;0;0;Other;ChoosePlayerMenu", "ChoosePlayerMenu;CharacterChooseRPC;0;0;Other;ChoosePlayerMenu");
+			Play.Seconds(1.5f);
+			PlayerBoxSet other = lobby.ChoosePlayerBoxes.Select(b => b.GetComponent<PlayerBoxSet>()).Single(b => b.PlayerId == 0);
+			Assert.True(other.Choosed);
+			Assert.Empty(Play.Errors);
+		}
+
+		[Fact]
+		public void BattleOptionsOpenedFromTheCreateMenuGoBackToIt()
+		{
+			OpenOnlineMenu();
+			Play.Press(0, "Fire");
+			Play.Seconds(1f);
+			// as the create menu's battle options item opens them (CreateMatchCanvas.CreateMatchMenuAnimOutDone, its case 1)
+			Canvas("CreateMatchCanvas").enabled = false;
+			Canvas("BattleVariantsCanvas").enabled = true;
+			Play.Find("BattleVariantsCanvas").GetComponent<Animator>().SetTrigger("menu_in");
+			Play.Seconds(1f);
+			Play.Press(0, "Back");
+			Play.Seconds(1.5f);
+			Assert.False(Canvas("BattleVariantsCanvas").enabled);
+			Assert.True(Canvas("CreateMatchCanvas").enabled);
+			Assert.False(Canvas("ChoosePlanetCanvas").enabled);
 			Assert.Empty(Play.Errors);
 		}
 

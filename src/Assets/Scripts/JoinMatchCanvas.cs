@@ -322,6 +322,8 @@ public class JoinMatchCanvas : MenuManager
         }
         ServerListObjects.Clear();
         NoMatchFoundWarnObject.SetActive(false);
+        ServerListCounter = 0;
+        RefreshingServersList = true;
         NetworkManager.instance.RefreshHostList(Globals.WinkingsOnLineMatchType);
     }
 
@@ -358,11 +360,6 @@ public class JoinMatchCanvas : MenuManager
 
             // Calculate self connection ping
             Ping p = new Ping(hostData[i].ip[0]);
-            string pingMs = string.Empty;
-            while (!p.isDone)
-            {
-            }
-            pingMs = "Ping: " + p.time;
 
             
             // Split the comment for [0]Match Type And [1]Map Name
@@ -381,7 +378,7 @@ public class JoinMatchCanvas : MenuManager
 
             obj.transform.GetChild(5).gameObject.GetComponent<Text>().text = mapNameString; 
 
-            obj.transform.GetChild(6).gameObject.GetComponent<Text>().text = pingMs;
+            StartCoroutine(ShowPing(p, obj.transform.GetChild(6).gameObject.GetComponent<Text>()));
             if (data.passwordProtected)
             {
                 obj.transform.GetChild(6).gameObject.SetActive(true);
@@ -429,6 +426,16 @@ public class JoinMatchCanvas : MenuManager
         }
     }
 
+    // The ping's time once it answers, frames later (a host that never answers keeps its cell's text)
+    IEnumerator ShowPing(Ping p, Text pingText)
+    {
+        while (!p.isDone)
+        {
+            yield return null;
+        }
+        if (pingText) pingText.text = "Ping: " + p.time;
+    }
+
     // On click event in elements
     public void SelectCurrentServerSlot()
     {
@@ -436,6 +443,7 @@ public class JoinMatchCanvas : MenuManager
         if (CurrentCellObjectToJoin) CurrentCellObjectToJoin.transform.GetChild(0).gameObject.GetComponent<Image>().color = NonSelectColor;
         CurrentCellObjectToJoin = EventSystem.current.currentSelectedGameObject.transform.parent.gameObject;
         int x = int.Parse(CurrentCellObjectToJoin.name);
+        ServerListCounter = x;
         CurrentCellObjectToJoin = ServerListObjects[x];
         CurrentServerDataToJoin = RecivedHostData[x];
 

@@ -38,7 +38,8 @@ public class BattleOptionsManager : MonoBehaviour
 
 	void Awake()
 	{
-		if (_instance == null)
+		//The instance may already be this one, found by another script before this Awake
+		if (_instance == null || _instance == this)
 		{
 			_instance = this;
 			DontDestroyOnLoad(gameObject);

@@ -437,8 +437,17 @@ public class BattleVariantsCanvas : MenuManager
 	{
 		GetComponent<Canvas>().enabled = false;
 
-		ChoosePlanetCanvas.enabled = true;
-		ChoosePlanetCanvas.GetComponent<Animator>().SetTrigger("chooseplanetin");
+		//Online these options are opened from the create match menu, so they go back to it
+		if (MatchSettingsManager.OnlinePlaying)
+		{
+			CreateMatchMenuCanvas.enabled = true;
+			CreateMatchMenuCanvas.GetComponent<CreateMatchCanvas>().MenuIn(true);
+		}
+		else
+		{
+			ChoosePlanetCanvas.enabled = true;
+			ChoosePlanetCanvas.GetComponent<Animator>().SetTrigger("chooseplanetin");
+		}
 
 		PlayWhooshInSound();
 	}

@@ -51,6 +51,9 @@ public class ChooseCharactersMenu : MonoBehaviour
     private int RecivedOnlineCharacterIdToChoose;
     private string RecivedSteamUserId;
     private int RecivedOnlineCharacterIdToCancel;
+    // Choices and cancels that arrive while one is still being taken (several in a frame), taken in the next frames
+    private Queue<KeyValuePair<int, string>> RecivedOnlineCharactersToChoose = new Queue<KeyValuePair<int, string>>();
+    private Queue<int> RecivedOnlineCharacterIdsToCancel = new Queue<int>();
    
     [HideInInspector]
     public bool GameIsStarting;
@@ -350,6 +353,7 @@ public class ChooseCharactersMenu : MonoBehaviour
     {
         if (SomeoneChoosedCharacter)
         {
+            RecivedOnlineCharactersToChoose.Enqueue(new KeyValuePair<int, string>(playerId, steamNameId));
             return;
         }
         RecivedOnlineCharacterIdToChoose = playerId;
@@ -372,6 +376,7 @@ public class ChooseCharactersMenu : MonoBehaviour
 
         if (SomeOneCancelledCharacter)
         {
+            RecivedOnlineCharacterIdsToCancel.Enqueue(playerId);
             return;
         }
 
@@ -688,48 +693,48 @@ public class ChooseCharactersMenu : MonoBehaviour
                             ChooseDifficultyCanvas.GetComponent<ChooseDifficultyCanvas>().MenuAction(true);
                             MenuInAction = true;
                         }
-
-                        //If Characters Moved Out Sound isSet
-                        if (WhooshOutSound)
-                        {
-                            audioSources[1].clip = WhooshOutSound;
-                            audioSources[1].Play();
-                        }
-
-                        if (StartGameSound)
-                        {
-                            audioSources[0].clip = StartGameSound;
-                            audioSources[0].Play();
-                        }
-
-                        foreach (GameObject childBox in ChoosePlayerBoxes)
-                        {
-                            if (childBox.transform.childCount > 1)
-                            {
-                                Destroy(childBox.transform.GetChild(childBox.transform.childCount - 1).gameObject);
-                                childBox.transform.GetChild(0).GetChild(0).GetChild(0).gameObject.GetComponent<Image>().enabled = true;
-                                int isHigherThanZero = childBox.transform.GetChild(0).GetChild(0).GetChild(1).gameObject.GetComponent<KeyboardLayoutTrigger>().ControllerCount;
-
-                                Text[] texts = childBox.transform.GetChild(0).GetChild(0).GetChild(2).GetComponentsInChildren<Text>();
-                                foreach (Text text in texts)
-                                {
-                                    text.enabled = true;
-                                }
-                                childBox.transform.GetChild(0).GetChild(0).GetChild(1).gameObject.GetComponent<Image>().enabled = isHigherThanZero > 0 ? true : false;
-                                childBox.transform.GetChild(0).GetChild(0).GetChild(1).GetChild(0).gameObject.GetComponent<Image>().enabled = isHigherThanZero > 0 ? false : true;
-
-                                childBox.GetComponent<PlayerBoxSet>().Choosed = false;
-                                childBox.GetComponent<PlayerBoxSet>().PlayerId = -1;
-                            }
-
-                            childBox.GetComponent<Animator>().SetTrigger("trigger");
-                            childBox.transform.localScale = new Vector3(0, 0, 0);
-                        }
-
-                        DismissChooseCharacterSettingsAfterGoBack();
-
-                        return;
                     }
+
+                    //If Characters Moved Out Sound isSet
+                    if (WhooshOutSound)
+                    {
+                        audioSources[1].clip = WhooshOutSound;
+                        audioSources[1].Play();
+                    }
+
+                    if (StartGameSound)
+                    {
+                        audioSources[0].clip = StartGameSound;
+                        audioSources[0].Play();
+                    }
+
+                    foreach (GameObject childBox in ChoosePlayerBoxes)
+                    {
+                        if (childBox.transform.childCount > 1)
+                        {
+                            Destroy(childBox.transform.GetChild(childBox.transform.childCount - 1).gameObject);
+                            childBox.transform.GetChild(0).GetChild(0).GetChild(0).gameObject.GetComponent<Image>().enabled = true;
+                            int isHigherThanZero = childBox.transform.GetChild(0).GetChild(0).GetChild(1).gameObject.GetComponent<KeyboardLayoutTrigger>().ControllerCount;
+
+                            Text[] texts = childBox.transform.GetChild(0).GetChild(0).GetChild(2).GetComponentsInChildren<Text>();
+                            foreach (Text text in texts)
+                            {
+                                text.enabled = true;
+                            }
+                            childBox.transform.GetChild(0).GetChild(0).GetChild(1).gameObject.GetComponent<Image>().enabled = isHigherThanZero > 0 ? true : false;
+                            childBox.transform.GetChild(0).GetChild(0).GetChild(1).GetChild(0).gameObject.GetComponent<Image>().enabled = isHigherThanZero > 0 ? false : true;
+
+                            childBox.GetComponent<PlayerBoxSet>().Choosed = false;
+                            childBox.GetComponent<PlayerBoxSet>().PlayerId = -1;
+                        }
+
+                        childBox.GetComponent<Animator>().SetTrigger("trigger");
+                        childBox.transform.localScale = new Vector3(0, 0, 0);
+                    }
+
+                    DismissChooseCharacterSettingsAfterGoBack();
+
+                    return;
                 }
             }
         }
@@ -737,7 +742,6 @@ public class ChooseCharactersMenu : MonoBehaviour
         if (!characterCancelled)
         {
             GetComponent<Canvas>().enabled = false;
-            MainMenuCanvas.enabled = true;
 
             if(MatchSettingsManager.OnlinePlaying)
             {
@@ -767,46 +771,46 @@ public class ChooseCharactersMenu : MonoBehaviour
                     ChooseDifficultyCanvas.GetComponent<ChooseDifficultyCanvas>().MenuAction(true);
                     MenuInAction = true;
                 }
-
-                //If Characters Moved Out Sound isSet
-                if (WhooshOutSound)
-                {
-                    audioSources[1].clip = WhooshOutSound;
-                    audioSources[1].Play();
-                }
-
-                if (StartGameSound)
-                {
-                    audioSources[0].clip = StartGameSound;
-                    audioSources[0].Play();
-                }
-
-                foreach (GameObject childBox in ChoosePlayerBoxes)
-                {
-                    if (childBox.transform.childCount > 1)
-                    {
-                        Destroy(childBox.transform.GetChild(childBox.transform.childCount - 1).gameObject);
-                        childBox.transform.GetChild(0).GetChild(0).GetChild(0).gameObject.GetComponent<Image>().enabled = true;
-                        int isHigherThanZero = childBox.transform.GetChild(0).GetChild(0).GetChild(1).gameObject.GetComponent<KeyboardLayoutTrigger>().ControllerCount;
-
-                        Text[] texts = childBox.transform.GetChild(0).GetChild(0).GetChild(2).GetComponentsInChildren<Text>();
-                        foreach (Text text in texts)
-                        {
-                            text.enabled = true;
-                        }
-                        childBox.transform.GetChild(0).GetChild(0).GetChild(1).gameObject.GetComponent<Image>().enabled = isHigherThanZero > 0 ? true : false;
-                        childBox.transform.GetChild(0).GetChild(0).GetChild(1).GetChild(0).gameObject.GetComponent<Image>().enabled = isHigherThanZero > 0 ? false : true;
-
-                        childBox.GetComponent<PlayerBoxSet>().Choosed = false;
-                        childBox.GetComponent<PlayerBoxSet>().PlayerId = -1;
-                    }
-
-                    childBox.GetComponent<Animator>().SetTrigger("trigger");
-                    childBox.transform.localScale = new Vector3(0, 0, 0);
-                }
-
-                DismissChooseCharacterSettingsAfterGoBack();
             }
+
+            //If Characters Moved Out Sound isSet
+            if (WhooshOutSound)
+            {
+                audioSources[1].clip = WhooshOutSound;
+                audioSources[1].Play();
+            }
+
+            if (StartGameSound)
+            {
+                audioSources[0].clip = StartGameSound;
+                audioSources[0].Play();
+            }
+
+            foreach (GameObject childBox in ChoosePlayerBoxes)
+            {
+                if (childBox.transform.childCount > 1)
+                {
+                    Destroy(childBox.transform.GetChild(childBox.transform.childCount - 1).gameObject);
+                    childBox.transform.GetChild(0).GetChild(0).GetChild(0).gameObject.GetComponent<Image>().enabled = true;
+                    int isHigherThanZero = childBox.transform.GetChild(0).GetChild(0).GetChild(1).gameObject.GetComponent<KeyboardLayoutTrigger>().ControllerCount;
+
+                    Text[] texts = childBox.transform.GetChild(0).GetChild(0).GetChild(2).GetComponentsInChildren<Text>();
+                    foreach (Text text in texts)
+                    {
+                        text.enabled = true;
+                    }
+                    childBox.transform.GetChild(0).GetChild(0).GetChild(1).gameObject.GetComponent<Image>().enabled = isHigherThanZero > 0 ? true : false;
+                    childBox.transform.GetChild(0).GetChild(0).GetChild(1).GetChild(0).gameObject.GetComponent<Image>().enabled = isHigherThanZero > 0 ? false : true;
+
+                    childBox.GetComponent<PlayerBoxSet>().Choosed = false;
+                    childBox.GetComponent<PlayerBoxSet>().PlayerId = -1;
+                }
+
+                childBox.GetComponent<Animator>().SetTrigger("trigger");
+                childBox.transform.localScale = new Vector3(0, 0, 0);
+            }
+
+            DismissChooseCharacterSettingsAfterGoBack();
             
             return;
         }
@@ -830,6 +834,20 @@ public class ChooseCharactersMenu : MonoBehaviour
     private void GetPressStartButton()
     {
         int count = 0;
+
+        if (!SomeoneChoosedCharacter && RecivedOnlineCharactersToChoose.Count > 0)
+        {
+            KeyValuePair<int, string> choice = RecivedOnlineCharactersToChoose.Dequeue();
+            RecivedOnlineCharacterIdToChoose = choice.Key;
+            RecivedSteamUserId = choice.Value;
+            SomeoneChoosedCharacter = true;
+        }
+
+        if (!SomeOneCancelledCharacter && RecivedOnlineCharacterIdsToCancel.Count > 0)
+        {
+            RecivedOnlineCharacterIdToCancel = RecivedOnlineCharacterIdsToCancel.Dequeue();
+            SomeOneCancelledCharacter = true;
+        }
 
         foreach (Player player in players)
         {

@@ -214,7 +214,6 @@ public class ChooseLevelCanvas: MonoBehaviour
 					PlayChooseSound();
 					PlayWhooshOutSound();
 					ArrowsObject.SetActive(false);
-					CurrentPlanetNumber = 0;
 				}
 				
 				
@@ -485,6 +484,7 @@ public class ChooseLevelCanvas: MonoBehaviour
 			choosePlanetCanvas.GetComponent<Canvas>().enabled = true;
 			choosePlanetCanvas.ZoomInAnim();
 			transform.GetChild(CurrentPlanetNumber).gameObject.SetActive(false);
+			CurrentPlanetNumber = 0;
 			MoveLocksParenterToIndex(0, true);
 			
 		}
