@@ -21,7 +21,7 @@ public class MenuCloudMovement : CloudsMovement {
             if (child.transform.localPosition.x < -DynamicSidePosition)
             {
                 child.transform.localPosition = new Vector3(StartPosX, child.transform.localPosition.y, child.transform.localPosition.z);
-                return;
+                continue;
             }
             else
             {

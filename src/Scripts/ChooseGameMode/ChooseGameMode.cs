@@ -542,7 +542,7 @@ public class ChooseGameMode : MonoBehaviour
             LocalMenuCounters[GlobalMenuItemsCounter]++;
             if (LocalMenuCounters[GlobalMenuItemsCounter] == 1 && GlobalMenuItemsCounter == 0)
             {
-                for (int i = 1; i < MenuObjects.Length; i++)
+                for (int i = 1; i < MenuObjects.Length - (MatchSettingsManager.OnlinePlaying ? 1 : 0); i++)
                 {
                     var gObject = MenuObjects[i];
                     gObject.SetActive(CanChooseTeamDeathMatch);
@@ -552,7 +552,7 @@ public class ChooseGameMode : MonoBehaviour
             }
             else
             {
-                for (int i = 1; i < MenuObjects.Length; i++)
+                for (int i = 1; i < MenuObjects.Length - (MatchSettingsManager.OnlinePlaying ? 1 : 0); i++)
                 {
                     var gObject = MenuObjects[i];
                     gObject.SetActive(true);
@@ -616,7 +616,7 @@ public class ChooseGameMode : MonoBehaviour
             LocalMenuCounters[GlobalMenuItemsCounter]--;
             if (LocalMenuCounters[GlobalMenuItemsCounter] == 1 && GlobalMenuItemsCounter == 0)
             {
-                for (int i = 1; i < MenuObjects.Length; i++)
+                for (int i = 1; i < MenuObjects.Length - (MatchSettingsManager.OnlinePlaying ? 1 : 0); i++)
                 {
                     var gObject = MenuObjects[i];
                     gObject.SetActive(CanChooseTeamDeathMatch);
@@ -626,7 +626,7 @@ public class ChooseGameMode : MonoBehaviour
             }
             else
             {
-                for (int i = 1; i < MenuObjects.Length; i++)
+                for (int i = 1; i < MenuObjects.Length - (MatchSettingsManager.OnlinePlaying ? 1 : 0); i++)
                 {
                     var gObject = MenuObjects[i];
                     gObject.SetActive(true);

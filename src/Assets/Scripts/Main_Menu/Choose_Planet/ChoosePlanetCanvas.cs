@@ -71,7 +71,7 @@ public class ChoosePlanetCanvas : MonoBehaviour {
 		//We chose first level of planet 1 as available
 		for(int i = 0; i < Globals.CampaignWorldUnlockKeys.Length; i++){
 			for(int j = 0; j < PlanetObjects.Length; j++){			
-				SavesManager.SetInt(Globals.CampaignWorldUnlockKeys[i] + j.ToString() + "_" + 0, 1);
+				SavesManager.SetInt(Globals.CampaignLevelUnlockKeys[i] + j.ToString() + "_" + 0, 1);
 			}
 		}
 	}
@@ -359,7 +359,7 @@ public class ChoosePlanetCanvas : MonoBehaviour {
 
 		for(int i = 1; i < PlanetObjects.Length; i++){
 			GameObject currentPlanet = PlanetObjects[i];
-			if(SavesManager.GetInt(currentWorldUnlockDifficultyString + i.ToString(), 0) == 1){
+			if(SavesManager.GetInt((MatchSettingsManager.IsCampaign ? currentWorldUnlockDifficultyString : "versus_unlocked_world_") + i.ToString(), 0) == 1){
 				//Enabling the animator of current planet to be able to play animation			
 				currentPlanet.GetComponentInChildren<Animator>().enabled = true;
 			}
