@@ -166,6 +166,36 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void OtherPeersGhostMovesToThePlaceItsStateSends()
+		{
+			CreateMatch("Helheim");
+			OpenJoinMenu();
+			Play.Press(0, "Start");
+			Play.Seconds(1.5f);
+			ChooseVikings();
+			Play.Press(0, "Start");
+			Play.Seconds(4f);
+			VikingsController mine = Object.FindObjectOfType<VikingsController>();
+			Peer("viking;1");
+			Play.Seconds(4f);
+
+			// the other peer's ghost here, and its own (there) that sends its place
+			GameObject ghost = (GameObject)Network.InstantiateForPeer(mine.GhostPrefabObject, new Vector3(-10f, -4f, 0f), Quaternion.identity);
+			GameObject sent = Copy(mine.GhostPrefabObject);
+			sent.transform.position = new Vector3(-10f, -4f, 0f);
+			NetworkView.Synchronize(sent.GetComponent<NetworkView>(), ghost.GetComponent<NetworkView>());
+			Play.Seconds(0.2f);
+			sent.transform.position = new Vector3(-8f, -3f, 0f);
+			NetworkView.Synchronize(sent.GetComponent<NetworkView>(), ghost.GetComponent<NetworkView>());
+			Play.Seconds(0.1f);
+			Assert.InRange(ghost.transform.position.x, -9.9f, -8.1f);
+			Play.Seconds(0.3f);
+			Assert.Equal(-8f, ghost.transform.position.x, 2);
+			Assert.Equal(-3f, ghost.transform.position.y, 2);
+			Assert.Empty(Play.Errors);
+		}
+
+		[Fact]
 		public void MatchWaitsForThePlayersCountChosen()
 		{
 			CreateMatch("Asgard", "", 1);

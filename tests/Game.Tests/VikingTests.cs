@@ -165,6 +165,50 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void BulletsFiredAtEachOtherPassAndBothLand()
+		{
+			Match();
+			VikingsController gunar = Viking(0), einar = Target(-8f);
+			Give(gunar, Item.ItemType.Pistol);
+			Give(einar, Item.ItemType.Pistol);
+			Rewired.ReInput.SetInput(0, "Fire", 1f);
+			Rewired.ReInput.SetInput(1, "Fire", 1f);
+			Play.Frames(3);
+			Rewired.ReInput.SetInput(0, "Fire", 0f);
+			Rewired.ReInput.SetInput(1, "Fire", 0f);
+			Play.Seconds(1f);
+			Assert.True(gunar.Life < 100f, "Gunar: " + gunar.Life);
+			Assert.True(einar.Life < 100f, "Einar: " + einar.Life);
+		}
+
+		[Fact]
+		public void MinigunPlaylistPlaysEveryClip()
+		{
+			Match();
+			VikingsController gunar = Viking(0);
+			Give(gunar, Item.ItemType.MiniGun);
+			// turned away from Einar, at the wall
+			Play.Press(0, "Move Horizontal", -1f);
+			AudioSource gun = gunar.GetComponentInChildren<WeaponProperties>().GunWeaponObject.GetComponent<AudioSource>();
+			System.Collections.Generic.HashSet<string> played = new System.Collections.Generic.HashSet<string>();
+			Rewired.ReInput.SetInput(0, "Fire", 1f);
+			for (int i = 0; i < 90; i++, Play.Frames(1))
+				if (gun.isPlaying) played.Add(gun.clip.name);
+			Rewired.ReInput.SetInput(0, "Fire", 0f);
+			Play.Seconds(1f);
+			Assert.Contains("minigun_playlist_3", played);
+
+			// a playlist of one clip plays it again and again
+			Give(gunar, Item.ItemType.MiniGun);
+			gunar.GetComponentInChildren<WeaponProperties>().gunPlaylistAudioClips = new[] { gun.clip };
+			Rewired.ReInput.SetInput(0, "Fire", 1f);
+			Play.Seconds(1f);
+			Rewired.ReInput.SetInput(0, "Fire", 0f);
+			Play.Frames(2);
+			Assert.Empty(Play.Errors);
+		}
+
+		[Fact]
 		public void CooldownHoldsTheSniperButNotThePistol()
 		{
 			Match();
@@ -239,6 +283,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void PauseAndResumeAfterTheFlameThrowerIsDropped()
+		{
+			Match();
+			VikingsController gunar = Viking(0);
+			Give(gunar, Item.ItemType.FlameThrower);
+			Play.Press(0, "WeaponDrop");
+			Assert.False(gunar.WeGotWeapon);
+			GameManager game = Object.FindObjectOfType<GameManager>();
+			Play.Press(0, "Start");
+			Assert.True(game.GameIsPaused);
+			Play.Press(0, "Start");
+			Assert.False(game.GameIsPaused);
+			Assert.True(gunar.enabled);
+			Assert.Empty(Play.Errors);
+		}
+
+		[Fact]
 		public void SuperPowerHurtsTheVikingsAround()
 		{
 			Match();
@@ -271,6 +332,46 @@ namespace Game.Tests
 			Play.Seconds(1.5f);
 			Assert.True(rip.GetComponent<Rigidbody2D>().isKinematic);
 			Assert.InRange(rip.transform.position.y, -10f, -8.5f);
+			Assert.Empty(Play.Errors);
+		}
+
+		[Theory]
+		[InlineData(Item.ItemType.RocketLauncher)]
+		[InlineData(Item.ItemType.ThrowGrenade)]
+		public void BlastOfAShotWithNoShooterStillHurts(Item.ItemType weapon)
+		{
+			Match();
+			GrenadeFloor();
+			VikingsController gunar = Viking(0), einar = Target(weapon == Item.ItemType.ThrowGrenade ? -9f : -12.5f);
+			Give(gunar, weapon);
+			Rewired.ReInput.SetInput(0, "Fire", 1f);
+			for (int i = 0; i < 40 && Object.FindObjectsOfType<Bullet>().Length == 0; i++)
+			{
+				Play.Frames(1);
+				if (i == 3) Rewired.ReInput.SetInput(0, "Fire", 0f);
+			}
+			Rewired.ReInput.SetInput(0, "Fire", 0f);
+			// the shot flies on without its shooter
+			Object.FindObjectsOfType<Bullet>().Single().ShooterViking = null;
+			Play.Seconds(2.5f);
+			Assert.True(einar.Life < 100f, weapon + ": " + einar.Life);
+			Assert.Empty(Play.Errors);
+		}
+
+		[Fact]
+		public void GrenadeBlastOfNoShooterHurtsTheVikingInIt()
+		{
+			Match();
+			VikingsController einar = Target(-8f);
+			GameObject grenade = (GameObject)Object.Instantiate(Viking(0).GetComponentInChildren<Weapon>().Grenade, new Vector3(0f, 5f, 0f), Quaternion.identity);
+			GameObject blast = new GameObject("Blast", typeof(BoxCollider2D));
+			blast.tag = "grenadeblast";
+			blast.GetComponent<BoxCollider2D>().isTrigger = true;
+			blast.GetComponent<BoxCollider2D>().size = new Vector2(3f, 3f);
+			blast.transform.SetParent(grenade.transform, false);
+			blast.transform.position = einar.transform.position;
+			Play.Frames(5);
+			Assert.True(einar.IsDead);
 			Assert.Empty(Play.Errors);
 		}
 
@@ -372,11 +473,14 @@ namespace Game.Tests
 		{
 			Match(3, o => o.CharactersLife = life);
 			VikingsController einar = Target(-14.6f);
+			float armourBar = einar.ArmorBarOn.transform.localScale.x;
 			Play.Press(0, "Fire");
 			Play.Seconds(0.6f);
 			Assert.Equal(dead, einar.IsDead);
 			Assert.Equal(lifeLeft, einar.Life);
 			if (!dead) Assert.Equal(armourLeft, einar.Armored ? einar.FlackJacket : 0f);
+			// the armour bar shows what is left of the armour the option gave
+			if (life > 100f) Assert.Equal(armourBar * armourLeft / (life - 100f), einar.ArmorBarOn.transform.localScale.x, 3);
 		}
 
 		// ---------------------------------------------------------------- J13 items and bonuses
@@ -425,6 +529,12 @@ namespace Game.Tests
 			Give(einar, Item.ItemType.Freeze);
 			Assert.True(gunar.GetComponent<Rigidbody2D>().isKinematic);
 			Play.Seconds(1.5f);
+			Assert.False(gunar.GetComponent<Rigidbody2D>().isKinematic);
+			// a second freeze lasts as long as the first
+			Give(einar, Item.ItemType.Freeze);
+			Play.Seconds(0.5f);
+			Assert.True(gunar.GetComponent<Rigidbody2D>().isKinematic);
+			Play.Seconds(1f);
 			Assert.False(gunar.GetComponent<Rigidbody2D>().isKinematic);
 			Assert.Empty(Play.Errors);
 		}

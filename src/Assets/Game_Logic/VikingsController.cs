@@ -548,6 +548,7 @@ public class VikingsController : MonoBehaviour {
 				ArmorBarOBject.SetActive (true);
 				Armored = true;
 				FlackJacket = BattleOptionsManager.instance.CharactersLife - 100f;
+				StartFlackJacket = 100f;
 				float extraArmor = FlackJacket / 100f;
 				ArmorBarOn.transform.localScale = new Vector3 (ArmorBarOn.transform.localScale.x * extraArmor, ArmorBarOn.transform.localScale.y, ArmorBarOn.transform.localScale.z);
 			}else{
@@ -976,6 +977,7 @@ public class VikingsController : MonoBehaviour {
 		}
 		GameObject[] characterList = GameObject.FindGameObjectsWithTag ("Player");
 		GotFreeze = freezeFlag;
+		FreezeActionCounter = 0f;
 		foreach (GameObject controller in characterList) {
 			if(controller.name != gameObject.name){
 				controller.GetComponent<VikingsController> ().FreezeCharacter (freezeFlag);
@@ -1501,8 +1503,8 @@ public class VikingsController : MonoBehaviour {
 				GetComponent<NetworkView> ().RPC ("NonKillDeathRPC", RPCMode.AllBuffered, shooterViewId, 300f);
 			}
 		} else {
-			int shooterVikingTeamIndex = rocketLauncherBullet.ShooterViking.GetComponent <VikingsController> ().TeamIndex;
 			if (rocketLauncherBullet.ShooterViking) {
+				int shooterVikingTeamIndex = rocketLauncherBullet.ShooterViking.GetComponent <VikingsController> ().TeamIndex;
 				if (IsDead || (shooterVikingTeamIndex == TeamIndex && rocketLauncherBullet.ShooterViking != gameObject)) {
 					return;
 				}
@@ -2404,7 +2406,7 @@ public class VikingsController : MonoBehaviour {
 					}
 				}
 
-			} else if (grenade.ShooterViking.GetComponent<VikingsController>().TeamIndex != TeamIndex) {
+			} else if (!grenade.ShooterViking || grenade.ShooterViking.GetComponent<VikingsController>().TeamIndex != TeamIndex) {
 				GetHit (100f);
 			}
 		}

@@ -141,7 +141,7 @@ public class FlameThrowerParticleCollider : MonoBehaviour {
     {
         FlameThrowerBarrelInWall = isInWall;
 
-        if (GetComponent<ParticleSystem>().isPlaying)
+        if (isInWall && GetComponent<ParticleSystem>().isPlaying)
         {
             GetComponent<ParticleSystem>().Stop();
             Stop();

@@ -170,6 +170,7 @@ public class GhostController : MonoBehaviour
         GhostFirstApear();
         MoveCharacter();
         RevieveProgress();
+        SerializeGhostOverNetwork();
 
         if (viking != null && PlayerPrefs.GetInt(Globals.VIBRATION_IS_ON_KEY) == 1)
         {

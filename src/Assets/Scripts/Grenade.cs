@@ -106,7 +106,7 @@ public class Grenade : Bullet
         if (!SoundChild)
         {
             SoundChild = transform.GetChild(transform.childCount - 1).gameObject;
-            SoundChild.GetComponent<AudioSource>().clip = BlastSounds[Random.Range(0, BlastSounds.Length - 1)];
+            SoundChild.GetComponent<AudioSource>().clip = BlastSounds[Random.Range(0, BlastSounds.Length)];
             SoundChild.GetComponent<AudioSource>().volume = throwSound.volume;
         }
     }
@@ -211,9 +211,9 @@ public class Grenade : Bullet
 
                 if (Vector2.Distance(vikingPos, grenadePos) < distLimit)
                 {
-                    if (ShooterViking.GetComponent<VikingsController>())
+                    if (!ShooterViking || ShooterViking.GetComponent<VikingsController>())
                     {
-                        if (vik.GetComponent<VikingsController>().VikingName != ShooterViking.GetComponent<VikingsController>().VikingName)
+                        if (ShooterViking && vik.GetComponent<VikingsController>().VikingName != ShooterViking.GetComponent<VikingsController>().VikingName)
                         {
                             vik.GetComponent<VikingsController>().LastKillViking = ShooterViking;
                         }

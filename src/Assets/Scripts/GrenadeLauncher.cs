@@ -124,7 +124,7 @@ public class GrenadeLauncher : Bullet
 
     protected override void OnTriggerEnter2D(Collider2D col2D)
     {
-        if (col2D.gameObject.tag != "bullet" && tag != "grenade" && col2D.gameObject.tag != "Player" && col2D.gameObject.tag != "bigportal" && col2D.gameObject.tag != "boss" && col2D.gameObject.tag != "Item" && col2D.gameObject.tag != "meleeCheckWallTag" && col2D.gameObject.tag != "platformdown" && col2D.gameObject.tag != "enemysidecollide" && col2D.gameObject.tag != "fire" && col2D.gameObject.tag != "Ghost" && col2D.gameObject.tag != "emptybullet" && col2D.gameObject.tag != "malee")
+        if (col2D.gameObject.tag != "bullet" && col2D.gameObject.tag != "grenade" && col2D.gameObject.tag != "Player" && col2D.gameObject.tag != "bigportal" && col2D.gameObject.tag != "boss" && col2D.gameObject.tag != "Item" && col2D.gameObject.tag != "meleeCheckWallTag" && col2D.gameObject.tag != "platformdown" && col2D.gameObject.tag != "enemysidecollide" && col2D.gameObject.tag != "fire" && col2D.gameObject.tag != "Ghost" && col2D.gameObject.tag != "emptybullet" && col2D.gameObject.tag != "malee")
         {
             if (MatchSettingsManager.OnlinePlaying && !GetComponent<NetworkView>().isMine)
             {
@@ -152,7 +152,7 @@ public class GrenadeLauncher : Bullet
             }
             SoundChild.GetComponent<ParticleLifeTime>().enabled = true;
             SoundChild.transform.SetParent(null);
-            SoundChild.GetComponent<AudioSource>().clip = BlastAudioClips[UnityEngine.Random.Range(0, BlastAudioClips.Length - 1)];
+            SoundChild.GetComponent<AudioSource>().clip = BlastAudioClips[UnityEngine.Random.Range(0, BlastAudioClips.Length)];
             SoundChild.GetComponent<AudioSource>().Play();
 
             CurrentWeaponProperties.PlayShoot(false);
@@ -187,9 +187,9 @@ public class GrenadeLauncher : Bullet
 
                 if (Vector2.Distance(vikingPos, rocketPos) < blastRange)
                 {
-                    if (viking.GetComponent<VikingsController>() && ShooterViking.GetComponent<VikingsController>())
+                    if (viking.GetComponent<VikingsController>() && (!ShooterViking || ShooterViking.GetComponent<VikingsController>()))
                     {
-                        if (viking.GetComponent<VikingsController>().VikingName != ShooterViking.GetComponent<VikingsController>().VikingName)
+                        if (ShooterViking && viking.GetComponent<VikingsController>().VikingName != ShooterViking.GetComponent<VikingsController>().VikingName)
                         {
                             viking.GetComponent<VikingsController>().LastKillViking = ShooterViking;
                         }

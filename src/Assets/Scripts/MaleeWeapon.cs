@@ -11,6 +11,7 @@ public class MaleeWeapon : MonoBehaviour
     void Start()
     {
         character = CharacterObj.GetComponent<VikingsController>();
+        anim = GetComponentInParent<Animator>();
         Physics2D.IgnoreCollision(GetComponent<Collider2D>(), GetComponentInParent<VikingsController>().BulletHitCollider.GetComponent<Collider2D>(), true);
 
     }

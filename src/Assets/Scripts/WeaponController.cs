@@ -105,7 +105,7 @@ public class WeaponController : MonoBehaviour {
 
 		if(MatchSettingsManager.OnlinePlaying)
 		{
-				GetComponent<NetworkView>().RPC ("ShootanimationRPC", RPCMode.AllBuffered, (int)shootAnimationType, shootflag, GetComponent<NetworkView>().viewID);
+				GetComponent<NetworkView>().RPC ("ShootanimationRPC", RPCMode.All, (int)shootAnimationType, shootflag, GetComponent<NetworkView>().viewID);
 		}
 	}
 

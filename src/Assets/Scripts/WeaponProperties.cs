@@ -150,7 +150,7 @@ public class WeaponProperties : SfxManager {
 	
 	private void MinigunAudioPlayilystPlaying () {
 		playListCounter++;
-		if( playListCounter == gunPlaylistAudioClips.Length-1 ) {
+		if( playListCounter == gunPlaylistAudioClips.Length ) {
 			playListCounter = 0;
 		}
 		StartMinigunPlaylist();
@@ -183,7 +183,7 @@ public class WeaponProperties : SfxManager {
 		
 		GetComponent<AudioSource>().Stop();
 		GetComponent<AudioSource>().loop = false;
-		GetComponent<AudioSource>().clip = EndMinigunClips[Random.Range(0, EndMinigunClips.Length-1)];
+		GetComponent<AudioSource>().clip = EndMinigunClips[Random.Range(0, EndMinigunClips.Length)];
 		GetComponent<AudioSource>().Play();
 
 		MinigunStarted = false;
@@ -250,7 +250,7 @@ public class WeaponProperties : SfxManager {
 
 	private void ReloadCallback()
 	{			
-			GetComponents<AudioSource>()[1].clip = CustomReloadClips[Random.Range(0, CustomReloadClips.Length-1)];
+			GetComponents<AudioSource>()[1].clip = CustomReloadClips[Random.Range(0, CustomReloadClips.Length)];
 			GetComponents<AudioSource>()[1].Play();
 		
 		if(MatchSettingsManager.OnlinePlaying)
@@ -267,7 +267,7 @@ public class WeaponProperties : SfxManager {
 	
 	private void ShotgunReloadCallback()
 	{
-			GetComponents<AudioSource>()[1].clip = CustomReloadClips[Random.Range(0, CustomReloadClips.Length-1)];
+			GetComponents<AudioSource>()[1].clip = CustomReloadClips[Random.Range(0, CustomReloadClips.Length)];
 			GetComponents<AudioSource>()[1].Play();
 		if(MatchSettingsManager.OnlinePlaying)
 		{
@@ -283,7 +283,7 @@ public class WeaponProperties : SfxManager {
 	
 	private void RocketLauncherReloadSoundCallback()
 	{			
-			GetComponents<AudioSource>()[1].clip = CustomReloadClips[Random.Range(0, CustomReloadClips.Length-1)];
+			GetComponents<AudioSource>()[1].clip = CustomReloadClips[Random.Range(0, CustomReloadClips.Length)];
 			GetComponents<AudioSource>()[1].Play();
 		
 	}
@@ -292,7 +292,7 @@ public class WeaponProperties : SfxManager {
 	private void ReloadCallbackRPC(NetworkViewID viewId)
 	{
 			if (!GetComponent<NetworkView>().isMine) {
-					GetComponents<AudioSource>()[1].clip = CustomReloadClips[Random.Range(0, CustomReloadClips.Length-1)];
+					GetComponents<AudioSource>()[1].clip = CustomReloadClips[Random.Range(0, CustomReloadClips.Length)];
 					GetComponents<AudioSource>()[1].Play();
 			}
 			
@@ -304,7 +304,7 @@ public class WeaponProperties : SfxManager {
 	{
 		if(!GetComponent<NetworkView>().isMine)
 		{
-															GetComponents<AudioSource>()[1].clip = CustomReloadClips[Random.Range(0, CustomReloadClips.Length-1)];
+															GetComponents<AudioSource>()[1].clip = CustomReloadClips[Random.Range(0, CustomReloadClips.Length)];
 															GetComponents<AudioSource>()[1].Play();
 		}
 		

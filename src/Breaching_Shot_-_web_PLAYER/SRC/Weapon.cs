@@ -120,7 +120,7 @@ public class Weapon : MonoBehaviour {
 				CancelInvoke ("RifleShoot");
 				FullAutoShoot = false;
 			}
-			if (CurrentWeaponItemType == Item.ItemType.FlameThrower) {
+			if (WeGotWeapon && CurrentWeaponItemType == Item.ItemType.FlameThrower) {
 				EnableFlameThrowerFlame (false);
 				CurrentWeaponObject.GetComponent<WeaponProperties>().PlayShoot (false);
 				FullAutoShoot = false;
@@ -373,7 +373,7 @@ public class Weapon : MonoBehaviour {
 			thrownItem = Network.Instantiate(wpn, new Vector2(transform.position.x + WeaponOwner.horizontalFacing,transform.position.y + ThrowDeltaY * transform.parent.parent.GetComponent<Collider2D>().bounds.size.y), Quaternion.identity,0) as GameObject;
 			thrownItem.transform.GetChild(0).gameObject.GetComponent<Collider2D>().enabled = true;
 			thrownItem.GetComponent<Rigidbody2D>().isKinematic = false;
-			thrownItem.GetComponent<Rigidbody2D>().AddForce(new Vector2(-CurrentCharacterFacing*trowForce,trowForce));
+			thrownItem.GetComponent<Rigidbody2D>().AddForce(new Vector2(-WeaponOwner.horizontalFacing*trowForce,trowForce));
 			thrownItem.GetComponent<Item>().ThrownItem = true;
 			thrownItem.GetComponent<Item>().PlayItemThrowSound();
 			return;

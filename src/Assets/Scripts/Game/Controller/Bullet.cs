@@ -212,6 +212,7 @@ public class Bullet : MonoBehaviour
                 startWidth -=  weapon.ScaleConst * Time.timeScale;
                 endWidth -=  weapon.ScaleConst * Time.timeScale;
                 GetComponent<TrailRenderer>().startWidth = startWidth;
+                GetComponent<TrailRenderer>().endWidth = endWidth;
             }
             
             if(LifeTimeCounter >= weapon.bulletLifeTime && !Destroyed)
@@ -300,7 +301,7 @@ public class Bullet : MonoBehaviour
         {
             return;
         }
-        if(col2D.gameObject.tag != "bullet" || col2D.gameObject.tag != "enemybullet")
+        if(col2D.gameObject.tag != "bullet" && col2D.gameObject.tag != "enemybullet")
         {
             if(tag != "grenade")
             {
