@@ -510,7 +510,7 @@ public class VikingsController : MonoBehaviour {
 	public void EnablePlayerMarkWithIndex(int index)
 	{
 		PlayerMarkObject.transform.GetChild (index).gameObject.SetActive (true);
-		PlayerMarkObject.transform.GetChild (0).GetChild (0).GetChild (0).gameObject.GetComponent<TextMesh> ().text = (PlayerIndex + 1).ToString ();
+		PlayerMarkObject.transform.GetChild (index).GetChild (0).GetChild (0).gameObject.GetComponent<TextMesh> ().text = (PlayerIndex + 1).ToString ();
 	}
 
 	[RPC]
@@ -722,9 +722,9 @@ public class VikingsController : MonoBehaviour {
 			FlagTimer = FlagWinProgressBar.GetComponent<BindCircleForShader> ().LoadingValue;
 
 			TotalFlagTimer += Time.deltaTime;
-			string minutes = Mathf.Floor (MatchSettingsManager.TotalLevelTime / 60).ToString ("00");
-			string seconds = (MatchSettingsManager.TotalLevelTime % 60).ToString ("00");
-			string milliseconds = Mathf.Floor ((MatchSettingsManager.TotalLevelTime * 100) % 100).ToString ("00");
+			string minutes = Mathf.Floor (TotalFlagTimer / 60).ToString ("00");
+			string seconds = (TotalFlagTimer % 60).ToString ("00");
+			string milliseconds = Mathf.Floor ((TotalFlagTimer * 100) % 100).ToString ("00");
 			string flagTimeStr = string.Format ("{0:0}:{1:00}.{2:00}", minutes, seconds, milliseconds);
 			FlagTimeString = flagTimeStr;
 
