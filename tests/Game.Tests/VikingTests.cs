@@ -187,8 +187,8 @@ namespace Game.Tests
 			Match();
 			VikingsController gunar = Viking(0);
 			Give(gunar, Item.ItemType.MiniGun);
-			// turned away from Einar, at the wall
-			Play.Press(0, "Move Horizontal", -1f);
+			// at Einar: the shots still flying when he falls hit the next round's Einar, who waits for the fight
+			Play.Press(0, "Move Horizontal", 1f);
 			AudioSource gun = gunar.GetComponentInChildren<WeaponProperties>().GunWeaponObject.GetComponent<AudioSource>();
 			System.Collections.Generic.HashSet<string> played = new System.Collections.Generic.HashSet<string>();
 			Rewired.ReInput.SetInput(0, "Fire", 1f);

@@ -380,6 +380,8 @@ public class VikingsController : MonoBehaviour {
 
 	void OnEnable()
 	{
+		//Set before Start as well: a hit can come while the controller waits disabled for the fight
+		characterSoundManager = CharacterSoundManagerObj.GetComponent<CharacterSoundManager> ();
 		InitCharacterByBattleOptions ();
 
 		PlayerAnimator = SpriteObject.GetComponent<Animator> (); 
