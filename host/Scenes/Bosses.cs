@@ -339,7 +339,7 @@ namespace Host
 		}
 
 		/// <summary>World 3, first wave, the terminal: flies between its two points and drops a grenade from each of its three
-		/// cannons (children 0-2) every ShootInterval; under half its life it shoots and moves ever faster. Children: 0-2
+		/// cannons (children 0-2) every ShootInterval; under half its life it shoots and moves faster. Children: 0-2
 		/// the cannons, 3 the life bar, 4 its body.</summary>
 		static GameObject BossTerminal(BossKit kit)
 		{

@@ -174,17 +174,62 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void UnderHalfItsLifeTheSunThrowsItsRingFasterThrowAfterThrow()
+		{
+			BossLevel(1, GameManager.GameDifficulty.Medium);
+			SunBoss sun = (SunBoss)Boss<SunBoss>();
+			float slowest = sun.ShootIntervalRandomerRange.y + sun.DamagableStateInterval;
+			float fastest = sun.ShootIntervalRandomerRange.x + sun.DamagableStateInterval;
+			float half = sun.Life / 2f;
+			while (sun.Life > half) Hit(sun, 1);
+			// the throws after it, each with a new interval, come sooner than any throw above half its life
+			for (int i = 0; i < 3; i++)
+			{
+				SpriteRenderer ring = sun.transform.GetChild(0).GetChild(0).GetComponent<SpriteRenderer>();
+				WaitFor(() => ring.enabled, slowest);
+				WaitFor(() => !ring.enabled, slowest);
+				Assert.True(sun.ShootInterval < fastest);
+			}
+			Assert.Empty(Play.Errors);
+		}
+
+		[Fact]
+		public void ABossThatABlastLeavesAliveCountsNoKillAndTheBlastThatKillsItCountsOne()
+		{
+			BossLevel(3, GameManager.GameDifficulty.Medium);
+			TerminalBoss terminal = (TerminalBoss)Boss<TerminalBoss>();
+			VikingsController viking = Viking();
+			int kills = viking.KillCount;
+			// the sword's blow (once it reaches it) makes the viking the last to hit it; then explosions' damage
+			float life = terminal.Life;
+			for (int i = 0; i < 20 && terminal.Life == life; i++) Hit(terminal, 1);
+			while (terminal.Life > 200f)
+			{
+				terminal.BulletDamage(200f);
+				Assert.False(terminal.isDead);
+				Assert.Equal(kills, viking.KillCount);
+			}
+			terminal.BulletDamage(200f);
+			Assert.True(terminal.isDead);
+			Assert.Equal(kills + 1, viking.KillCount);
+		}
+
+		[Fact]
 		public void TheJumperComesAfterTheTerminalAndItsShieldTakesEveryHitUntilAGrenadeBlastDropsItForThreeSeconds()
 		{
 			BossLevel(3, GameManager.GameDifficulty.Medium);
 			TerminalBoss terminal = (TerminalBoss)Boss<TerminalBoss>();
-			float speed = terminal.MoveSpeed, half = terminal.Life / 2f;
+			float speed = terminal.MoveSpeed, interval = terminal.ShootInterval, half = terminal.Life / 2f;
 			while (terminal.Life >= half)
 			{
 				Assert.Equal(speed, terminal.MoveSpeed);
 				Hit(terminal, 1);
 			}
-			Assert.True(terminal.MoveSpeed >= speed * 2);
+			Assert.Equal(speed * 2, terminal.MoveSpeed);
+			// once: the hits after it don't speed it up again
+			Hit(terminal, 2);
+			Assert.Equal(speed * 2, terminal.MoveSpeed);
+			Assert.Equal(interval / 1.2f, terminal.ShootInterval);
 			Hit(terminal, 10);
 			Assert.True(terminal.isDead);
 			Assert.Null(UnityEngine.Object.FindObjectOfType<JumperBoss>());

@@ -242,6 +242,68 @@ namespace Game.Tests
 			Assert.Empty(Play.Errors);
 		}
 
+		[Fact]
+		public void ARestartedWaveLaunchesAgainWithTheSameIntervalLimitAndLaunches()
+		{
+			StartLevel(0, GameManager.GameDifficulty.Hard, 1);
+			EnemyWave wave = Waves()[0];
+			float interval = wave.m_launchInterval, limit = wave.m_maxCountOnScene;
+			int launches = wave.m_launchCount;
+			Play.Seconds(3f);
+
+			wave.RestartEnemyLauncher();
+			Assert.True(wave.enabled);
+			Assert.Equal(interval, wave.m_launchInterval);
+			Assert.Equal(limit, wave.m_maxCountOnScene);
+			Assert.Equal(launches, wave.m_launchCount);
+			BlastEnemies();
+			Play.Frames(2);
+			Assert.Empty(AliveEnemies());
+			Play.Seconds(interval + 0.5f);
+			Assert.NotEmpty(AliveEnemies());
+			Assert.Empty(Play.Errors);
+		}
+
+		[Fact]
+		public void AnInfiniteWaveGoesOnLaunchingOnceItsListedEnemiesAreOut()
+		{
+			StartLevel(0, GameManager.GameDifficulty.Medium, 1);
+			EnemyWave wave = Waves()[0];
+			wave.m_isInfinite = true;
+			HashSet<Enemy> launched = new HashSet<Enemy>();
+			for (int s = 0; s < 60; s++)
+			{
+				Play.Seconds(0.5f);
+				List<Enemy> alive = AliveEnemies();
+				launched.UnionWith(alive);
+				// all but one shot, so that the wave is never beaten
+				foreach (Enemy enemy in alive.Skip(1)) enemy.BulletDamage(200f);
+			}
+			Assert.True(launched.Count > wave.m_launchCount + 3, launched.Count + " of " + wave.m_launchCount);
+			Assert.Empty(Play.Errors);
+		}
+
+		[Fact]
+		public void AGrenadeThrownAtAnotherVikingInTheCampaignHurtsItOnTouch()
+		{
+			StartLevel(0, GameManager.GameDifficulty.Medium, 2);
+			Enemies.Run(false);
+			BlastEnemies();
+			Play.Frames(2);
+			VikingsController gunar = Viking(0), einar = Viking(1);
+			einar.transform.position = gunar.transform.position + new Vector3(7f, 0f, 0f);
+			GameObject grenade = Object.FindObjectOfType<BonusSpawn>().WeaponBonusObjects[(int)Item.ItemType.ThrowGrenade];
+			Object.Instantiate(grenade, gunar.transform.position, Quaternion.identity);
+			Play.Frames(5);
+			Play.Press(gunar.PlayerIndex, "WeaponDrop");
+			Play.Press(gunar.PlayerIndex, "Move Horizontal", 1f);
+			Play.Press(gunar.PlayerIndex, "Fire");
+			Play.Seconds(2.5f);
+			Assert.True(einar.IsDead);
+			Assert.Equal(100f, gunar.Life);
+			Assert.Empty(Play.Errors);
+		}
+
 		// ---------------------------------------------------------------- J17 enemies (world 2: its pit and floor levels send every kind)
 
 		static GameObject EnemyPrefab(string name)
@@ -281,6 +343,19 @@ namespace Game.Tests
 			for (int s = 0; s < 24 && Viking(0).Life == life; s++) Play.Seconds(0.5f);
 			Assert.True(Viking(0).Life < life);
 			Assert.Empty(Play.Errors);
+		}
+
+		[Fact]
+		public void J17_TwoFlyingSpiralsLaunchedTogetherBothStartAndOneWalkSoundPlays()
+		{
+			StartLevel(0, GameManager.GameDifficulty.Medium, 1, 2);
+			Enemies.Run(false);
+			BlastEnemies();
+			Play.Frames(2);
+			FLyingSpiral first = (FLyingSpiral)Launch("FlyingSpiral", 6f, 4f), second = (FLyingSpiral)Launch("FlyingSpiral", -6f, 4f);
+			Play.Frames(2);
+			Assert.Empty(Play.Errors);
+			Assert.Equal(1, new[] { first, second }.Count(s => s.mainAudioSource.isPlaying));
 		}
 
 		[Fact]

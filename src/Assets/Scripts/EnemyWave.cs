@@ -23,13 +23,20 @@ public class EnemyWave : MonoBehaviour {
     private List<Transform> specialEnemiesSpawnPointsList;
     private List<int> enemiesIndicesRandomer;
     private GameManager gameManager;
+    private float m_baseLaunchInterval, m_baseMaxCountOnScene;
+    private int m_baseLaunchCount;
 
     void Awake()
     {
         gameManager = (GameManager)FindObjectOfType(typeof(GameManager));
+        m_baseLaunchInterval = m_launchInterval;
+        m_baseMaxCountOnScene = m_maxCountOnScene;
+        m_baseLaunchCount = m_launchCount;
     }
     void OnEnable()
     {
+        m_launchInterval = m_baseLaunchInterval;
+        m_maxCountOnScene = m_baseMaxCountOnScene;
         UpdateVariablesViaGameDifficulty(gameManager.gameDifficulty);
         BuildEnemiesRandomerList(gameManager.gameDifficulty);
 
@@ -122,8 +129,8 @@ public class EnemyWave : MonoBehaviour {
         {
             int fullDividerDigit = 10;
             int indexAvailableCount = -1;
-            int cachedCountValue = (int)m_launchCount * m_enemiesWavePercentage[i] / 100;
-            int modDeterminer = (int)Mathf.Round((cachedCountValue * fullDividerDigit));
+            int cachedCountValue = (int)m_baseLaunchCount * m_enemiesWavePercentage[i] / 100;
+            int modDeterminer = (int)Mathf.Round((m_baseLaunchCount * m_enemiesWavePercentage[i] / 100f * fullDividerDigit));
             modDeterminer = modDeterminer % fullDividerDigit;
 
             if (modDeterminer <= 5)
@@ -227,7 +234,7 @@ public class EnemyWave : MonoBehaviour {
         
         if (enemiesIndicesRandomer.Count == 0)
         {
-            return;
+            BuildEnemiesRandomerList(gameManager.gameDifficulty);
         }
         index = enemiesIndicesRandomer[UnityEngine.Random.Range(0, enemiesIndicesRandomer.Count)];
 
@@ -331,6 +338,6 @@ public class EnemyWave : MonoBehaviour {
         CancelInvoke("CreateEnemy");
         m_createdCount = 0;
         m_fullLaunchCount = 0;
-        enabled = false;
+        enabled = true;
     }
 }

@@ -139,6 +139,7 @@ public class SunBoss : FlyingMachineGunner {
             if (gameManager.gameDifficulty != GameManager.GameDifficulty.Easy)
             {
                 ShootInterval = ShootInterval * DefenceIntervalConst;
+                ShootIntervalRandomerRange = ShootIntervalRandomerRange * DefenceIntervalConst;
             }
         }
     }

@@ -16,6 +16,7 @@ public class TerminalBoss : FlyingMachineGunner {
     public Vector2 RandomMovementXY_Bottom;
 
     public float RandomJumpTimeLimit;
+    private bool DeffenceActivated;
     // Use this for initialization
     void Start () {
             Init();
@@ -137,8 +138,9 @@ public class TerminalBoss : FlyingMachineGunner {
             {
                 MeleeDamage(col2D.gameObject.GetComponent<MaleeWeapon>());
             }
-            if (Life < StartLife/2)
+            if (Life < StartLife/2 && !DeffenceActivated)
             {
+                DeffenceActivated = true;
                 ShootInterval = ShootInterval / 1.2f;
                 MoveSpeed = MoveSpeed * 2;
             }

@@ -134,8 +134,7 @@ public class Enemy : MonoBehaviour {
 			foreach (var audioSource in audioSources)
 			{
 				pauseStates[audioSource] = false;
-				soundVolume = SfxVolumeLimiters.x + (SfxVolumeLimiters.y-SfxVolumeLimiters.x) * soundVolume;
-				audioSource.volume = soundVolume;
+				audioSource.volume = SfxVolumeLimiters.x + (SfxVolumeLimiters.y-SfxVolumeLimiters.x) * soundVolume;
 			}
 		}
 
@@ -382,7 +381,7 @@ public class Enemy : MonoBehaviour {
 			{
 				if(LifeBarOn && !float.IsNaN(StartLife) && StartLife != 0)
 				{
-					float decreaseTo = Life - damage/StartLife;
+					float decreaseTo = Life;
 					decreaseTo = decreaseTo/StartLife;
 					LifeBarOn.transform.localScale = new Vector3(decreaseTo, LifeBarOn.transform.localScale.y);
 				}
@@ -568,7 +567,7 @@ public class Enemy : MonoBehaviour {
 			
 			GetHit(bulletDamage);
 		
-			if(Life <= bulletDamage && lastShooterViking != null && !IsMinion)
+			if(Life <= 0 && lastShooterViking != null && !IsMinion)
 			{
 				lastShooterViking.GetComponent<VikingsController>().UpdateKillCount();
 				
@@ -620,7 +619,7 @@ public class Enemy : MonoBehaviour {
 			foreach (var childRenderer in renderers)
 			{
 				if (childRenderer.gameObject.layer != LayerMask.NameToLayer("Default")){
-					childRenderer.color = new Color(childRenderer.color.r,childRenderer.color.g/rateFactor,childRenderer.color.b/rateFactor);
+					childRenderer.color = new Color(childRenderer.color.r,childRenderer.color.g/rateFactor,childRenderer.color.b/rateFactor,childRenderer.color.a);
 				}
 			}
 			

@@ -270,7 +270,7 @@ public class NormalEnemy : Enemy
         {
             var Size = LifeBarOn.transform.localScale.x;
 
-            var Redusce = Life - damage/StartLife;
+            var Redusce = Life;
 
             Redusce /= StartLife;
 

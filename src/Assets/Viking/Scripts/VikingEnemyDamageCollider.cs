@@ -21,6 +21,13 @@ public class VikingEnemyDamageCollider : MonoBehaviour {
             Enemy enemy = coll.gameObject.GetComponentInParent<Enemy>();
 			vc.EnemyHit(enemy);
 		}
+		if (coll.gameObject.layer == LayerMask.NameToLayer ("grenade")) {
+			Grenade bullet = coll.gameObject.GetComponent<Grenade>();
+			if (GetComponentInParent<VikingsController>() && bullet.CanDirectlyHitToViking) {
+				GetComponentInParent<VikingsController> ().BulletDamage (bullet.DamageIndex);
+				bullet.Bash ();
+			}
+		}
 	}
 
 	void OnCollisionStay(Collision coll) {

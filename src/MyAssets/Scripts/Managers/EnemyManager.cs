@@ -57,7 +57,8 @@ public class EnemyManager : MonoBehaviour
         if (!wave.LaunchFinished() || AliveEnemiesCount() > 0)
             return;
 
-        wave.RestartEnemyLauncher();
+        wave.enabled = false;
+        wave.CancelInvoke("CreateEnemy");
         currentWaveIndex++;
 
         if (currentWaveIndex < waves.Length)
@@ -90,7 +91,8 @@ public class EnemyManager : MonoBehaviour
     {
         foreach (EnemyWave wave in waves)
         {
-            wave.RestartEnemyLauncher();
+            wave.enabled = false;
+            wave.CancelInvoke("CreateEnemy");
         }
     }
 

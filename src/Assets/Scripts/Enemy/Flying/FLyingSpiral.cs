@@ -37,7 +37,7 @@ public class FLyingSpiral : FlyingEnemy {
 		var mainAudioSources = FindObjectsOfType<FLyingSpiral>();
 		foreach (var audioSrc in mainAudioSources)
 		{
-			if (audioSrc.mainAudioSource.isPlaying)
+			if (audioSrc.mainAudioSource && audioSrc.mainAudioSource.isPlaying)
 			{
 				soundIsAlreadyPlaying = true;
 				break;
