@@ -183,9 +183,11 @@ public class EnemyGrenade : Grenade {
             if (col2D.gameObject.tag == "Player")
             {
                 touchedToPlayer = true;
-                if (BlastOnTouchWithCharacter)
+                if (BlastOnTouchWithCharacter && !exploded)
                 {
+                    GetComponents<AudioSource>()[2].Stop();
                     Blast();
+                    exploded = true;
                 }
             }
             float speed = Mathf.Max(GetComponent<Rigidbody2D>().velocity.x, GetComponent<Rigidbody2D>().velocity.y);

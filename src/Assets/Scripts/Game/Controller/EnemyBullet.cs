@@ -38,7 +38,7 @@ public class EnemyBullet : Bullet
 
     private void OnTriggerEnter2D(Collider2D col2D)
     {
-        if(col2D.gameObject.tag != "bullet" && tag != "grenade" && !col2D.isTrigger && col2D.gameObject.tag != "enemy" && col2D.gameObject.tag != "enemyMetal" && col2D.gameObject.tag != "emptybullet")
+        if(col2D.gameObject.tag != "bullet" && col2D.gameObject.tag != "grenade" && !col2D.isTrigger && col2D.gameObject.tag != "enemy" && col2D.gameObject.tag != "enemyMetal" && col2D.gameObject.tag != "emptybullet")
         {
             if(col2D.gameObject.tag != "Player" && col2D.gameObject.tag != "portal")
             {

@@ -130,7 +130,7 @@ public class AirplaneBoss : FlyingShooter
 
 	private void StartPlayingFlameThrowerSound()
 	{
-		this.audioSources[this.audioSources.Length - 1].clip = this.FlameThrowerAudioClips[1];
+		this.audioSources[this.audioSources.Length - 1].clip = this.FlameThrowerAudioClips[0];
 		this.audioSources[this.audioSources.Length - 1].Play();
 		base.Invoke("PlayFlameThrowerSound", this.audioSources[this.audioSources.Length - 1].clip.length);
 	}
@@ -184,7 +184,7 @@ public class AirplaneBoss : FlyingShooter
 		{
 			b = new Vector2((this.shootGrenadeCounter != 0) ? this.ShootForceX : (-this.ShootForceX), this.ShootForce / 1.5f);
 		}
-		else if (this.shootGrenadeCounter == 0 || this.shootGrenadeCounter == 3)
+		else if (this.shootGrenadeCounter == 0 || this.shootGrenadeCounter == 2)
 		{
 			b = new Vector2((this.shootGrenadeCounter != 0) ? this.ShootForceX : (-this.ShootForceX), this.ShootForce / 1.5f);
 			if (this.totalShootGrenades == 1)
@@ -395,6 +395,7 @@ public class AirplaneBoss : FlyingShooter
 		{
 			base.CancelInvoke("GrenadeShootIntervalRepeater");
 		}
+		base.CancelInvoke("GrenadeShootRepeater");
 		this.MoveSpeed /= 10f;
 		this.MainShooterObject.SetActive(false);
 	}
@@ -408,7 +409,7 @@ public class AirplaneBoss : FlyingShooter
 			SpriteRenderer spriteRenderer = componentsInChildren[i];
 			if (spriteRenderer.gameObject.layer != LayerMask.NameToLayer("Default"))
 			{
-				spriteRenderer.color = new Color(spriteRenderer.color.r, spriteRenderer.color.g / num, spriteRenderer.color.b / num);
+				spriteRenderer.color = new Color(spriteRenderer.color.r, spriteRenderer.color.g / num, spriteRenderer.color.b / num, spriteRenderer.color.a);
 			}
 		}
 		if (base.IsInvoking("ResetDmgColorToCharacterSprites"))
