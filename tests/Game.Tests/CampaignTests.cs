@@ -346,7 +346,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J17_TwoFlyingSpiralsLaunchedTogetherBothStartAndOneWalkSoundPlays()
+		public void J17_TwoFlyingSpiralsLaunchedTogetherBothStartAndOneWalkSoundPlaysAndASpiralBlastedAsItComesDies()
 		{
 			StartLevel(0, GameManager.GameDifficulty.Medium, 1, 2);
 			Enemies.Run(false);
@@ -356,6 +356,16 @@ namespace Game.Tests
 			Play.Frames(2);
 			Assert.Empty(Play.Errors);
 			Assert.Equal(1, new[] { first, second }.Count(s => s.mainAudioSource.isPlaying));
+
+			// two more, and a blast on one of them in the frame they come (before either has started)
+			BlastEnemies();
+			Play.Frames(2);
+			Enemy third = Launch("FlyingSpiral", 6f, 4f);
+			Launch("FlyingSpiral", -6f, 4f);
+			third.BulletDamage(200f);
+			Play.Frames(2);
+			Assert.True(third.isDead);
+			Assert.Empty(Play.Errors);
 		}
 
 		[Fact]

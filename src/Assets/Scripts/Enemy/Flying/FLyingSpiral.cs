@@ -58,12 +58,13 @@ public class FLyingSpiral : FlyingEnemy {
 		
 		foreach (var spiral in mainAudioSources)
 		{
-			if (spiral && spiral != this && spiral.mainAudioSource.isPlaying)
+			if (spiral && spiral != this && spiral.mainAudioSource && spiral.mainAudioSource.isPlaying)
 			{
 				break;
 			}
 		}
 
+		mainAudioSource = GetComponents<AudioSource>()[0];
 		mainAudioSource.clip = WalkSound;
 		mainAudioSource.Play();
 
