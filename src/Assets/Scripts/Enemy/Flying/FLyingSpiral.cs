@@ -37,7 +37,7 @@ public class FLyingSpiral : FlyingEnemy {
 		var mainAudioSources = FindObjectsOfType<FLyingSpiral>();
 		foreach (var audioSrc in mainAudioSources)
 		{
-			if (audioSrc.mainAudioSource.isPlaying)
+			if (audioSrc.mainAudioSource && audioSrc.mainAudioSource.isPlaying)
 			{
 				soundIsAlreadyPlaying = true;
 				break;
@@ -58,12 +58,13 @@ public class FLyingSpiral : FlyingEnemy {
 		
 		foreach (var spiral in mainAudioSources)
 		{
-			if (spiral && spiral != this && spiral.mainAudioSource.isPlaying)
+			if (spiral && spiral != this && spiral.mainAudioSource && spiral.mainAudioSource.isPlaying)
 			{
 				break;
 			}
 		}
 
+		mainAudioSource = GetComponents<AudioSource>()[0];
 		mainAudioSource.clip = WalkSound;
 		mainAudioSource.Play();
 
