@@ -61,6 +61,23 @@ namespace Game.Tests
 		/// <summary>The other peer's part, as the host's input line `frame;peer;...` plays it (several lines: in one frame).</summary>
 		static void Peer(params string[] lines) { Host.Program.Run(Host.InputScript.Read(lines.Select(line => "1;peer;" + line)), 1); }
 
+		/// <summary>A created match joined, both vikings chosen and the level loaded with this peer's viking (returned)
+		/// and the other peer's.</summary>
+		static VikingsController JoinedMatchWithTheOtherPeersViking(string name)
+		{
+			CreateMatch(name);
+			OpenJoinMenu();
+			Play.Press(0, "Start");
+			Play.Seconds(1.5f);
+			ChooseVikings();
+			Play.Press(0, "Start");
+			Play.Seconds(4f);
+			VikingsController mine = Object.FindObjectOfType<VikingsController>();
+			Peer("viking;1");
+			Play.Seconds(4f);
+			return mine;
+		}
+
 		/// <summary>In the online lobby: this player joins and picks the first viking; the other peer's choice arrives as its RPCs.</summary>
 		static void ChooseVikings()
 		{
@@ -148,16 +165,7 @@ namespace Game.Tests
 		[Fact]
 		public void ItemPickedUpFromASpawnOnlineIsMadeAgain()
 		{
-			CreateMatch("Vanaheim");
-			OpenJoinMenu();
-			Play.Press(0, "Start");
-			Play.Seconds(1.5f);
-			ChooseVikings();
-			Play.Press(0, "Start");
-			Play.Seconds(4f);
-			VikingsController mine = Object.FindObjectOfType<VikingsController>();
-			Peer("viking;1");
-			Play.Seconds(4f);
+			VikingsController mine = JoinedMatchWithTheOtherPeersViking("Vanaheim");
 
 			// this peer's viking picks the pistol up from its spawn: the spawn (told by the item's state sent) makes the next one
 			BonusSpawn spawn = Play.Find("WeaponSpawnLow").GetComponent<BonusSpawn>();
@@ -255,16 +263,7 @@ namespace Game.Tests
 		[Fact]
 		public void OtherPeersGhostMovesToThePlaceItsStateSends()
 		{
-			CreateMatch("Helheim");
-			OpenJoinMenu();
-			Play.Press(0, "Start");
-			Play.Seconds(1.5f);
-			ChooseVikings();
-			Play.Press(0, "Start");
-			Play.Seconds(4f);
-			VikingsController mine = Object.FindObjectOfType<VikingsController>();
-			Peer("viking;1");
-			Play.Seconds(4f);
+			VikingsController mine = JoinedMatchWithTheOtherPeersViking("Helheim");
 
 			// the other peer's ghost here, and its own (there) that sends its place
 			GameObject ghost = (GameObject)Network.InstantiateForPeer(mine.GhostPrefabObject, new Vector3(-10f, -4f, 0f), Quaternion.identity);
