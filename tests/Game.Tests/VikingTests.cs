@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -190,7 +191,7 @@ namespace Game.Tests
 			// at Einar: the shots still flying when he falls hit the next round's Einar, who waits for the fight
 			Play.Press(0, "Move Horizontal", 1f);
 			AudioSource gun = gunar.GetComponentInChildren<WeaponProperties>().GunWeaponObject.GetComponent<AudioSource>();
-			System.Collections.Generic.HashSet<string> played = new System.Collections.Generic.HashSet<string>();
+			HashSet<string> played = new HashSet<string>();
 			Rewired.ReInput.SetInput(0, "Fire", 1f);
 			for (int i = 0; i < 90; i++, Play.Frames(1))
 				if (gun.isPlaying) played.Add(gun.clip.name);
