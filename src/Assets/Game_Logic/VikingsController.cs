@@ -570,7 +570,7 @@ public class VikingsController : MonoBehaviour {
 			StartFlackJacket = FlackJacket = extraHealth;
 			Armored = true;
 			ArmorBarOBject.SetActive (true);
-			ArmorBarOn.transform.localScale = new Vector3 (((Transform)ArmorBarOBject.transform.GetChild (1)).transform.localScale.x, ArmorBarOn.transform.localScale.y, ArmorBarOn.transform.localScale.z);
+			ArmorBarOn.transform.localScale = new Vector3 (ArmorBarOBject.transform.GetChild (1).transform.localScale.x, ArmorBarOn.transform.localScale.y, ArmorBarOn.transform.localScale.z);
 		}
 		if (gotJetpack) {
 			GotJetPack = true;
@@ -1013,7 +1013,7 @@ public class VikingsController : MonoBehaviour {
 		StartFlackJacket = FlackJacket = 100f;
 		Armored = true;
 		ArmorBarOBject.SetActive (true); 
-		ArmorBarOn.transform.localScale = new Vector3 (((Transform)ArmorBarOBject.transform.GetChild (1)).transform.localScale.x, ArmorBarOn.transform.localScale.y, ArmorBarOn.transform.localScale.z); 
+		ArmorBarOn.transform.localScale = new Vector3 (ArmorBarOBject.transform.GetChild (1).transform.localScale.x, ArmorBarOn.transform.localScale.y, ArmorBarOn.transform.localScale.z); 
 	}
 
 	private void RemoveBonusAfterTime() 

@@ -18,7 +18,7 @@ public class FlameThrowerParticleCollider : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
         StartLifeCounter = GetComponent<ParticleSystem>().startLifetime;
-        StartParticleSpeed = (float)GetComponent<ParticleSystem>().startSpeed;
+        StartParticleSpeed = GetComponent<ParticleSystem>().startSpeed;
         StartParticleSize = GetComponent<ParticleSystem>().startSize;
 
         LifeCounter = StartLifeCounter;

@@ -180,9 +180,9 @@ public class VikingNetworkSerializer : MonoBehaviour
 			CurrentShadowPostion = GetComponent<VikingsController>().ShadowObject.transform.position;
 			ShadowScale = GetComponent<VikingsController>().ShadowObject.transform.localScale;
 
-			LandBool = (bool)animator.GetBool ("land_bool");
-			ThrowGrenade = (bool)animator.GetBool ("throw_grenade_bool");
-			SwordAttack = (bool)animator.GetBool ("sword_attack_bool");
+			LandBool = animator.GetBool ("land_bool");
+			ThrowGrenade = animator.GetBool ("throw_grenade_bool");
+			SwordAttack = animator.GetBool ("sword_attack_bool");
 			
 			WC = GetComponent<VikingsController>().WinCount;
 			KC = GetComponent<VikingsController>().KillCount;
