@@ -727,8 +727,7 @@ public class VikingsController : MonoBehaviour {
 			string minutes = Mathf.Floor (TotalFlagTimer / 60).ToString ("00");
 			string seconds = (TotalFlagTimer % 60).ToString ("00");
 			string milliseconds = Mathf.Floor ((TotalFlagTimer * 100) % 100).ToString ("00");
-			string flagTimeStr = string.Format ("{0:0}:{1:00}.{2:00}", minutes, seconds, milliseconds);
-			FlagTimeString = flagTimeStr;
+			FlagTimeString = string.Format ("{0:0}:{1:00}.{2:00}", minutes, seconds, milliseconds);
 
 			if (facing == 1) {
 				FlagWinProgressBar.transform.localRotation = Quaternion.Euler (0f, 0f, 0f);

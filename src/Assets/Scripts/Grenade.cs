@@ -311,10 +311,8 @@ public class Grenade : Bullet
         TeleportObj(teleportObject);
     }
 
-    protected void TeleportObj(GameObject portalObject)
+    protected void TeleportObj(GameObject portal)
     {
-        GameObject portal = portalObject;
-
         Vector2 posInPortal = Vector2.zero;
         float scalarLimit = 2f;
 

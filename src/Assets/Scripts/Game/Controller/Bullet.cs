@@ -403,9 +403,7 @@ public class Bullet : MonoBehaviour
                                 BulletBlastOnPlayer();
                                 PrepareBulletForDestroy();
 
-								float damage = DamageIndex;
-
-                                viking.GetComponent<NetworkView>().RPC("BulletDamageRPC", RPCMode.All, new object[] {characterViewId, damage, weapon.WeaponId});
+                                viking.GetComponent<NetworkView>().RPC("BulletDamageRPC", RPCMode.All, new object[] {characterViewId, DamageIndex, weapon.WeaponId});
                             }
                             else if(TeamIndex != 0)
                             {
