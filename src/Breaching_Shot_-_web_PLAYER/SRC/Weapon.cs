@@ -156,7 +156,7 @@ public class Weapon : MonoBehaviour {
 						sr.enabled = showHandFlag;
 					}else{
 						if(WeaponOwner.VikingName == "Alessa" || WeaponOwner.VikingName == "Olaf"){
-							if((int)CurrentWeaponItemType == 0){
+							if(CurrentWeaponItemType == Item.ItemType.Pistol){
 								SwordSprite.GetComponent<SpriteRenderer> ().enabled = false;
 							}else{
 								sr.enabled = !showHandFlag;
@@ -408,7 +408,7 @@ public class Weapon : MonoBehaviour {
 		transform.parent.parent.gameObject.GetComponent<VikingsController>().DismantleWeapon();
 		WeGotWeapon = false;
 		bool gotTwoHandedWeapon = (previousWeaponType == Item.ItemType.ThrowGrenade || 
-								   (int)previousWeaponType == 0) ? false : true;
+								   previousWeaponType == Item.ItemType.Pistol) ? false : true;
 		ShowMaleeHand(false,gotTwoHandedWeapon);
 		WeaponSpriteObject.GetComponent<SpriteRenderer>().enabled = false;
 
@@ -908,12 +908,12 @@ public class Weapon : MonoBehaviour {
 		CooldownFlag = false;
 		WeaponOwner.gameObject.GetComponentInChildren<MaleeWeapon>().Malee(false);
 		if(weaponOnlineItemType != Item.ItemType.ThrowGrenade) {
-			bool gotTwoHandedWeapon = (int)weaponOnlineItemType == 0 || weaponOnlineItemType == Item.ItemType.ThrowGrenade ? false : true;
+			bool gotTwoHandedWeapon = weaponOnlineItemType == Item.ItemType.Pistol || weaponOnlineItemType == Item.ItemType.ThrowGrenade ? false : true;
 			ShowMaleeHand(true,gotTwoHandedWeapon);
 		}else{
 			ShowMaleeHand(true,false);
 		}
-		WeaponSpriteObject.GetComponent<SpriteRenderer>().enabled = (int)CurrentWeaponItemType == 0 ? true : false;
+		WeaponSpriteObject.GetComponent<SpriteRenderer>().enabled = CurrentWeaponItemType == Item.ItemType.Pistol ? true : false;
 		FullAutoShoot = false;
 
 		if(WeaponSpriteObject.transform.childCount > 0){
@@ -1025,7 +1025,7 @@ public class Weapon : MonoBehaviour {
 			CancelInvoke("RifleShoot");
 		}
 		if(weaponItemType != Item.ItemType.ThrowGrenade) {
-			bool gotTwoHandedWeapon = (int)weaponItemType == 0 || weaponItemType == Item.ItemType.ThrowGrenade  ? false : true;
+			bool gotTwoHandedWeapon = weaponItemType == Item.ItemType.Pistol || weaponItemType == Item.ItemType.ThrowGrenade  ? false : true;
 			ShowMaleeHand(true,gotTwoHandedWeapon);
 		}else{
 			ShowMaleeHand(true,false);
@@ -1035,7 +1035,7 @@ public class Weapon : MonoBehaviour {
 		}else{
 			weaponAnimatinController.Shoot(WeaponController.ShootAnimationType.Auto,false); 
 		}
-		WeaponSpriteObject.GetComponent<SpriteRenderer>().enabled = (int)CurrentWeaponItemType == 0 ? true : false;
+		WeaponSpriteObject.GetComponent<SpriteRenderer>().enabled = CurrentWeaponItemType == Item.ItemType.Pistol ? true : false;
 		FullAutoShoot = false;
 		if(WeaponSpriteObject.transform.childCount > 0){
 			Destroy(WeaponSpriteObject.transform.GetChild(0).gameObject);
