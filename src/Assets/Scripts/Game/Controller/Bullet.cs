@@ -457,7 +457,7 @@ public class Bullet : MonoBehaviour
         }
 
         PlayBulletHitSound();
-        if(weapon != null && weapon.damage == 200)
+        if(weapon != null && weapon.damage == AbstractWeapon.RocketDamage)
         {
             if(MatchSettingsManager.OnlinePlaying)
             {
@@ -501,7 +501,7 @@ public class Bullet : MonoBehaviour
         }
         else
         {
-            if(weapon.damage == 200)
+            if(weapon.damage == AbstractWeapon.RocketDamage)
             {
                 if(MatchSettingsManager.OnlinePlaying)
                 {
