@@ -58,7 +58,7 @@ public class Weapon : MonoBehaviour {
 	}
 	private int grenadeCharacterFacing;
 
-	private float grenadeShootStrength = 300;
+	private float grenadeShootStrength = Globals.GrenadeDamageIncreaserStartVal;
 	private float grenadeCharacterFacingCounter = 0;
 
 	private bool FullAutoShoot;
@@ -656,7 +656,7 @@ public class Weapon : MonoBehaviour {
 						CancelInvoke("GrenadeShootStrengthIncrease");
 					}
 				} else {
-					grenadeShootStrength = 300f;
+					grenadeShootStrength = Globals.GrenadeDamageIncreaserStartVal;
 					if(IsInvoking("GrenadeShootStrengthIncrease")){
 						CancelInvoke("GrenadeShootStrengthIncrease");
 					}
@@ -836,7 +836,7 @@ public class Weapon : MonoBehaviour {
 	}
 
 	private void GrenadeShootStrengthIncrease(){
-		grenadeShootStrength += 2000 * Time.deltaTime;
+		grenadeShootStrength += Globals.GrenadeDamageIncreaserConst * Time.deltaTime;
 	}
 
 	private void RunGrenadeShoot(){
