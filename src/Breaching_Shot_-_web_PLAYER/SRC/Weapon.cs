@@ -388,14 +388,14 @@ public class Weapon : MonoBehaviour {
 		}
 		thrownItem.transform.GetChild(0).gameObject.GetComponent<Collider2D>().enabled = true;
 		thrownItem.GetComponent<Rigidbody2D>().isKinematic = false;
-		int tmp = 0;
+		int throwDirection = 0;
 		int spriteAngleY = (int)WeaponOwner.SpriteObject.transform.localRotation.eulerAngles.y;
 		if(spriteAngleY == 180 ){
-			tmp = 1;
+			throwDirection = 1;
 		}else{
-			tmp = -1;
+			throwDirection = -1;
 		}
-		thrownItem.GetComponent<Rigidbody2D>().AddForce(new Vector2(tmp*trowForce,trowForce));
+		thrownItem.GetComponent<Rigidbody2D>().AddForce(new Vector2(throwDirection*trowForce,trowForce));
 		thrownItem.GetComponent<Item>().ThrownItem = true;
 		thrownItem.GetComponent<Item>().PlayItemThrowSound();
 	}
@@ -1199,9 +1199,9 @@ public class Weapon : MonoBehaviour {
 				}
 			}
 		}
-		float bulletSpawnerPosY = (WeaponOwner.GetComponent<VikingsController>().horizontalFacing == 1 ? 
+		float bulletSpawnerPosX = (WeaponOwner.GetComponent<VikingsController>().horizontalFacing == 1 ? 
 		                           MinigunShootDownWeaponDeltas.x : MinigunShootDownWeaponDeltas.y);
-		Vector2 shootPos = new Vector2(CurrentCharacterFacing == 4 ? transform.position.x + bulletSpawnerPosY : BulletSpawner.transform.position.x,
+		Vector2 shootPos = new Vector2(CurrentCharacterFacing == 4 ? transform.position.x + bulletSpawnerPosX : BulletSpawner.transform.position.x,
 		                               BulletSpawner.transform.position.y);
 		weaponAnimatinController.Shoot (WeaponController.ShootAnimationType.Auto, true);
 		BulletSpawner.GetComponent<SpriteRenderer>().enabled = true;
