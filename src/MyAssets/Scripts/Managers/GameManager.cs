@@ -247,7 +247,7 @@ public class GameManager : MonoBehaviour {
             }
 
             int joystickCount = Input.GetJoystickNames().Length + 1;
-            joystickCount = (joystickCount > 4) ? 4 : joystickCount;
+            joystickCount = (joystickCount > Globals.MaxPlayerCount) ? Globals.MaxPlayerCount : joystickCount;
             
             playersData = new List<PlayersData>() { };
             for (int i = 0; i < joystickCount; i++)
@@ -1177,14 +1177,14 @@ public class GameManager : MonoBehaviour {
                         if (redTeamCount == 0)
                         {
                             winnerTeam = "Bravo ";
-                            teamIndex = 2;
+                            teamIndex = Globals.BravoTeamIndex;
                             MatchSettingsManager.TeamBravoKillsCount++;
                         }
 
                         if(blueTeamCount == 0)
                         {
                             winnerTeam = "Alpha ";
-                            teamIndex = 1;
+                            teamIndex = Globals.AlphaTeamIndex;
                             MatchSettingsManager.TeamAlphaKillsCount++;
                         }
 
@@ -1391,12 +1391,12 @@ public class GameManager : MonoBehaviour {
                 int health = (int)((((MatchSettingsManager.OnlinePlaying) ? viking.LifeBeforeBigBang : viking.Life) + ((MatchSettingsManager.OnlinePlaying) ? viking.ArmorBeforeBigBang : viking.FlackJacket)) * 10);
                 float realHealth = (float)health / 10.0f;
 
-                if (viking.TeamIndex == 1)
+                if (viking.TeamIndex == Globals.AlphaTeamIndex)
                 {
                     realHealthTeam1 += realHealth;
                 }
 
-                if (viking.TeamIndex == 2)
+                if (viking.TeamIndex == Globals.BravoTeamIndex)
                 {
                     realHealthTeam2 += realHealth;
                 }
@@ -1422,14 +1422,14 @@ public class GameManager : MonoBehaviour {
             if (realHealthTeam2 > realHealthTeam1)
             {
                 winnerTeam = "Bravo ";
-                teamIndex = 2;
+                teamIndex = Globals.BravoTeamIndex;
                 if (!MatchSettingsManager.OnlinePlaying)
                     MatchSettingsManager.TeamBravoKillsCount++;
             }
             else if (realHealthTeam1 > realHealthTeam2)
             {
                 winnerTeam = "Alpha ";
-                teamIndex = 1;
+                teamIndex = Globals.AlphaTeamIndex;
                 if (!MatchSettingsManager.OnlinePlaying)
                     MatchSettingsManager.TeamAlphaKillsCount++;
             }
@@ -1951,11 +1951,11 @@ public class GameManager : MonoBehaviour {
 
                                 if (redTeamCount == 0)
                                 {
-                                    teamIndex = 2;
+                                    teamIndex = Globals.BravoTeamIndex;
                                 }
                                 else if (blueTeamCount == 0)
                                 {
-                                    teamIndex = 1;
+                                    teamIndex = Globals.AlphaTeamIndex;
                                 }
 
                                 ScreenShake shake = Camera.main.GetComponent<ScreenShake>();
