@@ -27,7 +27,7 @@ public class GapScene : MonoBehaviour {
                 worldIndex++;
 
                 MatchSettingsManager.CurrentCampaignLevelNumber = 0;
-                MatchSettingsManager.CurrentWorldNumber = MatchSettingsManager.CurrentWorldNumber < 6 ? worldIndex : MatchSettingsManager.CurrentWorldNumber;
+                MatchSettingsManager.CurrentWorldNumber = MatchSettingsManager.CurrentWorldNumber < Globals.TotalPlanetsCount ? worldIndex : MatchSettingsManager.CurrentWorldNumber;
                 MatchSettingsManager.IsCampaign = true;
                 MatchSettingsManager.Matchtype = GameManager.MatchType.Local;
 
@@ -38,7 +38,7 @@ public class GapScene : MonoBehaviour {
                     SavesManager.SetInt(unlockedKey, 1);
                 }
                 SavesManager.SetInt(nextWorldString, 1);
-                string scene = worldIndex == 6 ? "MainMenu" : "GameScene_" + (worldIndex + 1);
+                string scene = worldIndex == Globals.TotalPlanetsCount ? "MainMenu" : "GameScene_" + (worldIndex + 1);
                 SceneManager.LoadScene(scene);
             }
         }
