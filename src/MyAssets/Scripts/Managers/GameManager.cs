@@ -348,8 +348,6 @@ public class GameManager : MonoBehaviour {
             time = MatchSettingsManager.TotalLevelTime;
 
         MatchSettingsManager.TotalLevelTime = time;
-
-        float totalLevelTime = time;
         
         int killscount = 2;
 
@@ -357,8 +355,6 @@ public class GameManager : MonoBehaviour {
             killscount = MatchSettingsManager.KillsCount;
 
         MatchSettingsManager.KillsCount = killscount;
-
-        float killCount = killscount;
 
         GameObject flagObject = GameObject.Find("Flag");
         Flag flag = flagObject.GetComponent<Flag>();
@@ -1012,9 +1008,7 @@ public class GameManager : MonoBehaviour {
         }
         else
         {
-            Camera mainCam = Camera.main;
-            GameObject camObj = mainCam.gameObject;
-            ScreenShake shake = camObj.GetComponent<ScreenShake>();
+            ScreenShake shake = Camera.main.GetComponent<ScreenShake>();
             shake.StartLevelEndShake(true);
         }
     }
@@ -1022,9 +1016,7 @@ public class GameManager : MonoBehaviour {
     [RPC]
     void LevelEndProcessStartedRPC(NetworkViewID viewID,bool flag)
     {
-        Camera mainCam = Camera.main;
-        GameObject camObj = mainCam.gameObject;
-        ScreenShake shake = camObj.GetComponent<ScreenShake>();
+        ScreenShake shake = Camera.main.GetComponent<ScreenShake>();
         shake.StartLevelEndShake(flag);
     }
 
@@ -2115,9 +2107,7 @@ public class GameManager : MonoBehaviour {
 
                         if (vikingController.Respawn)
                         {
-                            var optimalPos = vikingController.ghostControllerObj.transform.position;
-                            Vector2 newpos = optimalPos;
-                            vikingResponse.OptimalRespawnPos = newpos;
+                            vikingResponse.OptimalRespawnPos = vikingController.ghostControllerObj.transform.position;
                             vikingResponse.respawning = true;
                         }
 
