@@ -252,9 +252,9 @@ public class GameManager : MonoBehaviour {
             playersData = new List<PlayersData>() { };
             for (int i = 0; i < joystickCount; i++)
             {
-                players[(i)].controllers.maps.SetMapsEnabled(false, "Keyboard");
-                players[(i)].isPlaying = true;
-                PlayersData p = new PlayersData(players[(i)]);
+                players[i].controllers.maps.SetMapsEnabled(false, "Keyboard");
+                players[i].isPlaying = true;
+                PlayersData p = new PlayersData(players[i]);
                 playersData.Add(p);
             }
             players[joystickCount - 1].controllers.maps.SetMapsEnabled(true, "Keyboard");
@@ -2169,7 +2169,7 @@ public class GameManager : MonoBehaviour {
                     {
                         if (!globalVikingNameMapper[i].PlayerAssignValue)
                         {
-                            float TransX = (20f);
+                            float TransX = 20f;
                             float TeamTransX = -857;
                             float TeamTransY = 170;
 
