@@ -170,10 +170,10 @@ public class GameManager : MonoBehaviour {
         
         for (int i = 0; i < VikingKeys.Length; i++)
         {
-            var temp = new GlobalPlayer();
-            temp.PlayerKey = VikingKeys[i];
-            temp.PlayerAssignValue = false;
-            globalVikingNameMapper[i] = temp;
+            var globalPlayer = new GlobalPlayer();
+            globalPlayer.PlayerKey = VikingKeys[i];
+            globalPlayer.PlayerAssignValue = false;
+            globalVikingNameMapper[i] = globalPlayer;
         }
     }
 
@@ -1632,12 +1632,12 @@ public class GameManager : MonoBehaviour {
         joinableController.Add(1, Globals.EinarKey);
         joinableController.Add(2, Globals.AlessaKey);
         joinableController.Add(3, Globals.OlafKey);
-        int temp = DevMode ? (MatchSettingsManager.IsCampaign ? 1 : 2) : joinableController.Count;
+        int joinableCount = DevMode ? (MatchSettingsManager.IsCampaign ? 1 : 2) : joinableController.Count;
 
 
-        int jj = 0;
+        int devModePlayerIndex = 0;
 
-        for (int i = 0; i < temp; i++)
+        for (int i = 0; i < joinableCount; i++)
         {
             var controllerExists = !DevMode ? PlayerPrefs.HasKey(joinableController[i]) : true;
 
@@ -1646,7 +1646,7 @@ public class GameManager : MonoBehaviour {
             {                
                 Vector2 vikingPosition = spawnManager.GetCharacterSpawnPoint(levelManager.CharacterSpawnPointsObject);
                 GameObject viking = Instantiate(CharacterPrefabs[i], vikingPosition, Quaternion.identity) as GameObject;
-                viking.GetComponent<VikingsController>().PlayerIndex = DevMode ? (MatchSettingsManager.IsCampaign ? 1 : jj) : PlayerPrefs.GetInt(joinableController[i]);
+                viking.GetComponent<VikingsController>().PlayerIndex = DevMode ? (MatchSettingsManager.IsCampaign ? 1 : devModePlayerIndex) : PlayerPrefs.GetInt(joinableController[i]);
                 viking.GetComponent<VikingsController>().enabled = false;
                 viking.GetComponent<VikingsController>().IsInGame = true;
 
@@ -1742,7 +1742,7 @@ public class GameManager : MonoBehaviour {
                 GlobalPlayersManager.Instance.InGamePlayersCount++;
             }
 
-            jj++;
+            devModePlayerIndex++;
         }
 
         inGameHud.ArrangeHudPanels();
@@ -2100,15 +2100,15 @@ public class GameManager : MonoBehaviour {
 
                     GameObject viking = AllCharactersInGame[i];
                     VikingsController vikingController = viking.GetComponent<VikingsController>();
-                    VikingRespawn vikingResponse = viking.GetComponent<VikingRespawn>();
+                    VikingRespawn vikingRespawn = viking.GetComponent<VikingRespawn>();
 
                     if (vikingController.IsDead && !LevelIsEnded)
                     {
 
                         if (vikingController.Respawn)
                         {
-                            vikingResponse.OptimalRespawnPos = vikingController.ghostControllerObj.transform.position;
-                            vikingResponse.respawning = true;
+                            vikingRespawn.OptimalRespawnPos = vikingController.ghostControllerObj.transform.position;
+                            vikingRespawn.respawning = true;
                         }
 
                     }
