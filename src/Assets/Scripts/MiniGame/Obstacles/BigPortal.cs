@@ -19,11 +19,11 @@ public class BigPortal : MonoBehaviour
     {
         if (col2D.gameObject.tag == "Player" && !OutPortal)
         {
-            GameObject respectiveWeapon = col2D.gameObject;
-            respectiveWeapon.transform.position = new Vector3(respectiveWeapon.transform.position.x,
+            GameObject player = col2D.gameObject;
+            player.transform.position = new Vector3(player.transform.position.x,
                 SecondBigPortal.transform.position.y,
-                respectiveWeapon.transform.position.z);
-            respectiveWeapon.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
+                player.transform.position.z);
+            player.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
         }
     }
 }
