@@ -42,10 +42,7 @@ public class PlayerOnStartNEtwork : NetworkBehaviour {
 
 	public override bool OnSerialize (NetworkWriter writer, bool forceAll)
 	{
-		bool dirty = false;
-
-
-		return dirty;
+		return false;
 	}
 
 	public override void OnDeserialize (NetworkReader reader, bool initialState)
