@@ -20,8 +20,7 @@ public class SfxManager : SfxRandomer {
 	}
 
 	public void CorrectSoundVolume (float newVolume){
-		float volumeToBeSet = newVolume;
-		volumeToBeSet = SoundVolumeLimit.x + (SoundVolumeLimit.y - SoundVolumeLimit.x)*volumeToBeSet;
+		float volumeToBeSet = SoundVolumeLimit.x + (SoundVolumeLimit.y - SoundVolumeLimit.x)*newVolume;
 
 		foreach (AudioSource audiosource in audioSources) {
 			audiosource.volume = volumeToBeSet;	
@@ -47,9 +46,7 @@ public class SfxManager : SfxRandomer {
 	
 	protected override AudioClip GetRandomaudioClipFromList(List<AudioClip> list){
 	
-		AudioClip randomSound = list [Random.Range (1, list.Count - 1)];
-	
-		return randomSound;
+		return list [Random.Range (1, list.Count - 1)];
 	}
 
 	public void PlaySfx(bool playFlag){
@@ -140,9 +137,7 @@ public class SfxManager : SfxRandomer {
 	
 		if (SfxHasLoop){
 		
-			AudioClip LoopSoundClipToPlay = null;
-		
-  			LoopSoundClipToPlay = SoundsArray[2];
+			AudioClip LoopSoundClipToPlay = SoundsArray[2];
 
 			audioSources[1].clip = LoopSoundClipToPlay;
 			audioSources[1].Play ();

@@ -62,8 +62,7 @@ public class Item : MonoBehaviour
     }
     void CorrectSoundVolume(float newVolume)
     {
-        float volume = newVolume;
-        volume = SoundVolumeLimit.x + (SoundVolumeLimit.y - SoundVolumeLimit.x) * volume;
+        float volume = SoundVolumeLimit.x + (SoundVolumeLimit.y - SoundVolumeLimit.x) * newVolume;
         SoundChild.GetComponent<AudioSource>().volume = volume;
     }
     void Update()
