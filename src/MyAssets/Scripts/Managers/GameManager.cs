@@ -170,10 +170,10 @@ public class GameManager : MonoBehaviour {
         
         for (int i = 0; i < VikingKeys.Length; i++)
         {
-            var temp = new GlobalPlayer();
-            temp.PlayerKey = VikingKeys[i];
-            temp.PlayerAssignValue = false;
-            globalVikingNameMapper[i] = temp;
+            var globalPlayer = new GlobalPlayer();
+            globalPlayer.PlayerKey = VikingKeys[i];
+            globalPlayer.PlayerAssignValue = false;
+            globalVikingNameMapper[i] = globalPlayer;
         }
     }
 
@@ -247,14 +247,14 @@ public class GameManager : MonoBehaviour {
             }
 
             int joystickCount = Input.GetJoystickNames().Length + 1;
-            joystickCount = (joystickCount > 4) ? 4 : joystickCount;
+            joystickCount = (joystickCount > Globals.MaxPlayerCount) ? Globals.MaxPlayerCount : joystickCount;
             
             playersData = new List<PlayersData>() { };
             for (int i = 0; i < joystickCount; i++)
             {
-                players[(i)].controllers.maps.SetMapsEnabled(false, "Keyboard");
-                players[(i)].isPlaying = true;
-                PlayersData p = new PlayersData(players[(i)]);
+                players[i].controllers.maps.SetMapsEnabled(false, "Keyboard");
+                players[i].isPlaying = true;
+                PlayersData p = new PlayersData(players[i]);
                 playersData.Add(p);
             }
             players[joystickCount - 1].controllers.maps.SetMapsEnabled(true, "Keyboard");
@@ -348,8 +348,6 @@ public class GameManager : MonoBehaviour {
             time = MatchSettingsManager.TotalLevelTime;
 
         MatchSettingsManager.TotalLevelTime = time;
-
-        float totalLevelTime = time;
         
         int killscount = 2;
 
@@ -357,8 +355,6 @@ public class GameManager : MonoBehaviour {
             killscount = MatchSettingsManager.KillsCount;
 
         MatchSettingsManager.KillsCount = killscount;
-
-        float killCount = killscount;
 
         GameObject flagObject = GameObject.Find("Flag");
         Flag flag = flagObject.GetComponent<Flag>();
@@ -1012,9 +1008,7 @@ public class GameManager : MonoBehaviour {
         }
         else
         {
-            Camera mainCam = Camera.main;
-            GameObject camObj = mainCam.gameObject;
-            ScreenShake shake = camObj.GetComponent<ScreenShake>();
+            ScreenShake shake = Camera.main.GetComponent<ScreenShake>();
             shake.StartLevelEndShake(true);
         }
     }
@@ -1022,9 +1016,7 @@ public class GameManager : MonoBehaviour {
     [RPC]
     void LevelEndProcessStartedRPC(NetworkViewID viewID,bool flag)
     {
-        Camera mainCam = Camera.main;
-        GameObject camObj = mainCam.gameObject;
-        ScreenShake shake = camObj.GetComponent<ScreenShake>();
+        ScreenShake shake = Camera.main.GetComponent<ScreenShake>();
         shake.StartLevelEndShake(flag);
     }
 
@@ -1177,14 +1169,14 @@ public class GameManager : MonoBehaviour {
                         if (redTeamCount == 0)
                         {
                             winnerTeam = "Bravo ";
-                            teamIndex = 2;
+                            teamIndex = Globals.BravoTeamIndex;
                             MatchSettingsManager.TeamBravoKillsCount++;
                         }
 
                         if(blueTeamCount == 0)
                         {
                             winnerTeam = "Alpha ";
-                            teamIndex = 1;
+                            teamIndex = Globals.AlphaTeamIndex;
                             MatchSettingsManager.TeamAlphaKillsCount++;
                         }
 
@@ -1391,12 +1383,12 @@ public class GameManager : MonoBehaviour {
                 int health = (int)((((MatchSettingsManager.OnlinePlaying) ? viking.LifeBeforeBigBang : viking.Life) + ((MatchSettingsManager.OnlinePlaying) ? viking.ArmorBeforeBigBang : viking.FlackJacket)) * 10);
                 float realHealth = (float)health / 10.0f;
 
-                if (viking.TeamIndex == 1)
+                if (viking.TeamIndex == Globals.AlphaTeamIndex)
                 {
                     realHealthTeam1 += realHealth;
                 }
 
-                if (viking.TeamIndex == 2)
+                if (viking.TeamIndex == Globals.BravoTeamIndex)
                 {
                     realHealthTeam2 += realHealth;
                 }
@@ -1422,14 +1414,14 @@ public class GameManager : MonoBehaviour {
             if (realHealthTeam2 > realHealthTeam1)
             {
                 winnerTeam = "Bravo ";
-                teamIndex = 2;
+                teamIndex = Globals.BravoTeamIndex;
                 if (!MatchSettingsManager.OnlinePlaying)
                     MatchSettingsManager.TeamBravoKillsCount++;
             }
             else if (realHealthTeam1 > realHealthTeam2)
             {
                 winnerTeam = "Alpha ";
-                teamIndex = 1;
+                teamIndex = Globals.AlphaTeamIndex;
                 if (!MatchSettingsManager.OnlinePlaying)
                     MatchSettingsManager.TeamAlphaKillsCount++;
             }
@@ -1640,12 +1632,12 @@ public class GameManager : MonoBehaviour {
         joinableController.Add(1, Globals.EinarKey);
         joinableController.Add(2, Globals.AlessaKey);
         joinableController.Add(3, Globals.OlafKey);
-        int temp = DevMode ? (MatchSettingsManager.IsCampaign ? 1 : 2) : joinableController.Count;
+        int joinableCount = DevMode ? (MatchSettingsManager.IsCampaign ? 1 : 2) : joinableController.Count;
 
 
-        int jj = 0;
+        int devModePlayerIndex = 0;
 
-        for (int i = 0; i < temp; i++)
+        for (int i = 0; i < joinableCount; i++)
         {
             var controllerExists = !DevMode ? PlayerPrefs.HasKey(joinableController[i]) : true;
 
@@ -1654,7 +1646,7 @@ public class GameManager : MonoBehaviour {
             {                
                 Vector2 vikingPosition = spawnManager.GetCharacterSpawnPoint(levelManager.CharacterSpawnPointsObject);
                 GameObject viking = Instantiate(CharacterPrefabs[i], vikingPosition, Quaternion.identity) as GameObject;
-                viking.GetComponent<VikingsController>().PlayerIndex = DevMode ? (MatchSettingsManager.IsCampaign ? 1 : jj) : PlayerPrefs.GetInt(joinableController[i]);
+                viking.GetComponent<VikingsController>().PlayerIndex = DevMode ? (MatchSettingsManager.IsCampaign ? 1 : devModePlayerIndex) : PlayerPrefs.GetInt(joinableController[i]);
                 viking.GetComponent<VikingsController>().enabled = false;
                 viking.GetComponent<VikingsController>().IsInGame = true;
 
@@ -1750,7 +1742,7 @@ public class GameManager : MonoBehaviour {
                 GlobalPlayersManager.Instance.InGamePlayersCount++;
             }
 
-            jj++;
+            devModePlayerIndex++;
         }
 
         inGameHud.ArrangeHudPanels();
@@ -1951,11 +1943,11 @@ public class GameManager : MonoBehaviour {
 
                                 if (redTeamCount == 0)
                                 {
-                                    teamIndex = 2;
+                                    teamIndex = Globals.BravoTeamIndex;
                                 }
                                 else if (blueTeamCount == 0)
                                 {
-                                    teamIndex = 1;
+                                    teamIndex = Globals.AlphaTeamIndex;
                                 }
 
                                 ScreenShake shake = Camera.main.GetComponent<ScreenShake>();
@@ -2108,17 +2100,15 @@ public class GameManager : MonoBehaviour {
 
                     GameObject viking = AllCharactersInGame[i];
                     VikingsController vikingController = viking.GetComponent<VikingsController>();
-                    VikingRespawn vikingResponse = viking.GetComponent<VikingRespawn>();
+                    VikingRespawn vikingRespawn = viking.GetComponent<VikingRespawn>();
 
                     if (vikingController.IsDead && !LevelIsEnded)
                     {
 
                         if (vikingController.Respawn)
                         {
-                            var optimalPos = vikingController.ghostControllerObj.transform.position;
-                            Vector2 newpos = optimalPos;
-                            vikingResponse.OptimalRespawnPos = newpos;
-                            vikingResponse.respawning = true;
+                            vikingRespawn.OptimalRespawnPos = vikingController.ghostControllerObj.transform.position;
+                            vikingRespawn.respawning = true;
                         }
 
                     }
@@ -2179,7 +2169,7 @@ public class GameManager : MonoBehaviour {
                     {
                         if (!globalVikingNameMapper[i].PlayerAssignValue)
                         {
-                            float TransX = (20f);
+                            float TransX = 20f;
                             float TeamTransX = -857;
                             float TeamTransY = 170;
 
