@@ -7,7 +7,6 @@ public class EnemyDeathAnimatorCallback : MonoBehaviour
 
 	public void EnemyDeathCallback(int enemType)
 	{
-		var parentEnemyObj = GetComponentInParent<Enemy>();
-		parentEnemyObj.ReleaseObject();
+		GetComponentInParent<Enemy>().ReleaseObject();
 	}
 }
