@@ -338,7 +338,7 @@ public class Enemy : MonoBehaviour {
 			case "BigPortal_2":
 				if(currentPortal.transform.position.y < transform.position.y)
 				{
-					float yShift = (float)(currentPortal.transform.parent.GetChild(0).gameObject.GetComponent<Collider2D>().bounds.center.y - factor * currentPortal.GetComponent<Collider2D>().bounds.extents.y);
+					float yShift = currentPortal.transform.parent.GetChild(0).gameObject.GetComponent<Collider2D>().bounds.center.y - factor * currentPortal.GetComponent<Collider2D>().bounds.extents.y;
 					desiredPosition = new Vector2(transform.position.x, yShift);
 					shiftPlayer = true;
 				}
