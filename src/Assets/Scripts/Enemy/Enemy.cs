@@ -167,7 +167,7 @@ public class Enemy : MonoBehaviour {
 		
 		protected virtual void CheckOutOfBound()
 		{
-			if(Vector2.Distance(Vector2.zero, transform.position) > 50)
+			if(Vector2.Distance(Vector2.zero, transform.position) > Globals.EnemyDisappearDistance)
 			{
 				Death();
 			}
@@ -638,7 +638,7 @@ public class Enemy : MonoBehaviour {
 		{
 			if(!isDead)
 			{
-				this.BulletDamage(200f);
+				this.BulletDamage(Globals.BlastDamage);
 			}
 		}
 

@@ -121,13 +121,13 @@ public class NormalEnemy : Enemy
 
             if (Vector2.Distance(newVec2, ExpVec2) < indexer)
             {
-                character.GetComponent<VikingsController>().GrenadeBlast(200);
+                character.GetComponent<VikingsController>().GrenadeBlast(Globals.BlastDamage);
             }
         }
 
         GameObject[] EnemyArray = GameObject.FindGameObjectsWithTag("enemy");
 
-        var expCounterIndexer = 0.05f;
+        var expCounterIndexer = Globals.BlastTimeInterval;
 
         foreach (GameObject enemy in EnemyArray)
         {
@@ -155,7 +155,7 @@ public class NormalEnemy : Enemy
                             enemy.GetComponent<Enemy>().lastWaponType = lastWaponType;
 
                             //Immediate Damage
-                            enemy.GetComponent<Enemy>().BulletDamage(200);
+                            enemy.GetComponent<Enemy>().BulletDamage(Globals.BlastDamage);
                         }
                         else
                         {
@@ -175,7 +175,7 @@ public class NormalEnemy : Enemy
 
                             enemy.GetComponent<Enemy>().ReadyToBlast();
 
-                            expCounterIndexer += 0.05f;
+                            expCounterIndexer += Globals.BlastTimeInterval;
                         }
                     }
                 }
