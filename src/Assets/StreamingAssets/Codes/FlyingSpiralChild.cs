@@ -28,7 +28,7 @@ public class FlyingSpiralChild : Enemy {
 
         SpiralAlpha = Random.Range(0f, 360f);
 
-        transform.localPosition = new Vector2(ActionRadius * Mathf.Cos(0.017453292f * SpiralAlpha), ActionRadius * Mathf.Sin(0.017453292f * SpiralAlpha));
+        transform.localPosition = new Vector2(ActionRadius * Mathf.Cos(Mathf.Deg2Rad * SpiralAlpha), ActionRadius * Mathf.Sin(Mathf.Deg2Rad * SpiralAlpha));
 
         AlphaDeltaIncreaser = Random.Range(100f, 150f);
 
@@ -56,7 +56,7 @@ public class FlyingSpiralChild : Enemy {
 
     protected override void Move()
     {
-        transform.localPosition = new Vector2(ActionRadius * Mathf.Cos(0.017453292f * SpiralAlpha), ActionRadius * Mathf.Sin(0.017453292f * SpiralAlpha));
+        transform.localPosition = new Vector2(ActionRadius * Mathf.Cos(Mathf.Deg2Rad * SpiralAlpha), ActionRadius * Mathf.Sin(Mathf.Deg2Rad * SpiralAlpha));
 
         SpiralAlpha += AlphaDeltaIncreaser * Time.deltaTime;
 
