@@ -51,7 +51,6 @@ public class EnemyWave : MonoBehaviour {
     private void UpdateVariablesViaGameDifficulty(GameManager.GameDifficulty gameDifficulty)
     {
         float deltaLaunchInterval = 0;
-        int count = (int)gameDifficulty;
         int deltaMaxCountOnScene = 0;
         int multiplayerIncreasedEnemyLife = 0;
         int playersCount = GlobalPlayersManager.Instance.InGamePlayersCount;
@@ -129,7 +128,7 @@ public class EnemyWave : MonoBehaviour {
         {
             int fullDividerDigit = 10;
             int indexAvailableCount = -1;
-            int cachedCountValue = (int)m_baseLaunchCount * m_enemiesWavePercentage[i] / 100;
+            int cachedCountValue = m_baseLaunchCount * m_enemiesWavePercentage[i] / 100;
             int modDeterminer = (int)Mathf.Round((m_baseLaunchCount * m_enemiesWavePercentage[i] / 100f * fullDividerDigit));
             modDeterminer = modDeterminer % fullDividerDigit;
 
