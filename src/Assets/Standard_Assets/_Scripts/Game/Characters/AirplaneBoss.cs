@@ -94,12 +94,11 @@ public class AirplaneBoss : FlyingShooter
 		this.StartFireLevel = this.fireParticleSystem.startSpeed;
 		this.FireUp = true;
 		this.FireDown = false;
-		VikingsController[] array = UnityEngine.Object.FindObjectsOfType<VikingsController>();
-		this.totalPlayersCount = array.Length;
-		VikingsController[] array2 = array;
-		for (int i = 0; i < array2.Length; i++)
+		VikingsController[] vikings = UnityEngine.Object.FindObjectsOfType<VikingsController>();
+		this.totalPlayersCount = vikings.Length;
+		for (int i = 0; i < vikings.Length; i++)
 		{
-			VikingsController vikingsController = array2[i];
+			VikingsController vikingsController = vikings[i];
 			vikingsController.FlameThrowerDamageCollider.GetComponent<Collider>().isTrigger = false;
 			this.onePlayer = vikingsController;
 		}
@@ -167,42 +166,41 @@ public class AirplaneBoss : FlyingShooter
 		{
 			return;
 		}
-		Vector2 b = Vector2.zero;
-		GameObject gameObject = UnityEngine.Object.Instantiate(this.EnemyGrenade, new Vector3(base.transform.position.x, base.transform.position.y + 2f, base.transform.position.z), Quaternion.identity) as GameObject;
-		GameObject[] array = this.BigPortals;
-		for (int i = 0; i < array.Length; i++)
+		Vector2 force = Vector2.zero;
+		GameObject grenade = UnityEngine.Object.Instantiate(this.EnemyGrenade, new Vector3(base.transform.position.x, base.transform.position.y + 2f, base.transform.position.z), Quaternion.identity) as GameObject;
+		for (int i = 0; i < this.BigPortals.Length; i++)
 		{
-			GameObject gameObject2 = array[i];
-			Physics2D.IgnoreCollision(gameObject.GetComponent<Collider2D>(), gameObject2.GetComponent<Collider2D>(), true);
+			GameObject bigPortal = this.BigPortals[i];
+			Physics2D.IgnoreCollision(grenade.GetComponent<Collider2D>(), bigPortal.GetComponent<Collider2D>(), true);
 		}
 		if (this.totalShootGrenades == 1)
 		{
-			float d = (base.transform.position.x <= this.onePlayer.transform.position.x) ? this.ShootForceX : (-this.ShootForceX);
-			b = new Vector2(d, this.ShootForce / 1.5f);
+			float forceX = (base.transform.position.x <= this.onePlayer.transform.position.x) ? this.ShootForceX : (-this.ShootForceX);
+			force = new Vector2(forceX, this.ShootForce / 1.5f);
 		}
 		else if (this.totalShootGrenades == 2)
 		{
-			b = new Vector2((this.shootGrenadeCounter != 0) ? this.ShootForceX : (-this.ShootForceX), this.ShootForce / 1.5f);
+			force = new Vector2((this.shootGrenadeCounter != 0) ? this.ShootForceX : (-this.ShootForceX), this.ShootForce / 1.5f);
 		}
 		else if (this.shootGrenadeCounter == 0 || this.shootGrenadeCounter == 2)
 		{
-			b = new Vector2((this.shootGrenadeCounter != 0) ? this.ShootForceX : (-this.ShootForceX), this.ShootForce / 1.5f);
+			force = new Vector2((this.shootGrenadeCounter != 0) ? this.ShootForceX : (-this.ShootForceX), this.ShootForce / 1.5f);
 			if (this.totalShootGrenades == 1)
 			{
-				b = new Vector2(
+				force = new Vector2(
 					(UnityEngine.Random.Range(0, 2) != 0) ? this.ShootForceX : (-this.ShootForceX),
-					b.y
+					force.y
 				);
 			}
 		}
-		gameObject.GetComponent<Rigidbody2D>().AddForce(b);
+		grenade.GetComponent<Rigidbody2D>().AddForce(force);
 		this.shootGrenadeCounter++;
-		Physics2D.IgnoreCollision(base.GetComponent<Collider2D>(), gameObject.GetComponent<Collider2D>(), true);
-		Collider2D[] componentsInChildren = base.GetComponentsInChildren<Collider2D>();
-		for (int j = 0; j < componentsInChildren.Length; j++)
+		Physics2D.IgnoreCollision(base.GetComponent<Collider2D>(), grenade.GetComponent<Collider2D>(), true);
+		Collider2D[] colliders = base.GetComponentsInChildren<Collider2D>();
+		for (int j = 0; j < colliders.Length; j++)
 		{
-			Collider2D other = componentsInChildren[j];
-			Physics2D.IgnoreCollision(other, gameObject.GetComponent<Collider2D>(), true);
+			Collider2D other = colliders[j];
+			Physics2D.IgnoreCollision(other, grenade.GetComponent<Collider2D>(), true);
 		}
 		if (this.shootGrenadeCounter == this.totalShootGrenades)
 		{
@@ -280,10 +278,10 @@ public class AirplaneBoss : FlyingShooter
 
 	private void InstantiateGrenades()
 	{
-		foreach (Transform transform in base.transform.GetChild(0))
+		foreach (Transform childShooter in base.transform.GetChild(0))
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate(this.BulletObject, new Vector3(transform.position.x, transform.position.y, transform.position.z), this.BulletObject.transform.localRotation) as GameObject;
-			gameObject.GetComponent<Rigidbody2D>().AddForce(new Vector2(0f, -this.ShootForce));
+			GameObject bullet = UnityEngine.Object.Instantiate(this.BulletObject, new Vector3(childShooter.position.x, childShooter.position.y, childShooter.position.z), this.BulletObject.transform.localRotation) as GameObject;
+			bullet.GetComponent<Rigidbody2D>().AddForce(new Vector2(0f, -this.ShootForce));
 		}
 		this.PlayShootSound();
 	}
@@ -368,8 +366,8 @@ public class AirplaneBoss : FlyingShooter
 
 	private void Explosion()
 	{
-		GameObject gameObject = UnityEngine.Object.Instantiate(this.ExplodeParticle, base.transform.position, Quaternion.identity) as GameObject;
-		gameObject.GetComponent<ParticleSystem>().Play();
+		GameObject explosion = UnityEngine.Object.Instantiate(this.ExplodeParticle, base.transform.position, Quaternion.identity) as GameObject;
+		explosion.GetComponent<ParticleSystem>().Play();
 		this.finalExplosionCounter++;
 		Camera.main.GetComponent<ScreenShake>().ShakeEnabled = true;
 		if (this.finalExplosionCounter == this.finalExplosionCounterLimit)
@@ -402,14 +400,14 @@ public class AirplaneBoss : FlyingShooter
 
 	protected override void SetDmgColorCharacterToSprites()
 	{
-		float num = 1.6f;
-		SpriteRenderer[] componentsInChildren = base.GetComponentsInChildren<SpriteRenderer>();
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		float rateFactor = 1.6f;
+		SpriteRenderer[] renderers = base.GetComponentsInChildren<SpriteRenderer>();
+		for (int i = 0; i < renderers.Length; i++)
 		{
-			SpriteRenderer spriteRenderer = componentsInChildren[i];
+			SpriteRenderer spriteRenderer = renderers[i];
 			if (spriteRenderer.gameObject.layer != LayerMask.NameToLayer("Default"))
 			{
-				spriteRenderer.color = new Color(spriteRenderer.color.r, spriteRenderer.color.g / num, spriteRenderer.color.b / num, spriteRenderer.color.a);
+				spriteRenderer.color = new Color(spriteRenderer.color.r, spriteRenderer.color.g / rateFactor, spriteRenderer.color.b / rateFactor, spriteRenderer.color.a);
 			}
 		}
 		if (base.IsInvoking("ResetDmgColorToCharacterSprites"))
