@@ -68,11 +68,10 @@ public class AirplaneChildShooter : Enemy
 		this.dmgCounter += 1f;
 		if (this.dmgCounter % 2f != 0f)
 		{
-			float num = 1.6f;
-			SpriteRenderer[] componentsInChildren = base.GetComponentsInChildren<SpriteRenderer>();
-			for (int i = 0; i < componentsInChildren.Length; i++)
+			SpriteRenderer[] renderers = base.GetComponentsInChildren<SpriteRenderer>();
+			for (int i = 0; i < renderers.Length; i++)
 			{
-				SpriteRenderer spriteRenderer = componentsInChildren[i];
+				SpriteRenderer spriteRenderer = renderers[i];
 				if (spriteRenderer.gameObject.layer != LayerMask.NameToLayer("Default"))
 				{
 					spriteRenderer.color = new Color(spriteRenderer.color.r, spriteRenderer.color.g, spriteRenderer.color.b, 0f);
@@ -97,10 +96,10 @@ public class AirplaneChildShooter : Enemy
 
 	protected override void ResetDmgColorToCharacterSprites()
 	{
-		SpriteRenderer[] componentsInChildren = base.GetComponentsInChildren<SpriteRenderer>();
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		SpriteRenderer[] renderers = base.GetComponentsInChildren<SpriteRenderer>();
+		for (int i = 0; i < renderers.Length; i++)
 		{
-			SpriteRenderer spriteRenderer = componentsInChildren[i];
+			SpriteRenderer spriteRenderer = renderers[i];
 			if (spriteRenderer.gameObject.layer != LayerMask.NameToLayer("Default"))
 			{
 				spriteRenderer.color = new Color(1f, 1f, 1f, 1f);
@@ -112,8 +111,8 @@ public class AirplaneChildShooter : Enemy
 	{
 		Camera.main.GetComponent<ScreenShake>().ShakeEnabled = true;
 		this.isDead = true;
-		GameObject gameObject = UnityEngine.Object.Instantiate(this.DeathParticle, base.transform.position, Quaternion.identity) as GameObject;
-		gameObject.GetComponent<ParticleSystem>().Play();
+		GameObject deathParticle = UnityEngine.Object.Instantiate(this.DeathParticle, base.transform.position, Quaternion.identity) as GameObject;
+		deathParticle.GetComponent<ParticleSystem>().Play();
 		UnityEngine.Object.Destroy(base.gameObject);
 		if (this.ParentEnemyLauncher)
 		{
