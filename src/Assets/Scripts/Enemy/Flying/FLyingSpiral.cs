@@ -34,10 +34,10 @@ public class FLyingSpiral : FlyingEnemy {
 
 		mainAudioSource = GetComponents<AudioSource>()[0];
 
-		var mainAudioSources = FindObjectsOfType<FLyingSpiral>();
-		foreach (var audioSrc in mainAudioSources)
+		var spirals = FindObjectsOfType<FLyingSpiral>();
+		foreach (var spiral in spirals)
 		{
-			if (audioSrc.mainAudioSource && audioSrc.mainAudioSource.isPlaying)
+			if (spiral.mainAudioSource && spiral.mainAudioSource.isPlaying)
 			{
 				soundIsAlreadyPlaying = true;
 				break;
@@ -54,9 +54,9 @@ public class FLyingSpiral : FlyingEnemy {
 
 	protected override void Death()
 	{
-		var mainAudioSources = FindObjectsOfType<FLyingSpiral>();
+		var spirals = FindObjectsOfType<FLyingSpiral>();
 		
-		foreach (var spiral in mainAudioSources)
+		foreach (var spiral in spirals)
 		{
 			if (spiral && spiral != this && spiral.mainAudioSource && spiral.mainAudioSource.isPlaying)
 			{
