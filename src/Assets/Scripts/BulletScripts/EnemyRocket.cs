@@ -167,8 +167,7 @@ public class EnemyRocket : Bullet {
 
                 if (ClosestCharacter)
                 {
-                    Vector2 Dir = ClosestCharacter.transform.position - transform.position;
-                    heading = Dir;
+                    heading = ClosestCharacter.transform.position - transform.position;
                     float distance = heading.magnitude;
                     Vector2 direction = heading / distance; // This is now the normalized direction.
                     GetComponent<Rigidbody2D>().velocity = new Vector2(direction.x * BulletSpeed, direction.y * BulletSpeed);
