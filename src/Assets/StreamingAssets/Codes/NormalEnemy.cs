@@ -268,8 +268,6 @@ public class NormalEnemy : Enemy
         }
         else if (LifeBarOn && !float.IsNaN(StartLife) && StartLife != 0f)
         {
-            var Size = LifeBarOn.transform.localScale.x;
-
             var Redusce = Life;
 
             Redusce /= StartLife;
