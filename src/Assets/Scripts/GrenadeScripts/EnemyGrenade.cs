@@ -134,23 +134,23 @@ public class EnemyGrenade : Grenade {
 
     void CheckPlayersInBash()
     {
-        GameObject[] AllFind = GameObject.FindGameObjectsWithTag("Player");
+        GameObject[] AllPlayers = GameObject.FindGameObjectsWithTag("Player");
 
-        var PlayerUnic = CustomPlayerExplodeRadius == 0 ? 3.5f : CustomPlayerExplodeRadius;
+        var PlayerExplodeRadius = CustomPlayerExplodeRadius == 0 ? 3.5f : CustomPlayerExplodeRadius;
 
-        var Unic = CustomEnemyExplodeRadius == 0 ? 3.5f : CustomEnemyExplodeRadius;
+        var EnemyExplodeRadius = CustomEnemyExplodeRadius == 0 ? 3.5f : CustomEnemyExplodeRadius;
 
-        for (int i = 0; i < AllFind.Length; i++)
+        for (int i = 0; i < AllPlayers.Length; i++)
         {
-            Vector2 EnTransform = new Vector2(AllFind[i].transform.position.x, AllFind[i].transform.position.y);
-            Vector2 BonusTransform = new Vector2(this.transform.position.x, this.transform.position.y);
+            Vector2 TargetPosition = new Vector2(AllPlayers[i].transform.position.x, AllPlayers[i].transform.position.y);
+            Vector2 GrenadePosition = new Vector2(this.transform.position.x, this.transform.position.y);
 
-            float Destonetiond = Vector2.Distance(EnTransform, BonusTransform);
-            if (Destonetiond < PlayerUnic)
+            float Distance = Vector2.Distance(TargetPosition, GrenadePosition);
+            if (Distance < PlayerExplodeRadius)
             {
-                if (AllFind[i].GetComponent<VikingsController>())
+                if (AllPlayers[i].GetComponent<VikingsController>())
                 {
-                    AllFind[i].GetComponent<VikingsController>().GrenadeBlast(this.gameObject);
+                    AllPlayers[i].GetComponent<VikingsController>().GrenadeBlast(this.gameObject);
                 }
             }
         }
@@ -163,11 +163,11 @@ public class EnemyGrenade : Grenade {
             {
                 if (AllEnemy[i].GetComponent<Enemy>())
                 {
-                    Vector2 EnTransform = new Vector2(AllEnemy[i].transform.position.x, AllEnemy[i].transform.position.y);
-                    Vector2 BonusTransform = new Vector2(transform.position.x, transform.position.y);
+                    Vector2 TargetPosition = new Vector2(AllEnemy[i].transform.position.x, AllEnemy[i].transform.position.y);
+                    Vector2 GrenadePosition = new Vector2(transform.position.x, transform.position.y);
 
-                    float Destonetiond = Vector2.Distance(EnTransform, BonusTransform);
-                    if (Destonetiond < Unic)
+                    float Distance = Vector2.Distance(TargetPosition, GrenadePosition);
+                    if (Distance < EnemyExplodeRadius)
                     {
                         AllEnemy[i].GetComponent<Enemy>().GrenadeDamageAction();
                     }
