@@ -80,7 +80,7 @@ public class JoinMatchCanvas : MenuManager
         if (players.Count > 1)
         {
             playerCount = Input.GetJoystickNames().Length + 1; // single joystick + number of joysticks
-            playerCount = (playerCount) > 4 ? 4 : playerCount;
+            playerCount = (playerCount) > Globals.MaxPlayerCount ? Globals.MaxPlayerCount : playerCount;
             playersData = new PlayersData[playerCount];
 
             for (int a = 0; a < playerCount; a++)

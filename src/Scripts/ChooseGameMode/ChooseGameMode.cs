@@ -168,7 +168,7 @@ public class ChooseGameMode : MonoBehaviour
         {
             // Max players =4
             var howMuchsdashPlayersIWant = Input.GetJoystickNames().Length + 1;
-            howMuchsdashPlayersIWant = howMuchsdashPlayersIWant > 4 ? 4 : howMuchsdashPlayersIWant;
+            howMuchsdashPlayersIWant = howMuchsdashPlayersIWant > Globals.MaxPlayerCount ? Globals.MaxPlayerCount : howMuchsdashPlayersIWant;
             playersData = new PlayersData[howMuchsdashPlayersIWant];
 
             for (int i = 0; i < howMuchsdashPlayersIWant; i++)

@@ -66,7 +66,7 @@ public class OnlineGameModeMenu : MenuManager {
     private void RemapControllers() {
         if (players.Count > 1) {
             playerCount = Input.GetJoystickNames().Length + 1;
-            playerCount = (playerCount > 4) ? 4 : playerCount;
+            playerCount = (playerCount > Globals.MaxPlayerCount) ? Globals.MaxPlayerCount : playerCount;
             playersData = new PlayersData[playerCount];
             for (int j = 0; j < playerCount; j++) {
                 players[j].controllers.maps.SetMapsEnabled(false, "Keyboard");

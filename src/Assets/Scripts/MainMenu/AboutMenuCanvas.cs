@@ -105,7 +105,7 @@ public class AboutMenuCanvas : MenuManager {
     private void RemapControllers() {
         if (players.Count > 1) {
             playerCount = Input.GetJoystickNames().Length + 1;
-            playerCount = playerCount > 4 ? 4 : playerCount;
+            playerCount = playerCount > Globals.MaxPlayerCount ? Globals.MaxPlayerCount : playerCount;
             playersData = new PlayersData[playerCount];
             for (int i = 0; i < playerCount; i++)
             {

@@ -191,7 +191,7 @@ public class MainMenuManager : MenuManager
         if(players.Count > 1)
         {
             playerCount = ReInput.controllers.GetControllerCount(ControllerType.Joystick) + 1;
-            playerCount = playerCount > 4 ? 4 : playerCount;
+            playerCount = playerCount > Globals.MaxPlayerCount ? Globals.MaxPlayerCount : playerCount;
             playersData = new PlayersData[playerCount];
             for (int i = 0; i < playerCount; i++)
             {

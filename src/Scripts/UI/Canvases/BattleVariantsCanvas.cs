@@ -253,7 +253,7 @@ public class BattleVariantsCanvas : MenuManager
 		if (players.Count > 1)
 		{
 			int Rank = UnityEngine.Input.GetJoystickNames().Length + 1;
-			Rank = Rank > 4 ? 4 : Rank;
+			Rank = Rank > Globals.MaxPlayerCount ? Globals.MaxPlayerCount : Rank;
 
 			playersData = new PlayersData[Rank];
 

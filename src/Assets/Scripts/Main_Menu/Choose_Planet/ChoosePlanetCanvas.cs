@@ -323,7 +323,7 @@ public class ChoosePlanetCanvas : MonoBehaviour {
 			int len = Input.GetJoystickNames().Length + 1;
 
 			//we can play with 4 players max
-			len = len > 4 ? 4 : len;
+			len = len > Globals.MaxPlayerCount ? Globals.MaxPlayerCount : len;
 			playersData = new PlayersData[len];
 			for(int i = 0; i < len; i++){
 				//Disabling all keyboard maps for players who play with controllers

@@ -130,7 +130,7 @@ public class ChooseLevelCanvas: MonoBehaviour
 		{
 			int playersCount = Input.GetJoystickNames().Length + 1;
 			
-			playersCount = playersCount > 4 ? 4 : playersCount;
+			playersCount = playersCount > Globals.MaxPlayerCount ? Globals.MaxPlayerCount : playersCount;
 			playersData = new PlayersData[playersCount];
 
 			for (int i = 0; i < playersCount; i++) 

@@ -175,7 +175,7 @@ public class ChooseTeam : MonoBehaviour
 	{
 		if(players.Count > 1){
 			int jCount = Input.GetJoystickNames().Length + 1;
-			jCount = jCount > 4 ? 4 : jCount;
+			jCount = jCount > Globals.MaxPlayerCount ? Globals.MaxPlayerCount : jCount;
 			for (int i = 0; i < jCount; i++) {
 				players[i].controllers.maps.SetMapsEnabled(false, "Keyboard");
 				if (players[i].controllers.joystickCount == 0) {
