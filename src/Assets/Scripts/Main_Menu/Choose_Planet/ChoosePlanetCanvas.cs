@@ -86,7 +86,7 @@ public class ChoosePlanetCanvas : MonoBehaviour {
 				}
 
 				if (i == 0)
-					SavesManager.SetInt("versus_unlocked_world_" + string.Format("{0}", (j)), 1);
+					SavesManager.SetInt(Globals.CurrentVersusUnlockedWorldString + string.Format("{0}", (j)), 1);
 			}
 		}
 	}
@@ -135,7 +135,7 @@ public class ChoosePlanetCanvas : MonoBehaviour {
 
 	void InitVersusPlanets(){
 		for(int i = 0; i < PlanetObjects.Length - 2; i++){
-			SavesManager.SetInt("versus_unlocked_world_" + i.ToString(), 1);
+			SavesManager.SetInt(Globals.CurrentVersusUnlockedWorldString + i.ToString(), 1);
 		}
 	}
 	void InitPlanets(){
@@ -233,7 +233,7 @@ public class ChoosePlanetCanvas : MonoBehaviour {
 			}else{
 				lastUnlockedCpmpaignPlanetIndex = 0;
 
-				if(SavesManager.GetInt("versus_unlocked_world_" + i.ToString(), 0) == 1){
+				if(SavesManager.GetInt(Globals.CurrentVersusUnlockedWorldString + i.ToString(), 0) == 1){
 					//Enabling the animator of current planet to be able to play animation			
 					currentPlanetTransform.GetComponent<Animator>().enabled = true;
 				}else{
@@ -359,7 +359,7 @@ public class ChoosePlanetCanvas : MonoBehaviour {
 
 		for(int i = 1; i < PlanetObjects.Length; i++){
 			GameObject currentPlanet = PlanetObjects[i];
-			if(SavesManager.GetInt((MatchSettingsManager.IsCampaign ? currentWorldUnlockDifficultyString : "versus_unlocked_world_") + i.ToString(), 0) == 1){
+			if(SavesManager.GetInt((MatchSettingsManager.IsCampaign ? currentWorldUnlockDifficultyString : Globals.CurrentVersusUnlockedWorldString) + i.ToString(), 0) == 1){
 				//Enabling the animator of current planet to be able to play animation			
 				currentPlanet.GetComponentInChildren<Animator>().enabled = true;
 			}
@@ -715,10 +715,10 @@ public class ChoosePlanetCanvas : MonoBehaviour {
 							if(!MatchSettingsManager.IsCampaign){
 								//we must produce random index if player chose "random"
 								int maxElementNum = 4;//"Random" also as element
-								if(SavesManager.GetInt("versus_unlocked_world_" + (PlanetObjects.Length - 2).ToString(), 0) == 1)
+								if(SavesManager.GetInt(Globals.CurrentVersusUnlockedWorldString + (PlanetObjects.Length - 2).ToString(), 0) == 1)
 									maxElementNum += 1;
 
-								if(SavesManager.GetInt("versus_unlocked_world_" + (PlanetObjects.Length - 1).ToString(), 0) == 1)
+								if(SavesManager.GetInt(Globals.CurrentVersusUnlockedWorldString + (PlanetObjects.Length - 1).ToString(), 0) == 1)
 									maxElementNum += 1;
 								
 								if(player.controllers.joystickCount == 0){
@@ -731,7 +731,7 @@ public class ChoosePlanetCanvas : MonoBehaviour {
 								
 								
 								
-								if(SavesManager.GetInt("versus_unlocked_world_" + CurrentPlanetCounter.ToString(), 0) == 1){
+								if(SavesManager.GetInt(Globals.CurrentVersusUnlockedWorldString + CurrentPlanetCounter.ToString(), 0) == 1){
 									PlaychooseSound();
 									StopPlanetSounds();
 									Invoke("StartGame", 3f);
