@@ -48,11 +48,11 @@ public class BoxChoose : MonoBehaviour
 				transform.localPosition = new Vector2(PositioX,transform.localPosition.y);
 				if (MatchSettingsManager.OnlinePlaying)
 				{
-					OnlineGlobalPlayersManager.instance.CurrentTeamIndex = 2;
+					OnlineGlobalPlayersManager.instance.CurrentTeamIndex = Globals.BravoTeamIndex;
 				}
 				else
 				{
-					globalPlayer.TeamIndex = 2;
+					globalPlayer.TeamIndex = Globals.BravoTeamIndex;
 				}
 				if(transform.localPosition.x>0)
 				{
@@ -82,11 +82,11 @@ public class BoxChoose : MonoBehaviour
 				transform.localPosition = new Vector2(PositioX,transform.localPosition.y);
 				if (MatchSettingsManager.OnlinePlaying)
 				{
-					OnlineGlobalPlayersManager.instance.CurrentTeamIndex = 1;
+					OnlineGlobalPlayersManager.instance.CurrentTeamIndex = Globals.AlphaTeamIndex;
 				}
 				else
 				{
-					globalPlayer.TeamIndex = 1;
+					globalPlayer.TeamIndex = Globals.AlphaTeamIndex;
 				}
 				if(transform.localPosition.x<0)
 				{
