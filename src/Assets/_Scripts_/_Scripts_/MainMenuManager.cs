@@ -410,7 +410,7 @@ public class MainMenuManager : MenuManager
                 MenuInAction = false;
                 //показать доп меню
                 //Set single player match type
-                MatchSettingsManager.Matchtype = 4;
+                MatchSettingsManager.Matchtype = Globals.CampaignMatchTypeNumber;
                 MatchSettingsManager.IsCampaign = true;
                 ChooseDifficultyCanvas.enabled = true;
                 ChooseDifficultyCanvas.GetComponent<ChooseDifficultyCanvas>().MenuAction(true);
