@@ -79,7 +79,7 @@ public class ChoosePlanetCanvas : MonoBehaviour {
 	void UnlockAllPlanets(){
 
 		for(int i = 0; i < Globals.CampaignWorldUnlockKeys.Length; i++){
-			for(int j = 0; j < 6; j++){
+			for(int j = 0; j < Globals.TotalPlanetsCount; j++){
 				SavesManager.SetInt(Globals.CampaignWorldUnlockKeys[i] + string.Format("{0}", j), 1);
 				for(int k = 0; k < 10; k++){
 					SavesManager.SetInt(Globals.CampaignLevelUnlockKeys[i] + j.ToString() + "_" + k, 1);
