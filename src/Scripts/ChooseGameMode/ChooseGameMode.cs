@@ -90,8 +90,8 @@ public class ChooseGameMode : MonoBehaviour
     }
     private void RefreshView()
     {
-        var levelsCount = PlayerPrefs.GetInt(Globals.TotalInGamePlayersCountString);
-        CanChooseTeamDeathMatch = levelsCount > 2 ? true : false;
+        var playersCount = PlayerPrefs.GetInt(Globals.TotalInGamePlayersCountString);
+        CanChooseTeamDeathMatch = playersCount > 2 ? true : false;
         if (MatchSettingsManager.OnlinePlaying)
         {
             if (LocalMenuCounters[GlobalMenuItemsCounter] == 1 && GlobalMenuItemsCounter == 0)
@@ -167,18 +167,18 @@ public class ChooseGameMode : MonoBehaviour
         if (players.Count > 1)
         {
             // Max players =4
-            var howMuchsdashPlayersIWant = Input.GetJoystickNames().Length + 1;
-            howMuchsdashPlayersIWant = howMuchsdashPlayersIWant > Globals.MaxPlayerCount ? Globals.MaxPlayerCount : howMuchsdashPlayersIWant;
-            playersData = new PlayersData[howMuchsdashPlayersIWant];
+            var playerCount = Input.GetJoystickNames().Length + 1;
+            playerCount = playerCount > Globals.MaxPlayerCount ? Globals.MaxPlayerCount : playerCount;
+            playersData = new PlayersData[playerCount];
 
-            for (int i = 0; i < howMuchsdashPlayersIWant; i++)
+            for (int i = 0; i < playerCount; i++)
             {
                 players[i].controllers.maps.SetMapsEnabled(false, "Keyboard");
                 var playerData = new PlayersData(players[i]);
                 playersData[i] = playerData;
             }
 
-            players[howMuchsdashPlayersIWant - 1].controllers.maps.SetMapsEnabled(true, "Keyboard");
+            players[playerCount - 1].controllers.maps.SetMapsEnabled(true, "Keyboard");
         }
     }
     public void MenuStartAnimationHasDone() 
