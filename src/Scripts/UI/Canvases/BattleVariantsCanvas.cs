@@ -252,12 +252,12 @@ public class BattleVariantsCanvas : MenuManager
 
 		if (players.Count > 1)
 		{
-			int Rank = UnityEngine.Input.GetJoystickNames().Length + 1;
-			Rank = Rank > Globals.MaxPlayerCount ? Globals.MaxPlayerCount : Rank;
+			int playerCount = UnityEngine.Input.GetJoystickNames().Length + 1;
+			playerCount = playerCount > Globals.MaxPlayerCount ? Globals.MaxPlayerCount : playerCount;
 
-			playersData = new PlayersData[Rank];
+			playersData = new PlayersData[playerCount];
 
-			for (int i = 0; i < Rank; i++)
+			for (int i = 0; i < playerCount; i++)
 			{
 				PlayersData playersDataElement = new PlayersData(players[i]);
 				playersData[i] = playersDataElement;
