@@ -496,10 +496,10 @@ public class JoinMatchCanvas : MenuManager
 
     public void JoinedToServer()
     {
-        string joinz = LanguageManager.Instance.GetTextValue("Online.Join");
-        string waitna = LanguageManager.Instance.GetTextValue("Online.Waiting");
+        string joinText = LanguageManager.Instance.GetTextValue("Online.Join");
+        string waitingText = LanguageManager.Instance.GetTextValue("Online.Waiting");
         PasswordProtectPanel.SetActive(false);
-        JoinGameWarningLabel.text = joinz + " '" + CurrentServerDataToJoin.gameName + "'... " + waitna;
+        JoinGameWarningLabel.text = joinText + " '" + CurrentServerDataToJoin.gameName + "'... " + waitingText;
         PasswordPopUp = false;
 
         GameObject password = PasswordProtectPanel.transform.GetChild(PasswordProtectPanel.transform.childCount - 1).gameObject;
