@@ -714,15 +714,15 @@ public class ChooseCharactersMenu : MonoBehaviour
                         {
                             Destroy(childBox.transform.GetChild(childBox.transform.childCount - 1).gameObject);
                             childBox.transform.GetChild(0).GetChild(0).GetChild(0).gameObject.GetComponent<Image>().enabled = true;
-                            int isHigherThanZero = childBox.transform.GetChild(0).GetChild(0).GetChild(1).gameObject.GetComponent<KeyboardLayoutTrigger>().ControllerCount;
+                            int controllerCount = childBox.transform.GetChild(0).GetChild(0).GetChild(1).gameObject.GetComponent<KeyboardLayoutTrigger>().ControllerCount;
 
                             Text[] texts = childBox.transform.GetChild(0).GetChild(0).GetChild(2).GetComponentsInChildren<Text>();
                             foreach (Text text in texts)
                             {
                                 text.enabled = true;
                             }
-                            childBox.transform.GetChild(0).GetChild(0).GetChild(1).gameObject.GetComponent<Image>().enabled = isHigherThanZero > 0 ? true : false;
-                            childBox.transform.GetChild(0).GetChild(0).GetChild(1).GetChild(0).gameObject.GetComponent<Image>().enabled = isHigherThanZero > 0 ? false : true;
+                            childBox.transform.GetChild(0).GetChild(0).GetChild(1).gameObject.GetComponent<Image>().enabled = controllerCount > 0 ? true : false;
+                            childBox.transform.GetChild(0).GetChild(0).GetChild(1).GetChild(0).gameObject.GetComponent<Image>().enabled = controllerCount > 0 ? false : true;
 
                             childBox.GetComponent<PlayerBoxSet>().Choosed = false;
                             childBox.GetComponent<PlayerBoxSet>().PlayerId = -1;
@@ -792,15 +792,15 @@ public class ChooseCharactersMenu : MonoBehaviour
                 {
                     Destroy(childBox.transform.GetChild(childBox.transform.childCount - 1).gameObject);
                     childBox.transform.GetChild(0).GetChild(0).GetChild(0).gameObject.GetComponent<Image>().enabled = true;
-                    int isHigherThanZero = childBox.transform.GetChild(0).GetChild(0).GetChild(1).gameObject.GetComponent<KeyboardLayoutTrigger>().ControllerCount;
+                    int controllerCount = childBox.transform.GetChild(0).GetChild(0).GetChild(1).gameObject.GetComponent<KeyboardLayoutTrigger>().ControllerCount;
 
                     Text[] texts = childBox.transform.GetChild(0).GetChild(0).GetChild(2).GetComponentsInChildren<Text>();
                     foreach (Text text in texts)
                     {
                         text.enabled = true;
                     }
-                    childBox.transform.GetChild(0).GetChild(0).GetChild(1).gameObject.GetComponent<Image>().enabled = isHigherThanZero > 0 ? true : false;
-                    childBox.transform.GetChild(0).GetChild(0).GetChild(1).GetChild(0).gameObject.GetComponent<Image>().enabled = isHigherThanZero > 0 ? false : true;
+                    childBox.transform.GetChild(0).GetChild(0).GetChild(1).gameObject.GetComponent<Image>().enabled = controllerCount > 0 ? true : false;
+                    childBox.transform.GetChild(0).GetChild(0).GetChild(1).GetChild(0).gameObject.GetComponent<Image>().enabled = controllerCount > 0 ? false : true;
 
                     childBox.GetComponent<PlayerBoxSet>().Choosed = false;
                     childBox.GetComponent<PlayerBoxSet>().PlayerId = -1;
