@@ -197,13 +197,13 @@ public class OnlineGameModeMenu : MenuManager {
     }
 
     public void MenuIn(bool inOutFlag) {
-        string flag = string.Empty;
+        string menuAction = string.Empty;
         if (inOutFlag) {
-            flag = "menu_in";
+            menuAction = "menu_in";
         } else {
-            flag = "menu_out";
+            menuAction = "menu_out";
         }
-        GetComponent<Animator>().SetTrigger(flag);
+        GetComponent<Animator>().SetTrigger(menuAction);
     }
 
     public void CreateMatch() {
