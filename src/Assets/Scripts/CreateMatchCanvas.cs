@@ -94,8 +94,7 @@ public class CreateMatchCanvas : MenuManager
 			for(int i = 0; i < playerCount; i++)
 			{
 				players[i].controllers.maps.SetMapsEnabled(false, "Keyboard");
-				PlayersData data = new PlayersData(players[i]);
-				playersData[i] = data;
+				playersData[i] = new PlayersData(players[i]);
 			}
 			players[playerCount - 1].controllers.maps.SetMapsEnabled(true, "Keyboard");
 		}

@@ -86,8 +86,7 @@ public class JoinMatchCanvas : MenuManager
             for (int a = 0; a < playerCount; a++)
             {
                 players[a].controllers.maps.SetMapsEnabled(false, "Keyboard");
-                PlayersData Data = new PlayersData(players[a]);
-                playersData[a] = Data;
+                playersData[a] = new PlayersData(players[a]);
             }
             players[playerCount - 1].controllers.maps.SetMapsEnabled(true, "Keyboard");
         }

@@ -174,8 +174,7 @@ public class ChooseGameMode : MonoBehaviour
             for (int i = 0; i < playerCount; i++)
             {
                 players[i].controllers.maps.SetMapsEnabled(false, "Keyboard");
-                var playerData = new PlayersData(players[i]);
-                playersData[i] = playerData;
+                playersData[i] = new PlayersData(players[i]);
             }
 
             players[playerCount - 1].controllers.maps.SetMapsEnabled(true, "Keyboard");

@@ -125,8 +125,7 @@ public class ChooseDifficultyCanvas : MenuManager {
             for (int i = 0; i < playerCount; i++)
             {
                 players[i].controllers.maps.SetMapsEnabled(false, "Keyboard");
-                PlayersData pData = new PlayersData(players[i]);
-                playersData[i] = pData;
+                playersData[i] = new PlayersData(players[i]);
             }
 
             players[playerCount - 1].controllers.maps.SetMapsEnabled(true, "Keyboard");

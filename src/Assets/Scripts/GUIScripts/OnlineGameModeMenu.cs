@@ -70,8 +70,7 @@ public class OnlineGameModeMenu : MenuManager {
             playersData = new PlayersData[playerCount];
             for (int j = 0; j < playerCount; j++) {
                 players[j].controllers.maps.SetMapsEnabled(false, "Keyboard");
-                PlayersData newPlayerData = new PlayersData(players[j]);
-                playersData[j] = newPlayerData;
+                playersData[j] = new PlayersData(players[j]);
                 if (players[j].controllers.joystickCount == 0) {
                     players[j].controllers.maps.SetMapsEnabled(true, "Keyboard");
                 }

@@ -110,8 +110,7 @@ public class AboutMenuCanvas : MenuManager {
             for (int i = 0; i < playerCount; i++)
             {
                 players[i].controllers.maps.SetMapsEnabled(false, "Keyboard");
-                PlayersData data = new PlayersData(players[i]);
-                playersData[i] = data;
+                playersData[i] = new PlayersData(players[i]);
             }
             players[playerCount - 1].controllers.maps.SetMapsEnabled(true, "Keyboard");
 		

@@ -196,8 +196,7 @@ public class MainMenuManager : MenuManager
             for (int i = 0; i < playerCount; i++)
             {
                 players[i].controllers.maps.SetMapsEnabled(false, "Keyboard");
-                PlayersData playerData = new PlayersData(players[i]);
-                playersData[i] = playerData;
+                playersData[i] = new PlayersData(players[i]);
 
                 if (players[i].controllers.joystickCount == 0)
                 {

@@ -259,8 +259,7 @@ public class BattleVariantsCanvas : MenuManager
 
 			for (int i = 0; i < playerCount; i++)
 			{
-				PlayersData playersDataElement = new PlayersData(players[i]);
-				playersData[i] = playersDataElement;
+				playersData[i] = new PlayersData(players[i]);
 			}
 		}
 	}

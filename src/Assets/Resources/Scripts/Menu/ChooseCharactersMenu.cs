@@ -172,9 +172,7 @@ public class ChooseCharactersMenu : MonoBehaviour
             {
                 players[i].controllers.maps.SetMapsEnabled(false, "Keyboard");
 
-                PlayersData playerData = new PlayersData(players[i]);
-
-                playersData[i] = playerData;
+                playersData[i] = new PlayersData(players[i]);
                 
                 if(MatchSettingsManager.OnlinePlaying)
                 {

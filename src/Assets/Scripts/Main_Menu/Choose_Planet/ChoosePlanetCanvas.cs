@@ -330,9 +330,7 @@ public class ChoosePlanetCanvas : MonoBehaviour {
 				players[i].controllers.maps.SetMapsEnabled(false, "Keyboard");
 
 				//Initializing player data instance in the next step
-				PlayersData data		= new PlayersData(players[i]);
-
-				playersData[i]			= data;
+				playersData[i]			= new PlayersData(players[i]);
 			}
 			//Last player plays with keyboard so we don't disable keyvorad maps for him
 			players[len-1].controllers.maps.SetMapsEnabled(true, "Keyboard");

@@ -136,8 +136,7 @@ public class ChooseLevelCanvas: MonoBehaviour
 			for (int i = 0; i < playersCount; i++) 
 			{
 					players[i].controllers.maps.SetMapsEnabled(false, "Keyboard");
-					PlayersData currentPlayerData = new PlayersData(players[i]);
-					playersData[i] = currentPlayerData;
+					playersData[i] = new PlayersData(players[i]);
 				
 			}
 		
