@@ -98,8 +98,7 @@ public class ChooseGameMode : MonoBehaviour
             {
                 for (int i = 1; i < MenuObjects.Length - 1; i++)
                 {
-                    var gObject = MenuObjects[i];
-                    gObject.SetActive(CanChooseTeamDeathMatch);
+                    MenuObjects[i].SetActive(CanChooseTeamDeathMatch);
                 }
                 TDMWarningObject.SetActive(!CanChooseTeamDeathMatch);
                 CanVerticalChoose = CanChooseTeamDeathMatch;
@@ -115,8 +114,7 @@ public class ChooseGameMode : MonoBehaviour
                 CanVerticalChoose = CanChooseTeamDeathMatch;
                 for (int i = 1; i < MenuObjects.Length -1; i++)
                 {
-                    var gObject = MenuObjects[i];
-                    gObject.SetActive(CanChooseTeamDeathMatch);
+                    MenuObjects[i].SetActive(CanChooseTeamDeathMatch);
                 }
             }
             MenuObjects[MenuObjects.Length - 1].SetActive(true);
@@ -475,12 +473,10 @@ public class ChooseGameMode : MonoBehaviour
         //Saving game mode
         MatchSettingsManager.Matchtype = LocalMenuCounters[0];
         //Saving game kills/wins
-        var killsCount = LocalMenuCounters[0] == 3 ? TotalKillsCountArr[LocalMenuCounters[1]] : TotalWinsCountArr[LocalMenuCounters[1]];
-        MatchSettingsManager.KillsCount = killsCount;
+        MatchSettingsManager.KillsCount = LocalMenuCounters[0] == 3 ? TotalKillsCountArr[LocalMenuCounters[1]] : TotalWinsCountArr[LocalMenuCounters[1]];
 
         //Saving level time
-        var total = LocalMenuCounters[0] == 2 ? CaptureTheFlagTimesArr[LocalMenuCounters[2]] : LevelTimeArr[LocalMenuCounters[2]];
-        MatchSettingsManager.TotalLevelTime = total;
+        MatchSettingsManager.TotalLevelTime = LocalMenuCounters[0] == 2 ? CaptureTheFlagTimesArr[LocalMenuCounters[2]] : LevelTimeArr[LocalMenuCounters[2]];
     }
     private void RefreshLocalArrayForCaptureTheFlag(bool refreshFlag)
     {
@@ -543,8 +539,7 @@ public class ChooseGameMode : MonoBehaviour
             {
                 for (int i = 1; i < MenuObjects.Length - (MatchSettingsManager.OnlinePlaying ? 1 : 0); i++)
                 {
-                    var gObject = MenuObjects[i];
-                    gObject.SetActive(CanChooseTeamDeathMatch);
+                    MenuObjects[i].SetActive(CanChooseTeamDeathMatch);
                 }
                 TDMWarningObject.SetActive(!CanChooseTeamDeathMatch);
                 CanVerticalChoose = CanChooseTeamDeathMatch;
@@ -553,8 +548,7 @@ public class ChooseGameMode : MonoBehaviour
             {
                 for (int i = 1; i < MenuObjects.Length - (MatchSettingsManager.OnlinePlaying ? 1 : 0); i++)
                 {
-                    var gObject = MenuObjects[i];
-                    gObject.SetActive(true);
+                    MenuObjects[i].SetActive(true);
                 }
                 TDMWarningObject.SetActive(false);
             }
@@ -617,8 +611,7 @@ public class ChooseGameMode : MonoBehaviour
             {
                 for (int i = 1; i < MenuObjects.Length - (MatchSettingsManager.OnlinePlaying ? 1 : 0); i++)
                 {
-                    var gObject = MenuObjects[i];
-                    gObject.SetActive(CanChooseTeamDeathMatch);
+                    MenuObjects[i].SetActive(CanChooseTeamDeathMatch);
                 }
                 TDMWarningObject.SetActive(!CanChooseTeamDeathMatch);
                 CanVerticalChoose = CanChooseTeamDeathMatch;
@@ -627,8 +620,7 @@ public class ChooseGameMode : MonoBehaviour
             {
                 for (int i = 1; i < MenuObjects.Length - (MatchSettingsManager.OnlinePlaying ? 1 : 0); i++)
                 {
-                    var gObject = MenuObjects[i];
-                    gObject.SetActive(true);
+                    MenuObjects[i].SetActive(true);
                 }
                 TDMWarningObject.SetActive(false);
                 CanVerticalChoose = true;
