@@ -80,8 +80,7 @@ public class ChooseCharactersMenu : MonoBehaviour
 
         for (int i = 0; i < EmptySlotImages.Length; i++)
         {
-            EmptyImgChoose emptyImg = EmptySlotImages[i].GetComponent<EmptyImgChoose>();
-            emptyImg.ImgChoosed = false;
+            EmptySlotImages[i].GetComponent<EmptyImgChoose>().ImgChoosed = false;
         }
 
     }
@@ -308,8 +307,7 @@ public class ChooseCharactersMenu : MonoBehaviour
         bool isFound = false;
 
         int currentTeamNumber = -1;
-        string ChooseCharacterName = currentChooseCharacterName;
-        string fromatedString = ChooseCharacterName[ChooseCharacterName.Length - 1].ToString();
+        string fromatedString = currentChooseCharacterName[currentChooseCharacterName.Length - 1].ToString();
         currentTeamNumber = int.Parse(fromatedString);
 
         for (int i = 0; i < EmptySlotImages.Length; i++)
@@ -614,9 +612,7 @@ public class ChooseCharactersMenu : MonoBehaviour
 
                     boxSet.Choosed = false;
 
-                    GameObject childGameObject = box.transform.GetChild(0).gameObject;
-                    EmptyImgChoose emptyImg = childGameObject.GetComponentInChildren<EmptyImgChoose>();
-                    emptyImg.ImgChoosed = false;
+                    box.transform.GetChild(0).gameObject.GetComponentInChildren<EmptyImgChoose>().ImgChoosed = false;
 
                     HeadChoose headChoose = box.transform.GetChild(1).gameObject.GetComponent<HeadChoose>();
 
@@ -883,9 +879,7 @@ public class ChooseCharactersMenu : MonoBehaviour
                      {
                           if (!SomeoneChoosedCharacter)
                           {
-                              string steamName = string.Empty;
-                              steamName = SteamFriends.GetPersonaName();
-                              GetComponent<NetworkView>().RPC("CharacterChooseRPC", RPCMode.OthersBuffered, count, OnlineGlobalPlayersManager.instance.CurrentPlayerId, steamName, GetComponent<NetworkView>().viewID);
+                              GetComponent<NetworkView>().RPC("CharacterChooseRPC", RPCMode.OthersBuffered, count, OnlineGlobalPlayersManager.instance.CurrentPlayerId, SteamFriends.GetPersonaName(), GetComponent<NetworkView>().viewID);
                           }
 
                           SomeoneChoosedCharacter = false;
