@@ -159,8 +159,7 @@ public class CreateMatchCanvas : MenuManager
 					{
 						if(ServerIsStarted)
 						{
-							Transform SomeHud = transform.GetChild(0).GetChild(3);
-							SomeHud.gameObject.SetActive(true);
+							transform.GetChild(0).GetChild(3).gameObject.SetActive(true);
 							DisconnectServer();
 						}
 						else
@@ -576,8 +575,7 @@ public class CreateMatchCanvas : MenuManager
 	{
 		for(int i = 3; i < transform.GetChild(0).childCount; i++)
 		{
-			Transform SomeHud = transform.GetChild(0).GetChild(i);
-			SomeHud.gameObject.SetActive(someEnableFlag);
+			transform.GetChild(0).GetChild(i).gameObject.SetActive(someEnableFlag);
 		}
 	}
 
