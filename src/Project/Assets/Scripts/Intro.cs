@@ -26,7 +26,6 @@ public class Intro : MonoBehaviour
 
     private IEnumerator LoadLevelThread()
     {
-        AsyncOperation async = SceneManager.LoadSceneAsync(1);
-        yield return async;
+        yield return SceneManager.LoadSceneAsync(1);
     }
 }
