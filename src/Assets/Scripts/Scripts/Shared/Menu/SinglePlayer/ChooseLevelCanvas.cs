@@ -454,8 +454,7 @@ public class ChooseLevelCanvas: MonoBehaviour
 		{
 			LevelObjectsArray[i] = LocksGameObject.transform.GetChild(i);
 
-			string val = currentLevelUnlockDifficultyString + CurrentPlanetNumber.ToString() + "_" + i.ToString();
-			if(SavesManager.GetInt(val, 0) == 1)
+			if(SavesManager.GetInt(currentLevelUnlockDifficultyString + CurrentPlanetNumber.ToString() + "_" + i.ToString(), 0) == 1)
 			{
 				LevelObjectsArray[i].transform.GetChild(LevelObjectsArray[i].childCount - 1).gameObject.SetActive(false);
 			}
