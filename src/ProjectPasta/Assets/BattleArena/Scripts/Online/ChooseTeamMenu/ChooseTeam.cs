@@ -164,8 +164,7 @@ public class ChooseTeam : MonoBehaviour
 			newChooseBox.transform.localPosition = new Vector3 (0, startPosY, 0);
 			newChooseBox.transform.localScale = new Vector3 (0.8f, 0.8f, 0.8f);
 			newChooseBox.GetComponent<BoxChoose>().globalPlayer = GlobalPlayersManager.Instance.PlayerIds[i];
-			int num = GlobalPlayersManager.Instance.PlayerIds[i].player.id + 1;
-			newChooseBox.GetComponentInChildren<Text>().text = LanguageManager.Instance.GetTextValue("LocalGame.Player") + " - " + num;
+			newChooseBox.GetComponentInChildren<Text>().text = LanguageManager.Instance.GetTextValue("LocalGame.Player") + " - " + (GlobalPlayersManager.Instance.PlayerIds[i].player.id + 1);
 			startPosY -= posYdelta;
 			PlayerSets.Add (newChooseBox);
 		}
