@@ -139,16 +139,14 @@ public class ChoosePlanetCanvas : MonoBehaviour {
 		}
 	}
 	void InitPlanets(){
-		int flag = 1;
-
 		InitVersusPlanets();
 		
 		currentLevelUnlockDifficultyString = Globals.CampaignLevelUnlockKeys[(int)MatchSettingsManager.GameDifficulty];
 		currentWorldUnlockDifficultyString = Globals.CampaignWorldUnlockKeys[(int)MatchSettingsManager.GameDifficulty];
 
-		SavesManager.SetInt(currentWorldUnlockDifficultyString + string.Format("{0}", 0), flag);
+		SavesManager.SetInt(currentWorldUnlockDifficultyString + string.Format("{0}", 0), 1);
 		for(int i = 0; i < PlanetObjects.Length; i++){
-			SavesManager.SetInt(currentLevelUnlockDifficultyString + i.ToString() + "_" + 0, flag);
+			SavesManager.SetInt(currentLevelUnlockDifficultyString + i.ToString() + "_" + 0, 1);
 		}
 
 		//Initializing positions and scales
