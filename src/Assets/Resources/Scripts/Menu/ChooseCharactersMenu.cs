@@ -325,7 +325,7 @@ public class ChooseCharactersMenu : MonoBehaviour
         }
     }
 
-    private void ChooseInactiveHead(string currentCharacterName, bool flag)
+    private void ChooseInactiveHead(string currentCharacterName, bool imgChoosed)
     {
         for (int i = 0; i < EmptySlotImages.Length; i++)
         {
@@ -337,7 +337,7 @@ public class ChooseCharactersMenu : MonoBehaviour
             int characterTeamNumber = int.Parse(fromatedString);
             if (currentImgName == characterTeamNumber)
             {
-                EmptySlotImages[i].GetComponent<EmptyImgChoose>().ImgChoosed = flag;
+                EmptySlotImages[i].GetComponent<EmptyImgChoose>().ImgChoosed = imgChoosed;
                 break;
             }
         }
