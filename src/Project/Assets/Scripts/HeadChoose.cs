@@ -50,9 +50,9 @@ public class HeadChoose : MonoBehaviour
     {
         if (this.transform.childCount > 3)
         {
-            for (int childCount = 3; childCount < this.transform.childCount; ++childCount)
+            for (int childCounter = 3; childCounter < this.transform.childCount; ++childCounter)
             {
-                Destroy(this.transform.GetChild(childCount).gameObject);
+                Destroy(this.transform.GetChild(childCounter).gameObject);
             }
         }
 
