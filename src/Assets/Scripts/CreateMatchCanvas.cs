@@ -89,13 +89,12 @@ public class CreateMatchCanvas : MenuManager
 		if(players.Count > 1)
 		{
 			playerCount = Input.GetJoystickNames().Length + 1;
-			playerCount = playerCount > 4 ? 4 : playerCount;
+			playerCount = playerCount > Globals.MaxPlayerCount ? Globals.MaxPlayerCount : playerCount;
 			playersData = new PlayersData[playerCount];
 			for(int i = 0; i < playerCount; i++)
 			{
 				players[i].controllers.maps.SetMapsEnabled(false, "Keyboard");
-				PlayersData data = new PlayersData(players[i]);
-				playersData[i] = data;
+				playersData[i] = new PlayersData(players[i]);
 			}
 			players[playerCount - 1].controllers.maps.SetMapsEnabled(true, "Keyboard");
 		}
@@ -160,8 +159,7 @@ public class CreateMatchCanvas : MenuManager
 					{
 						if(ServerIsStarted)
 						{
-							Transform SomeHud = transform.GetChild(0).GetChild(3);
-							SomeHud.gameObject.SetActive(true);
+							transform.GetChild(0).GetChild(3).gameObject.SetActive(true);
 							DisconnectServer();
 						}
 						else
@@ -577,8 +575,7 @@ public class CreateMatchCanvas : MenuManager
 	{
 		for(int i = 3; i < transform.GetChild(0).childCount; i++)
 		{
-			Transform SomeHud = transform.GetChild(0).GetChild(i);
-			SomeHud.gameObject.SetActive(someEnableFlag);
+			transform.GetChild(0).GetChild(i).gameObject.SetActive(someEnableFlag);
 		}
 	}
 

@@ -80,14 +80,13 @@ public class JoinMatchCanvas : MenuManager
         if (players.Count > 1)
         {
             playerCount = Input.GetJoystickNames().Length + 1; // single joystick + number of joysticks
-            playerCount = (playerCount) > 4 ? 4 : playerCount;
+            playerCount = (playerCount) > Globals.MaxPlayerCount ? Globals.MaxPlayerCount : playerCount;
             playersData = new PlayersData[playerCount];
 
             for (int a = 0; a < playerCount; a++)
             {
                 players[a].controllers.maps.SetMapsEnabled(false, "Keyboard");
-                PlayersData Data = new PlayersData(players[a]);
-                playersData[a] = Data;
+                playersData[a] = new PlayersData(players[a]);
             }
             players[playerCount - 1].controllers.maps.SetMapsEnabled(true, "Keyboard");
         }
@@ -496,10 +495,10 @@ public class JoinMatchCanvas : MenuManager
 
     public void JoinedToServer()
     {
-        string joinz = LanguageManager.Instance.GetTextValue("Online.Join");
-        string waitna = LanguageManager.Instance.GetTextValue("Online.Waiting");
+        string joinText = LanguageManager.Instance.GetTextValue("Online.Join");
+        string waitingText = LanguageManager.Instance.GetTextValue("Online.Waiting");
         PasswordProtectPanel.SetActive(false);
-        JoinGameWarningLabel.text = joinz + " '" + CurrentServerDataToJoin.gameName + "'... " + waitna;
+        JoinGameWarningLabel.text = joinText + " '" + CurrentServerDataToJoin.gameName + "'... " + waitingText;
         PasswordPopUp = false;
 
         GameObject password = PasswordProtectPanel.transform.GetChild(PasswordProtectPanel.transform.childCount - 1).gameObject;

@@ -90,16 +90,15 @@ public class ChooseGameMode : MonoBehaviour
     }
     private void RefreshView()
     {
-        var levelsCount = PlayerPrefs.GetInt(Globals.TotalInGamePlayersCountString);
-        CanChooseTeamDeathMatch = levelsCount > 2 ? true : false;
+        var playersCount = PlayerPrefs.GetInt(Globals.TotalInGamePlayersCountString);
+        CanChooseTeamDeathMatch = playersCount > 2 ? true : false;
         if (MatchSettingsManager.OnlinePlaying)
         {
             if (LocalMenuCounters[GlobalMenuItemsCounter] == 1 && GlobalMenuItemsCounter == 0)
             {
                 for (int i = 1; i < MenuObjects.Length - 1; i++)
                 {
-                    var gObject = MenuObjects[i];
-                    gObject.SetActive(CanChooseTeamDeathMatch);
+                    MenuObjects[i].SetActive(CanChooseTeamDeathMatch);
                 }
                 TDMWarningObject.SetActive(!CanChooseTeamDeathMatch);
                 CanVerticalChoose = CanChooseTeamDeathMatch;
@@ -115,8 +114,7 @@ public class ChooseGameMode : MonoBehaviour
                 CanVerticalChoose = CanChooseTeamDeathMatch;
                 for (int i = 1; i < MenuObjects.Length -1; i++)
                 {
-                    var gObject = MenuObjects[i];
-                    gObject.SetActive(CanChooseTeamDeathMatch);
+                    MenuObjects[i].SetActive(CanChooseTeamDeathMatch);
                 }
             }
             MenuObjects[MenuObjects.Length - 1].SetActive(true);
@@ -167,18 +165,17 @@ public class ChooseGameMode : MonoBehaviour
         if (players.Count > 1)
         {
             // Max players =4
-            var howMuchsdashPlayersIWant = Input.GetJoystickNames().Length + 1;
-            howMuchsdashPlayersIWant = howMuchsdashPlayersIWant > 4 ? 4 : howMuchsdashPlayersIWant;
-            playersData = new PlayersData[howMuchsdashPlayersIWant];
+            var playerCount = Input.GetJoystickNames().Length + 1;
+            playerCount = playerCount > Globals.MaxPlayerCount ? Globals.MaxPlayerCount : playerCount;
+            playersData = new PlayersData[playerCount];
 
-            for (int i = 0; i < howMuchsdashPlayersIWant; i++)
+            for (int i = 0; i < playerCount; i++)
             {
                 players[i].controllers.maps.SetMapsEnabled(false, "Keyboard");
-                var playerData = new PlayersData(players[i]);
-                playersData[i] = playerData;
+                playersData[i] = new PlayersData(players[i]);
             }
 
-            players[howMuchsdashPlayersIWant - 1].controllers.maps.SetMapsEnabled(true, "Keyboard");
+            players[playerCount - 1].controllers.maps.SetMapsEnabled(true, "Keyboard");
         }
     }
     public void MenuStartAnimationHasDone() 
@@ -476,12 +473,10 @@ public class ChooseGameMode : MonoBehaviour
         //Saving game mode
         MatchSettingsManager.Matchtype = LocalMenuCounters[0];
         //Saving game kills/wins
-        var killsCount = LocalMenuCounters[0] == 3 ? TotalKillsCountArr[LocalMenuCounters[1]] : TotalWinsCountArr[LocalMenuCounters[1]];
-        MatchSettingsManager.KillsCount = killsCount;
+        MatchSettingsManager.KillsCount = LocalMenuCounters[0] == 3 ? TotalKillsCountArr[LocalMenuCounters[1]] : TotalWinsCountArr[LocalMenuCounters[1]];
 
         //Saving level time
-        var total = LocalMenuCounters[0] == 2 ? CaptureTheFlagTimesArr[LocalMenuCounters[2]] : LevelTimeArr[LocalMenuCounters[2]];
-        MatchSettingsManager.TotalLevelTime = total;
+        MatchSettingsManager.TotalLevelTime = LocalMenuCounters[0] == 2 ? CaptureTheFlagTimesArr[LocalMenuCounters[2]] : LevelTimeArr[LocalMenuCounters[2]];
     }
     private void RefreshLocalArrayForCaptureTheFlag(bool refreshFlag)
     {
@@ -544,8 +539,7 @@ public class ChooseGameMode : MonoBehaviour
             {
                 for (int i = 1; i < MenuObjects.Length - (MatchSettingsManager.OnlinePlaying ? 1 : 0); i++)
                 {
-                    var gObject = MenuObjects[i];
-                    gObject.SetActive(CanChooseTeamDeathMatch);
+                    MenuObjects[i].SetActive(CanChooseTeamDeathMatch);
                 }
                 TDMWarningObject.SetActive(!CanChooseTeamDeathMatch);
                 CanVerticalChoose = CanChooseTeamDeathMatch;
@@ -554,8 +548,7 @@ public class ChooseGameMode : MonoBehaviour
             {
                 for (int i = 1; i < MenuObjects.Length - (MatchSettingsManager.OnlinePlaying ? 1 : 0); i++)
                 {
-                    var gObject = MenuObjects[i];
-                    gObject.SetActive(true);
+                    MenuObjects[i].SetActive(true);
                 }
                 TDMWarningObject.SetActive(false);
             }
@@ -618,8 +611,7 @@ public class ChooseGameMode : MonoBehaviour
             {
                 for (int i = 1; i < MenuObjects.Length - (MatchSettingsManager.OnlinePlaying ? 1 : 0); i++)
                 {
-                    var gObject = MenuObjects[i];
-                    gObject.SetActive(CanChooseTeamDeathMatch);
+                    MenuObjects[i].SetActive(CanChooseTeamDeathMatch);
                 }
                 TDMWarningObject.SetActive(!CanChooseTeamDeathMatch);
                 CanVerticalChoose = CanChooseTeamDeathMatch;
@@ -628,8 +620,7 @@ public class ChooseGameMode : MonoBehaviour
             {
                 for (int i = 1; i < MenuObjects.Length - (MatchSettingsManager.OnlinePlaying ? 1 : 0); i++)
                 {
-                    var gObject = MenuObjects[i];
-                    gObject.SetActive(true);
+                    MenuObjects[i].SetActive(true);
                 }
                 TDMWarningObject.SetActive(false);
                 CanVerticalChoose = true;

@@ -118,15 +118,14 @@ public class ChooseDifficultyCanvas : MenuManager {
         if (players.Count > 1)
         {
             playerCount = Input.GetJoystickNames().Length + 1;
-            playerCount = playerCount > 4 ? 4 : playerCount;
+            playerCount = playerCount > Globals.MaxPlayerCount ? Globals.MaxPlayerCount : playerCount;
 
             playersData = new PlayersData[playerCount];
 
             for (int i = 0; i < playerCount; i++)
             {
                 players[i].controllers.maps.SetMapsEnabled(false, "Keyboard");
-                PlayersData pData = new PlayersData(players[i]);
-                playersData[i] = pData;
+                playersData[i] = new PlayersData(players[i]);
             }
 
             players[playerCount - 1].controllers.maps.SetMapsEnabled(true, "Keyboard");

@@ -66,12 +66,11 @@ public class OnlineGameModeMenu : MenuManager {
     private void RemapControllers() {
         if (players.Count > 1) {
             playerCount = Input.GetJoystickNames().Length + 1;
-            playerCount = (playerCount > 4) ? 4 : playerCount;
+            playerCount = (playerCount > Globals.MaxPlayerCount) ? Globals.MaxPlayerCount : playerCount;
             playersData = new PlayersData[playerCount];
             for (int j = 0; j < playerCount; j++) {
                 players[j].controllers.maps.SetMapsEnabled(false, "Keyboard");
-                PlayersData newPlayerData = new PlayersData(players[j]);
-                playersData[j] = newPlayerData;
+                playersData[j] = new PlayersData(players[j]);
                 if (players[j].controllers.joystickCount == 0) {
                     players[j].controllers.maps.SetMapsEnabled(true, "Keyboard");
                 }
@@ -197,13 +196,13 @@ public class OnlineGameModeMenu : MenuManager {
     }
 
     public void MenuIn(bool inOutFlag) {
-        string flag = string.Empty;
+        string menuAction = string.Empty;
         if (inOutFlag) {
-            flag = "menu_in";
+            menuAction = "menu_in";
         } else {
-            flag = "menu_out";
+            menuAction = "menu_out";
         }
-        GetComponent<Animator>().SetTrigger(flag);
+        GetComponent<Animator>().SetTrigger(menuAction);
     }
 
     public void CreateMatch() {

@@ -105,13 +105,12 @@ public class AboutMenuCanvas : MenuManager {
     private void RemapControllers() {
         if (players.Count > 1) {
             playerCount = Input.GetJoystickNames().Length + 1;
-            playerCount = playerCount > 4 ? 4 : playerCount;
+            playerCount = playerCount > Globals.MaxPlayerCount ? Globals.MaxPlayerCount : playerCount;
             playersData = new PlayersData[playerCount];
             for (int i = 0; i < playerCount; i++)
             {
                 players[i].controllers.maps.SetMapsEnabled(false, "Keyboard");
-                PlayersData data = new PlayersData(players[i]);
-                playersData[i] = data;
+                playersData[i] = new PlayersData(players[i]);
             }
             players[playerCount - 1].controllers.maps.SetMapsEnabled(true, "Keyboard");
 		

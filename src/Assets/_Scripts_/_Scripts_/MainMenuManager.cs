@@ -191,13 +191,12 @@ public class MainMenuManager : MenuManager
         if(players.Count > 1)
         {
             playerCount = ReInput.controllers.GetControllerCount(ControllerType.Joystick) + 1;
-            playerCount = playerCount > 4 ? 4 : playerCount;
+            playerCount = playerCount > Globals.MaxPlayerCount ? Globals.MaxPlayerCount : playerCount;
             playersData = new PlayersData[playerCount];
             for (int i = 0; i < playerCount; i++)
             {
                 players[i].controllers.maps.SetMapsEnabled(false, "Keyboard");
-                PlayersData playerData = new PlayersData(players[i]);
-                playersData[i] = playerData;
+                playersData[i] = new PlayersData(players[i]);
 
                 if (players[i].controllers.joystickCount == 0)
                 {
@@ -410,7 +409,7 @@ public class MainMenuManager : MenuManager
                 MenuInAction = false;
                 //показать доп меню
                 //Set single player match type
-                MatchSettingsManager.Matchtype = 4;
+                MatchSettingsManager.Matchtype = Globals.CampaignMatchTypeNumber;
                 MatchSettingsManager.IsCampaign = true;
                 ChooseDifficultyCanvas.enabled = true;
                 ChooseDifficultyCanvas.GetComponent<ChooseDifficultyCanvas>().MenuAction(true);

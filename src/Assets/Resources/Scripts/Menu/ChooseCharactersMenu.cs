@@ -80,8 +80,7 @@ public class ChooseCharactersMenu : MonoBehaviour
 
         for (int i = 0; i < EmptySlotImages.Length; i++)
         {
-            EmptyImgChoose emptyImg = EmptySlotImages[i].GetComponent<EmptyImgChoose>();
-            emptyImg.ImgChoosed = false;
+            EmptySlotImages[i].GetComponent<EmptyImgChoose>().ImgChoosed = false;
         }
 
     }
@@ -165,16 +164,14 @@ public class ChooseCharactersMenu : MonoBehaviour
         {
             playerCount = ReInput.controllers.GetControllerCount(ControllerType.Joystick) + 1;
 
-            playerCount = playerCount > 4 ? 4 : playerCount;
+            playerCount = playerCount > Globals.MaxPlayerCount ? Globals.MaxPlayerCount : playerCount;
             playersData = new PlayersData[playerCount];
 
             for (int i = 0; i < playerCount; ++i)
             {
                 players[i].controllers.maps.SetMapsEnabled(false, "Keyboard");
 
-                PlayersData playerData = new PlayersData(players[i]);
-
-                playersData[i] = playerData;
+                playersData[i] = new PlayersData(players[i]);
                 
                 if(MatchSettingsManager.OnlinePlaying)
                 {
@@ -310,8 +307,7 @@ public class ChooseCharactersMenu : MonoBehaviour
         bool isFound = false;
 
         int currentTeamNumber = -1;
-        string ChooseCharacterName = currentChooseCharacterName;
-        string fromatedString = ChooseCharacterName[ChooseCharacterName.Length - 1].ToString();
+        string fromatedString = currentChooseCharacterName[currentChooseCharacterName.Length - 1].ToString();
         currentTeamNumber = int.Parse(fromatedString);
 
         for (int i = 0; i < EmptySlotImages.Length; i++)
@@ -329,7 +325,7 @@ public class ChooseCharactersMenu : MonoBehaviour
         }
     }
 
-    private void ChooseInactiveHead(string currentCharacterName, bool flag)
+    private void ChooseInactiveHead(string currentCharacterName, bool imgChoosed)
     {
         for (int i = 0; i < EmptySlotImages.Length; i++)
         {
@@ -341,7 +337,7 @@ public class ChooseCharactersMenu : MonoBehaviour
             int characterTeamNumber = int.Parse(fromatedString);
             if (currentImgName == characterTeamNumber)
             {
-                EmptySlotImages[i].GetComponent<EmptyImgChoose>().ImgChoosed = flag;
+                EmptySlotImages[i].GetComponent<EmptyImgChoose>().ImgChoosed = imgChoosed;
                 break;
             }
         }
@@ -616,9 +612,7 @@ public class ChooseCharactersMenu : MonoBehaviour
 
                     boxSet.Choosed = false;
 
-                    GameObject childGameObject = box.transform.GetChild(0).gameObject;
-                    EmptyImgChoose emptyImg = childGameObject.GetComponentInChildren<EmptyImgChoose>();
-                    emptyImg.ImgChoosed = false;
+                    box.transform.GetChild(0).gameObject.GetComponentInChildren<EmptyImgChoose>().ImgChoosed = false;
 
                     HeadChoose headChoose = box.transform.GetChild(1).gameObject.GetComponent<HeadChoose>();
 
@@ -714,15 +708,15 @@ public class ChooseCharactersMenu : MonoBehaviour
                         {
                             Destroy(childBox.transform.GetChild(childBox.transform.childCount - 1).gameObject);
                             childBox.transform.GetChild(0).GetChild(0).GetChild(0).gameObject.GetComponent<Image>().enabled = true;
-                            int isHigherThanZero = childBox.transform.GetChild(0).GetChild(0).GetChild(1).gameObject.GetComponent<KeyboardLayoutTrigger>().ControllerCount;
+                            int controllerCount = childBox.transform.GetChild(0).GetChild(0).GetChild(1).gameObject.GetComponent<KeyboardLayoutTrigger>().ControllerCount;
 
                             Text[] texts = childBox.transform.GetChild(0).GetChild(0).GetChild(2).GetComponentsInChildren<Text>();
                             foreach (Text text in texts)
                             {
                                 text.enabled = true;
                             }
-                            childBox.transform.GetChild(0).GetChild(0).GetChild(1).gameObject.GetComponent<Image>().enabled = isHigherThanZero > 0 ? true : false;
-                            childBox.transform.GetChild(0).GetChild(0).GetChild(1).GetChild(0).gameObject.GetComponent<Image>().enabled = isHigherThanZero > 0 ? false : true;
+                            childBox.transform.GetChild(0).GetChild(0).GetChild(1).gameObject.GetComponent<Image>().enabled = controllerCount > 0 ? true : false;
+                            childBox.transform.GetChild(0).GetChild(0).GetChild(1).GetChild(0).gameObject.GetComponent<Image>().enabled = controllerCount > 0 ? false : true;
 
                             childBox.GetComponent<PlayerBoxSet>().Choosed = false;
                             childBox.GetComponent<PlayerBoxSet>().PlayerId = -1;
@@ -792,15 +786,15 @@ public class ChooseCharactersMenu : MonoBehaviour
                 {
                     Destroy(childBox.transform.GetChild(childBox.transform.childCount - 1).gameObject);
                     childBox.transform.GetChild(0).GetChild(0).GetChild(0).gameObject.GetComponent<Image>().enabled = true;
-                    int isHigherThanZero = childBox.transform.GetChild(0).GetChild(0).GetChild(1).gameObject.GetComponent<KeyboardLayoutTrigger>().ControllerCount;
+                    int controllerCount = childBox.transform.GetChild(0).GetChild(0).GetChild(1).gameObject.GetComponent<KeyboardLayoutTrigger>().ControllerCount;
 
                     Text[] texts = childBox.transform.GetChild(0).GetChild(0).GetChild(2).GetComponentsInChildren<Text>();
                     foreach (Text text in texts)
                     {
                         text.enabled = true;
                     }
-                    childBox.transform.GetChild(0).GetChild(0).GetChild(1).gameObject.GetComponent<Image>().enabled = isHigherThanZero > 0 ? true : false;
-                    childBox.transform.GetChild(0).GetChild(0).GetChild(1).GetChild(0).gameObject.GetComponent<Image>().enabled = isHigherThanZero > 0 ? false : true;
+                    childBox.transform.GetChild(0).GetChild(0).GetChild(1).gameObject.GetComponent<Image>().enabled = controllerCount > 0 ? true : false;
+                    childBox.transform.GetChild(0).GetChild(0).GetChild(1).GetChild(0).gameObject.GetComponent<Image>().enabled = controllerCount > 0 ? false : true;
 
                     childBox.GetComponent<PlayerBoxSet>().Choosed = false;
                     childBox.GetComponent<PlayerBoxSet>().PlayerId = -1;
@@ -885,9 +879,7 @@ public class ChooseCharactersMenu : MonoBehaviour
                      {
                           if (!SomeoneChoosedCharacter)
                           {
-                              string steamName = string.Empty;
-                              steamName = SteamFriends.GetPersonaName();
-                              GetComponent<NetworkView>().RPC("CharacterChooseRPC", RPCMode.OthersBuffered, count, OnlineGlobalPlayersManager.instance.CurrentPlayerId, steamName, GetComponent<NetworkView>().viewID);
+                              GetComponent<NetworkView>().RPC("CharacterChooseRPC", RPCMode.OthersBuffered, count, OnlineGlobalPlayersManager.instance.CurrentPlayerId, SteamFriends.GetPersonaName(), GetComponent<NetworkView>().viewID);
                           }
 
                           SomeoneChoosedCharacter = false;

@@ -79,14 +79,14 @@ public class ChoosePlanetCanvas : MonoBehaviour {
 	void UnlockAllPlanets(){
 
 		for(int i = 0; i < Globals.CampaignWorldUnlockKeys.Length; i++){
-			for(int j = 0; j < 6; j++){
+			for(int j = 0; j < Globals.TotalPlanetsCount; j++){
 				SavesManager.SetInt(Globals.CampaignWorldUnlockKeys[i] + string.Format("{0}", j), 1);
 				for(int k = 0; k < 10; k++){
 					SavesManager.SetInt(Globals.CampaignLevelUnlockKeys[i] + j.ToString() + "_" + k, 1);
 				}
 
 				if (i == 0)
-					SavesManager.SetInt("versus_unlocked_world_" + string.Format("{0}", (j)), 1);
+					SavesManager.SetInt(Globals.CurrentVersusUnlockedWorldString + string.Format("{0}", (j)), 1);
 			}
 		}
 	}
@@ -135,20 +135,18 @@ public class ChoosePlanetCanvas : MonoBehaviour {
 
 	void InitVersusPlanets(){
 		for(int i = 0; i < PlanetObjects.Length - 2; i++){
-			SavesManager.SetInt("versus_unlocked_world_" + i.ToString(), 1);
+			SavesManager.SetInt(Globals.CurrentVersusUnlockedWorldString + i.ToString(), 1);
 		}
 	}
 	void InitPlanets(){
-		int flag = 1;
-
 		InitVersusPlanets();
 		
 		currentLevelUnlockDifficultyString = Globals.CampaignLevelUnlockKeys[(int)MatchSettingsManager.GameDifficulty];
 		currentWorldUnlockDifficultyString = Globals.CampaignWorldUnlockKeys[(int)MatchSettingsManager.GameDifficulty];
 
-		SavesManager.SetInt(currentWorldUnlockDifficultyString + string.Format("{0}", 0), flag);
+		SavesManager.SetInt(currentWorldUnlockDifficultyString + string.Format("{0}", 0), 1);
 		for(int i = 0; i < PlanetObjects.Length; i++){
-			SavesManager.SetInt(currentLevelUnlockDifficultyString + i.ToString() + "_" + 0, flag);
+			SavesManager.SetInt(currentLevelUnlockDifficultyString + i.ToString() + "_" + 0, 1);
 		}
 
 		//Initializing positions and scales
@@ -233,7 +231,7 @@ public class ChoosePlanetCanvas : MonoBehaviour {
 			}else{
 				lastUnlockedCpmpaignPlanetIndex = 0;
 
-				if(SavesManager.GetInt("versus_unlocked_world_" + i.ToString(), 0) == 1){
+				if(SavesManager.GetInt(Globals.CurrentVersusUnlockedWorldString + i.ToString(), 0) == 1){
 					//Enabling the animator of current planet to be able to play animation			
 					currentPlanetTransform.GetComponent<Animator>().enabled = true;
 				}else{
@@ -323,16 +321,14 @@ public class ChoosePlanetCanvas : MonoBehaviour {
 			int len = Input.GetJoystickNames().Length + 1;
 
 			//we can play with 4 players max
-			len = len > 4 ? 4 : len;
+			len = len > Globals.MaxPlayerCount ? Globals.MaxPlayerCount : len;
 			playersData = new PlayersData[len];
 			for(int i = 0; i < len; i++){
 				//Disabling all keyboard maps for players who play with controllers
 				players[i].controllers.maps.SetMapsEnabled(false, "Keyboard");
 
 				//Initializing player data instance in the next step
-				PlayersData data		= new PlayersData(players[i]);
-
-				playersData[i]			= data;
+				playersData[i]			= new PlayersData(players[i]);
 			}
 			//Last player plays with keyboard so we don't disable keyvorad maps for him
 			players[len-1].controllers.maps.SetMapsEnabled(true, "Keyboard");
@@ -359,7 +355,7 @@ public class ChoosePlanetCanvas : MonoBehaviour {
 
 		for(int i = 1; i < PlanetObjects.Length; i++){
 			GameObject currentPlanet = PlanetObjects[i];
-			if(SavesManager.GetInt((MatchSettingsManager.IsCampaign ? currentWorldUnlockDifficultyString : "versus_unlocked_world_") + i.ToString(), 0) == 1){
+			if(SavesManager.GetInt((MatchSettingsManager.IsCampaign ? currentWorldUnlockDifficultyString : Globals.CurrentVersusUnlockedWorldString) + i.ToString(), 0) == 1){
 				//Enabling the animator of current planet to be able to play animation			
 				currentPlanet.GetComponentInChildren<Animator>().enabled = true;
 			}
@@ -715,10 +711,10 @@ public class ChoosePlanetCanvas : MonoBehaviour {
 							if(!MatchSettingsManager.IsCampaign){
 								//we must produce random index if player chose "random"
 								int maxElementNum = 4;//"Random" also as element
-								if(SavesManager.GetInt("versus_unlocked_world_" + (PlanetObjects.Length - 2).ToString(), 0) == 1)
+								if(SavesManager.GetInt(Globals.CurrentVersusUnlockedWorldString + (PlanetObjects.Length - 2).ToString(), 0) == 1)
 									maxElementNum += 1;
 
-								if(SavesManager.GetInt("versus_unlocked_world_" + (PlanetObjects.Length - 1).ToString(), 0) == 1)
+								if(SavesManager.GetInt(Globals.CurrentVersusUnlockedWorldString + (PlanetObjects.Length - 1).ToString(), 0) == 1)
 									maxElementNum += 1;
 								
 								if(player.controllers.joystickCount == 0){
@@ -731,7 +727,7 @@ public class ChoosePlanetCanvas : MonoBehaviour {
 								
 								
 								
-								if(SavesManager.GetInt("versus_unlocked_world_" + CurrentPlanetCounter.ToString(), 0) == 1){
+								if(SavesManager.GetInt(Globals.CurrentVersusUnlockedWorldString + CurrentPlanetCounter.ToString(), 0) == 1){
 									PlaychooseSound();
 									StopPlanetSounds();
 									Invoke("StartGame", 3f);

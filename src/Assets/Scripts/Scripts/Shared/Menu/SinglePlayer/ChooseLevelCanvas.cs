@@ -130,14 +130,13 @@ public class ChooseLevelCanvas: MonoBehaviour
 		{
 			int playersCount = Input.GetJoystickNames().Length + 1;
 			
-			playersCount = playersCount > 4 ? 4 : playersCount;
+			playersCount = playersCount > Globals.MaxPlayerCount ? Globals.MaxPlayerCount : playersCount;
 			playersData = new PlayersData[playersCount];
 
 			for (int i = 0; i < playersCount; i++) 
 			{
 					players[i].controllers.maps.SetMapsEnabled(false, "Keyboard");
-					PlayersData currentPlayerData = new PlayersData(players[i]);
-					playersData[i] = currentPlayerData;
+					playersData[i] = new PlayersData(players[i]);
 				
 			}
 		
@@ -455,8 +454,7 @@ public class ChooseLevelCanvas: MonoBehaviour
 		{
 			LevelObjectsArray[i] = LocksGameObject.transform.GetChild(i);
 
-			string val = currentLevelUnlockDifficultyString + CurrentPlanetNumber.ToString() + "_" + i.ToString();
-			if(SavesManager.GetInt(val, 0) == 1)
+			if(SavesManager.GetInt(currentLevelUnlockDifficultyString + CurrentPlanetNumber.ToString() + "_" + i.ToString(), 0) == 1)
 			{
 				LevelObjectsArray[i].transform.GetChild(LevelObjectsArray[i].childCount - 1).gameObject.SetActive(false);
 			}

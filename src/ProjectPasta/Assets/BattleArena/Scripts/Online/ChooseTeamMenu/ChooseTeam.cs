@@ -164,8 +164,7 @@ public class ChooseTeam : MonoBehaviour
 			newChooseBox.transform.localPosition = new Vector3 (0, startPosY, 0);
 			newChooseBox.transform.localScale = new Vector3 (0.8f, 0.8f, 0.8f);
 			newChooseBox.GetComponent<BoxChoose>().globalPlayer = GlobalPlayersManager.Instance.PlayerIds[i];
-			int num = GlobalPlayersManager.Instance.PlayerIds[i].player.id + 1;
-			newChooseBox.GetComponentInChildren<Text>().text = LanguageManager.Instance.GetTextValue("LocalGame.Player") + " - " + num;
+			newChooseBox.GetComponentInChildren<Text>().text = LanguageManager.Instance.GetTextValue("LocalGame.Player") + " - " + (GlobalPlayersManager.Instance.PlayerIds[i].player.id + 1);
 			startPosY -= posYdelta;
 			PlayerSets.Add (newChooseBox);
 		}
@@ -175,7 +174,7 @@ public class ChooseTeam : MonoBehaviour
 	{
 		if(players.Count > 1){
 			int jCount = Input.GetJoystickNames().Length + 1;
-			jCount = jCount > 4 ? 4 : jCount;
+			jCount = jCount > Globals.MaxPlayerCount ? Globals.MaxPlayerCount : jCount;
 			for (int i = 0; i < jCount; i++) {
 				players[i].controllers.maps.SetMapsEnabled(false, "Keyboard");
 				if (players[i].controllers.joystickCount == 0) {
