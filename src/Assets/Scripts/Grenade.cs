@@ -95,12 +95,10 @@ public class Grenade : Bullet
         throwSound = GetComponents<AudioSource>()[0];
         bounceSound = GetComponents<AudioSource>()[1];
 
-        var vol = newVolume;
-        vol = ThrowSoundLimiter.x + (ThrowSoundLimiter.y - ThrowSoundLimiter.x) * vol;
+        var vol = ThrowSoundLimiter.x + (ThrowSoundLimiter.y - ThrowSoundLimiter.x) * newVolume;
         throwSound.volume = vol;
 
-        vol = newVolume;
-        vol = BounceSoundLimiter.x + (BounceSoundLimiter.y - BounceSoundLimiter.x) * vol;
+        vol = BounceSoundLimiter.x + (BounceSoundLimiter.y - BounceSoundLimiter.x) * newVolume;
         bounceSound.volume = vol;
 
         if (!SoundChild)

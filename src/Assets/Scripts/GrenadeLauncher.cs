@@ -48,8 +48,7 @@ public class GrenadeLauncher : Bullet
 
     protected override void CorrectBulletSounds(float newVolume)
     {
-        var vol = newVolume;
-        vol = SoundEffectVolumeLimiter.x + (SoundEffectVolumeLimiter.y - SoundEffectVolumeLimiter.x) * vol;
+        var vol = SoundEffectVolumeLimiter.x + (SoundEffectVolumeLimiter.y - SoundEffectVolumeLimiter.x) * newVolume;
         SoundChild.GetComponent<AudioSource>().volume = vol;
     }
 

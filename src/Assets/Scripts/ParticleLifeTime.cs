@@ -21,8 +21,7 @@ public class ParticleLifeTime : MonoBehaviour {
 
     void BallanceSounds()
     {
-        float volumeValue = GlobalGameSoundManager.GetSoundVolume();
-        volumeValue = SfxVolumeLimit.x + (SfxVolumeLimit.y - SfxVolumeLimit.x) * volumeValue;
+        float volumeValue = SfxVolumeLimit.x + (SfxVolumeLimit.y - SfxVolumeLimit.x) * GlobalGameSoundManager.GetSoundVolume();
         audioSource.volume = volumeValue;
     }
     void DestroyParticle()

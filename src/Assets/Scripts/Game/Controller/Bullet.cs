@@ -101,8 +101,7 @@ public class Bullet : MonoBehaviour
     {
         foreach(AudioSource audioSource in audioSources)
         {
-            float t = newVolume;
-            t = SoundEffectVolumeLimiter.x + ((SoundEffectVolumeLimiter.y - SoundEffectVolumeLimiter.x) * t);
+            float t = SoundEffectVolumeLimiter.x + ((SoundEffectVolumeLimiter.y - SoundEffectVolumeLimiter.x) * newVolume);
             audioSource.volume = t;
         }
     }
