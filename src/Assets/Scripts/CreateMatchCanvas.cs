@@ -102,8 +102,7 @@ public class CreateMatchCanvas : MenuManager
 
 	public void CorrectSoundVolume(float newVolume)
 	{
-		float soundVolume = newVolume;
-		soundVolume = SoundVolumeLimit.x + (SoundVolumeLimit.y - SoundVolumeLimit.x) * soundVolume;
+		float soundVolume = SoundVolumeLimit.x + (SoundVolumeLimit.y - SoundVolumeLimit.x) * newVolume;
 		audioSource.volume = soundVolume;
 	}
 

@@ -154,8 +154,7 @@ public class ChooseGameMode : MonoBehaviour
     {
         foreach (var source in audioSources)
         {
-            var volume = newVolume;
-            volume = SoundVolumeLimit.x + (SoundVolumeLimit.y - SoundVolumeLimit.x) * volume;
+            var volume = SoundVolumeLimit.x + (SoundVolumeLimit.y - SoundVolumeLimit.x) * newVolume;
             source.volume = volume;
         }
     }

@@ -41,8 +41,7 @@ public class ChooseDifficultyCanvas : MenuManager {
     {
         foreach (AudioSource audioSource in audioSources)
         {
-            float tVolume = newVolume;
-            tVolume = SoundVolumeLimit.x + (SoundVolumeLimit.y - SoundVolumeLimit.x) * (tVolume);
+            float tVolume = SoundVolumeLimit.x + (SoundVolumeLimit.y - SoundVolumeLimit.x) * (newVolume);
             audioSource.volume = tVolume;
         }
     }

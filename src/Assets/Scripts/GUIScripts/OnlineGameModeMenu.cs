@@ -79,8 +79,7 @@ public class OnlineGameModeMenu : MenuManager {
     }
 
     public void CorrectSoundVolume(float newVolume) {
-        float Volume = newVolume;
-        Volume = SoundVolumeLimit.x + ((SoundVolumeLimit.y - SoundVolumeLimit.x) * Volume);
+        float Volume = SoundVolumeLimit.x + ((SoundVolumeLimit.y - SoundVolumeLimit.x) * newVolume);
         audioSource.volume = Volume;
     }
 

@@ -31,8 +31,7 @@ public class AboutMenuCanvas : MenuManager {
     }
 
     public void CorrectSoundVolume(float newVolume) {
-		float volumeValue = newVolume;
-		volumeValue = SoundVolumeLimit.x + (SoundVolumeLimit.y - SoundVolumeLimit.x) * volumeValue;
+		float volumeValue = SoundVolumeLimit.x + (SoundVolumeLimit.y - SoundVolumeLimit.x) * newVolume;
 		audioSource.volume = volumeValue;
 	}
 

@@ -170,8 +170,7 @@ public class MainMenuManager : MenuManager
     {
         foreach (AudioSource item in audioSources)
         {
-            float tempVolume = newVolume;
-            tempVolume = SoundVolumeLimit.x + (SoundVolumeLimit.y - SoundVolumeLimit.x) * tempVolume;
+            float tempVolume = SoundVolumeLimit.x + (SoundVolumeLimit.y - SoundVolumeLimit.x) * newVolume;
             item.volume = tempVolume;
         }
     }

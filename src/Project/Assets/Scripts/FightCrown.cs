@@ -25,12 +25,10 @@ public class FightCrown : MonoBehaviour
 
     public void CorrectSoundVolume(float newVolume)
     {
-        float corVol = newVolume;
-        corVol = SoundLimitOf_321.x + ((SoundLimitOf_321.y - SoundLimitOf_321.x) * corVol);
+        float corVol = SoundLimitOf_321.x + ((SoundLimitOf_321.y - SoundLimitOf_321.x) * newVolume);
         audioSources[0].volume = corVol;
 
-        corVol = newVolume;
-        corVol = FightCrownSoundLimit.x + ((FightCrownSoundLimit.y - FightCrownSoundLimit.x) * corVol);
+        corVol = FightCrownSoundLimit.x + ((FightCrownSoundLimit.y - FightCrownSoundLimit.x) * newVolume);
         audioSources[1].volume = corVol;
     }
 

@@ -35,8 +35,7 @@ public class HeadChoose : MonoBehaviour
 
     float CorrectSoundVolume(float newVolume)
     {
-        float corVol = newVolume;
-        corVol = SoundVolumeLimit.x + ((SoundVolumeLimit.y - SoundVolumeLimit.x) * corVol);
+        float corVol = SoundVolumeLimit.x + ((SoundVolumeLimit.y - SoundVolumeLimit.x) * newVolume);
         return corVol;
     }
 

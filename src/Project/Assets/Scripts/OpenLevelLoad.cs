@@ -23,8 +23,7 @@ public class OpenLevelLoad : MonoBehaviour
 
     void CorrectSoundVolume(float newVolume)
     {
-        float corVol = newVolume;
-        corVol = SoundVolumeLimit.x + ((SoundVolumeLimit.y - SoundVolumeLimit.x) * corVol);
+        float corVol = SoundVolumeLimit.x + ((SoundVolumeLimit.y - SoundVolumeLimit.x) * newVolume);
         audioSource.volume = corVol;
     }
 

@@ -32,8 +32,7 @@ public class PlayerBoxSet : MonoBehaviour
 
     public void CorrectSoundVolume(float newVolume)
     {
-        float corVol = newVolume;
-        corVol = SoundVolumeLimit.x + ((SoundVolumeLimit.y - SoundVolumeLimit.x) * corVol);
+        float corVol = SoundVolumeLimit.x + ((SoundVolumeLimit.y - SoundVolumeLimit.x) * newVolume);
         audioSource.volume = corVol;
     }
 	

@@ -239,8 +239,7 @@ public class BattleVariantsCanvas : MenuManager
 	{
 		foreach (AudioSource audioSource in audioSources)
 		{
-			float correctedVolume = newVolume;
-			correctedVolume = SoundVolumeLimit.x + (SoundVolumeLimit.y - SoundVolumeLimit.x) * correctedVolume;
+			float correctedVolume = SoundVolumeLimit.x + (SoundVolumeLimit.y - SoundVolumeLimit.x) * newVolume;
 
 			audioSource.volume = correctedVolume;
 		}

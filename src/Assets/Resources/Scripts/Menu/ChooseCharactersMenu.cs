@@ -135,8 +135,7 @@ public class ChooseCharactersMenu : MonoBehaviour
     {
         foreach (AudioSource audioSource in audioSources)
         {
-            float currentSoundLevel = newVolume;
-            currentSoundLevel = SoundVolumeLimit.x + (SoundVolumeLimit.y - SoundVolumeLimit.x) * currentSoundLevel;
+            float currentSoundLevel = SoundVolumeLimit.x + (SoundVolumeLimit.y - SoundVolumeLimit.x) * newVolume;
             audioSource.volume = currentSoundLevel;
         }
     }

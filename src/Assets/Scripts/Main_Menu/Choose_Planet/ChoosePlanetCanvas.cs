@@ -127,8 +127,7 @@ public class ChoosePlanetCanvas : MonoBehaviour {
 
 	void CorrectSoundVolume(float newVolume){
 		foreach(AudioSource aSource in audioSources){
-			float value = newVolume;
-			value = SoundVolumeLimit.x + ((SoundVolumeLimit.y - SoundVolumeLimit.x) * value);
+			float value = SoundVolumeLimit.x + ((SoundVolumeLimit.y - SoundVolumeLimit.x) * newVolume);
 			aSource.volume = value;
 		}
 	}

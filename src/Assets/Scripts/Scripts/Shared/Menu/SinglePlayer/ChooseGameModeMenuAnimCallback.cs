@@ -40,8 +40,7 @@ public class ChooseGameModeMenuAnimCallback : MonoBehaviour {
 
 	public void CorrectSoundVolume(float newVolume)
 	{
-		float finalVolume = newVolume;
-		finalVolume = SoundVolumeLimit.x + (SoundVolumeLimit.y - SoundVolumeLimit.x) * finalVolume;
+		float finalVolume = SoundVolumeLimit.x + (SoundVolumeLimit.y - SoundVolumeLimit.x) * newVolume;
 
 		audioSource.volume = finalVolume;
 	}

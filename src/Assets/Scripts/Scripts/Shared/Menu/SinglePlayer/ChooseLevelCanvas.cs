@@ -117,8 +117,7 @@ public class ChooseLevelCanvas: MonoBehaviour
 	{
 		foreach(AudioSource audioSource in audioSources)
 		{
-			float finalVolume = newVolume;
-			finalVolume = SoundVolumeLimit.x + (SoundVolumeLimit.y - SoundVolumeLimit.x) * finalVolume;
+			float finalVolume = SoundVolumeLimit.x + (SoundVolumeLimit.y - SoundVolumeLimit.x) * newVolume;
 
 			audioSource.volume = finalVolume; 
 		}

@@ -67,8 +67,7 @@ public class ChooseTeam : MonoBehaviour
 
 	public void CorrectSoundVolume(float newVolume){
 		foreach (AudioSource a in audioSources) {
-			float volume = newVolume;
-			volume = SoundVolumeLimit.x + (SoundVolumeLimit.y - SoundVolumeLimit.x) * volume;
+			float volume = SoundVolumeLimit.x + (SoundVolumeLimit.y - SoundVolumeLimit.x) * newVolume;
 			a.volume = volume;
 		}
 	}
