@@ -46,12 +46,10 @@ public class SunBossBullet : EnemyGrenade
 	}
 
 	protected override void CorrectBulletSounds(float newVolume) {
-		float throwVolume = newVolume;
-		throwVolume = ThrowSoundLimiter.x + (ThrowSoundLimiter.y - ThrowSoundLimiter.x) * throwVolume;
+		float throwVolume = ThrowSoundLimiter.x + (ThrowSoundLimiter.y - ThrowSoundLimiter.x) * newVolume;
 		GetComponents<AudioSource>()[0].volume = throwVolume;
 
-		float bounceVolume = newVolume;
-		bounceVolume = BounceSoundLimiter.x + (BounceSoundLimiter.y - BounceSoundLimiter.x) * bounceVolume;
+		float bounceVolume = BounceSoundLimiter.x + (BounceSoundLimiter.y - BounceSoundLimiter.x) * newVolume;
 		GetComponents<AudioSource>()[1].volume = bounceVolume;
 
 		if (!SoundChild) {
