@@ -596,7 +596,7 @@ public class VikingsController : MonoBehaviour {
 		if (Rewired.ReInput.players.allPlayerCount > 1) {
 			int XboxJoystickCount = Rewired.ReInput.controllers.GetControllerCount (Rewired.ControllerType.Joystick) + 1;
 
-			XboxJoystickCount = XboxJoystickCount > 4 ? 4 : XboxJoystickCount;
+			XboxJoystickCount = XboxJoystickCount > Globals.MaxPlayerCount ? Globals.MaxPlayerCount : XboxJoystickCount;
 			for (int i = 0; i < XboxJoystickCount; i++) {
 				Rewired.ReInput.players.GetPlayer (i).controllers.maps.SetMapsEnabled (false, "Keyboard");
 				if (Rewired.ReInput.players.GetPlayer (i).controllers.joystickCount == 0) {
