@@ -75,19 +75,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void PortalTakesAVikingFallingInFromAboveAsComingInFromAbove()
+		public void AVikingComingDownOntoAPortalComesOutBesideTheOtherOnTheFloor()
 		{
 			Match(1);
 			VikingsController gunar = Viking("Gunar");
+			VikingsController einar = Viking("Einar");
 			Portal entry = Play.Find("Portal_1").GetComponent<Portal>();
 			Transform exit = Play.Find("Portal_2").transform;
 
-			// Gunar drops onto Portal_1 a little right of its middle: he comes out at the middle of Portal_2
+			// Gunar comes down onto Portal_1 a little right of its middle, as down the wall beside it: he came in from its
+			// right, so he comes out on the left of Portal_2 and stands on the floor, as Einar does
 			gunar.transform.position = entry.transform.position + new Vector3(0.2f, 4f, 0f);
-			for (int i = 0; i < 120 && gunar.transform.position.x < 0f; i++) Play.Frames(1);
+			Play.Seconds(2f);
 
-			Assert.Equal(Portal.PortalInDirection.UpperIn, entry.CurrentPortalInDirection);
-			Assert.Equal(exit.position.x, gunar.transform.position.x, 1);
+			Assert.Equal(Portal.PortalInDirection.RightIn, entry.CurrentPortalInDirection);
+			Assert.InRange(gunar.transform.position.x, exit.position.x - 2.5f, exit.position.x - 1.5f);
+			Assert.Equal(einar.transform.position.y, gunar.transform.position.y, 1);
 		}
 
 		[Fact]

@@ -58,7 +58,7 @@ public class Portal : MonoBehaviour
                     CurrentPortalInDirection = PortalInDirection.RightIn;
                 }
             }
-            if (clsnGameObject.transform.position.y < transform.position.y)
+            else if (clsnGameObject.transform.position.y < transform.position.y)
             {
                 if (Mathf.Abs(clsnGameObject.transform.position.y - transform.position.y) > minDist)
                 {
